@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows the average health of the registered allies as a single fill bar, hidden until the first
+/// one registers.
+/// </summary>
+public class ConvoyUI : MonoBehaviour
+{
+    public GameObject ConvoySliderObj;
+    public Image ConvoySlider;
+
+    protected List<Health> _enemysHealth = new List<Health>();
+
+    #region Unity Functions
+
+    protected void OnEnable()
+    {
+        EventManager.OnRegisterAlly += RegisterEnemy;
+        if(ConvoySliderObj != null)
+        {
+            ConvoySliderObj.SetActive(false);
+        }
+    }
+
+    protected void OnDisable()
+    {
+        EventManager.OnRegisterAlly -= RegisterEnemy;
+    }
+
+    #endregion
+
+    #region Custom Functions
+
+    /// <summary>
+    /// Registered objects without a Health component are ignored and do not show the bar.
+    /// </summary>
+    protected void RegisterEnemy(Transform trans)
+    {
+        Health health = trans.GetComponent<Health>();
+        if (health != null)
+        {
+            _enemysHealth.Add(health);
+            health.OnHit += OnEnemyHit;
+            if(ConvoySliderObj != null)
+            {
+                ConvoySliderObj.SetActive(true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Averages health per unit, e.g. units at 1.0 and 0.5 give a fill of 0.75. Destroyed units
+    /// drop out of both the sum and the count.
+    /// </summary>
+    protected void OnEnemyHit()
+    {
+        float healthFraction = 0.0f;
+        int aliveConvoy = 0;
+
+        // Calculate the total helath of the Convoy based on alive units
+        for(int i = 0; i < _enemysHealth.Count;i++)
+        {
+            Health enemyHealth = _enemysHealth[i];
+            if (enemyHealth != null)
+            {
+                aliveConvoy++;
+                healthFraction += enemyHealth.CurrentHealth / enemyHealth.StartHealth;
+            }
+        }
+
+        ConvoySlider.fillAmount = healthFraction / aliveConvoy;    
+    }
+
+    #endregion
+}

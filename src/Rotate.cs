@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Rotate : MonoBehaviour {
+
+    public Vector3 Direction;
+
+    void Update() {
+        // Direction is degrees per second on each axis, applied in local space.
+        transform.localRotation *= Quaternion.Euler(Direction * Time.deltaTime);
+    }
+}

@@ -1,0 +1,127 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using WelbeVel.UI;
+using WelbeVel.Garage;
+using WelbeVel.GamerServices.DailyReward.Model;
+
+namespace WelbeVel.GamerServices.DailyReward.View
+{
+	/// <summary>
+	/// Fills the day cards from the rewards and pays out a reward when its card is clicked.
+	/// </summary>
+	public class DailyRewardUI : MonoBehaviour, IDailyRewardView
+	{
+		public DailyCard[] dailyCards;
+
+
+		private IDailyRewardModel model;
+		public IDailyRewardModel Model
+		{
+			get { return model; }
+			set { model = value; }
+		}
+
+		public event Action<int> ClaimReward;
+
+		public void SetRewards(RewardModel[] rewards)
+		{
+            // Assumes dailyCards holds at least as many cards as there are rewards.
+            for (int i = 0; i < rewards.Length; i++)
+			{
+                var reward = rewards[i];
+
+				dailyCards[i].CardNumber = i + 1;
+				dailyCards[i].Titel = reward.Name;
+				dailyCards[i].Ammount = reward.Amount;
+                dailyCards[i].SetPageText();
+                // Copies the index so each click handler keeps its own day instead of the loop's
+                // final value.
+                int tempInt = i;
+				// Listeners are only added, so calling SetRewards again makes one click claim more
+				// than once.
+				dailyCards[i].OnClick.AddListener(() => OnClick(tempInt, reward));
+			}
+		}
+        public void OnClick(int index, RewardModel reward)
+        {
+            // The day is marked claimed before the payout is applied.
+            model.ClaimReward(index);
+
+			switch (reward.RewardType)
+			{
+				case RewardType.Money:
+                    Account.Instance.SoftCurrency += reward.Amount;
+					break;
+				case RewardType.Gold:
+                    Account.Instance.HardCurrency += reward.Amount;
+                    break;
+				case RewardType.Ship1:
+					FreeShip1(reward.ShipName);
+					break;
+			}
+
+              
+        }
+
+        /// <summary>
+        /// Unlocks the named ship by storing default stats with Unlocked set, then updates the shop
+        /// list if it exists.
+        /// </summary>
+        public void FreeShip1(string ShipName)
+        {
+			ShipStats stats2 = CharacterShip.CreateDefaultShipsStats(true);
+			stats2.Unlocked = true;
+			string text2 = WelbeVel.Serialize.SerializeToString.XmlSerializeToString<ShipStats>(stats2);
+			// The stats are saved under the ship name followed by "_Stats".
+			SecurePlayerPrefs.SetString(ShipName + "_Stats", text2);
+			ZPlayerPrefs.Save();
+
+			GarageMenu itemSelect = (GarageMenu)ItemSelect<GaragePlayer>.GetInstance("Shop");
+            if (itemSelect != null)
+			{
+				int num2 = itemSelect.Items.FindIndex((GaragePlayer x) => x.ShipID == ShipName);
+				// A ship not listed in the shop is still unlocked in storage but shows no
+				// purchase.
+				if (num2 != -1)
+				{
+					itemSelect.ItemPurchased(num2);
+					itemSelect.Items[num2].ShipStatsChanged();
+				}
+			}
+
+		}
+        public void ShowAvailable()
+        {
+            UpdateView();
+        }
+
+        public void UpdateView()
+        {
+            for (int i = 0; i < dailyCards.Length; i++)
+            {
+                // CurrentDay is one-based, so with CurrentDay 3 the cards at index 0 to 2 count as
+                // reached.
+                int currentday = model.CurrentDay - 1;
+
+                if (dailyCards != null && dailyCards[i] != null)
+                {
+                    this.dailyCards[i].Model = this.Model;
+
+                    if (this.model.RewardClaimed(i))
+                    {
+                        dailyCards[i].SetButtonState(RewardState.Unlocked);
+                    }else if(currentday >= i)
+                    {
+                        dailyCards[i].SetButtonState(RewardState.Current);
+                    }
+                    else
+                    {
+                        dailyCards[i].SetButtonState(RewardState.Locked);
+                    }
+                }
+            }
+        }
+	}
+
+}
