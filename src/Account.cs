@@ -183,12 +183,12 @@ public class Account : WelbeVel.Singleton<Account>
 	/// </summary>
 	public virtual bool PurchaseItem (int value, CurrencyType currencyType)
 	{
-		int currency = currencyType == CurrencyType.Hard ? WelbeVel.Singleton<Account>.Instance.HardCurrency : WelbeVel.Singleton<Account>.Instance.SoftCurrency;
+		int currency = currencyType == CurrencyType.HardCurrency ? WelbeVel.Singleton<Account>.Instance.HardCurrency : WelbeVel.Singleton<Account>.Instance.SoftCurrency;
 		int remainingAmount = currency - value;
 
 		if (remainingAmount < 0)
 		{
-			if (currencyType == CurrencyType.Hard)
+			if (currencyType == CurrencyType.HardCurrency)
 			{
 				string message = I2.Loc.ScriptLocalization.Get("Messages/Not Enough Gold Message");
 				if (string.IsNullOrEmpty(message))
@@ -233,7 +233,7 @@ public class Account : WelbeVel.Singleton<Account>
 		}
 
 		// The deduction is clamped at 0, so the balance never goes negative here.
-		if (currencyType == CurrencyType.Hard)
+		if (currencyType == CurrencyType.HardCurrency)
 			HardCurrency = Mathf.Max(WelbeVel.Singleton<Account>.Instance.HardCurrency - value, 0);
 		else
 			SoftCurrency = Mathf.Max(WelbeVel.Singleton<Account>.Instance.SoftCurrency - value, 0);

@@ -1,13 +1,9 @@
-using Database;
 using UnityEngine;
 using BehaviorDesigner;
 using BehaviorDesigner.Runtime;
 using WelbeVel;
 using WelbeVel.Utility;
 using BehaviorDesigner.Runtime.Tactical;
-using Pathfinding;
-using Stores;
-using TemporaryEnemies;
 
 /// <summary>
 /// Registers the ally and spawns its ship on the ally layer.

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using WelbeVel;
 using WelbeVel.Audio;
-using Database;
 
 /// <summary>
 /// Base weapon: reads projectile data from the database and splits one shot's damage across every
@@ -44,12 +43,12 @@ public class Fireable : MonoBehaviour
     public void OnMyGunUpdated()
     {
         // Unknown means no weapon is fitted, so shell and barrelAmount stay unset.
-        if (ProjectileType == Database.ProjectileType.Unknown)
+        if (ProjectileType == ProjectileType.Unknown)
         {
             return;
         }
 
-        gun = Singleton<Database.Database>.Instance.GetProjectile(ProjectileType);
+        gun = Singleton<Database>.Instance.GetProjectile(ProjectileType);
 
         if (gun == null)
         {
@@ -94,7 +93,7 @@ public class Fireable : MonoBehaviour
 
     protected virtual void OnFireCommand(Vector3 targetPosition, Transform target = null, bool noSpread = false)
     {
-        if (ProjectileType == Database.ProjectileType.Unknown)
+        if (ProjectileType == ProjectileType.Unknown)
         {
             return;
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelbeVel;
-using Database;
 
 /// <summary>
 /// Shows the player's saved flag; enemy ships keep their own.
@@ -38,7 +37,7 @@ public class Flag : MonoBehaviour
         }
         else
         {    
-            mat.mainTexture = Singleton<Database.Database>.Instance.GetFlag(tag).Texture;
+            mat.mainTexture = Singleton<Database>.Instance.GetFlag(tag).Texture;
         }
 
         // The shared material asset is changed, so every renderer using mat shows the same flag.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Database;
 using BehaviorDesigner.Runtime.Tactical;
 using WelbeVel;
 using WelbeVel.Audio;

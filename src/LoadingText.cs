@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 
-using WelbeVel.TimeHelper;
 public class LoadingText : MonoBehaviour
 {
 	public Text textComponent;

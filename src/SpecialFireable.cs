@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelbeVel.Utility;
-using Database;
 
 /// <summary>
 /// Special power weapon, fired by the special-used event instead of by aiming.

@@ -89,8 +89,8 @@ public class UnlockMessageManager : MonoBehaviour
     private void load()
     {
         var index = Account.Instance.CurrentFactionIndex;
-        // Index 1 maps to Federation, 2 to Endura, and any other value to Nautica.
-        FactionType faction = (index == 1) ? FactionType.Federation : (index == 2 ? FactionType.Endura : FactionType.Nautica);
+        // Index 0 is the allies and 1 the axis, as in the garage.
+        FactionType faction = index == 0 ? FactionType.Allies : FactionType.Axis;
 
         foreach (var ship in Database.Instance.Ships)
         {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using WelbeVel.UI;
-using WelbeVel.Base;
 using WelbeVel.Utility;
 
 

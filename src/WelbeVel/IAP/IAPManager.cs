@@ -360,6 +360,7 @@ namespace WelbeVel.IAP
 
         public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
         {
+            FailPurchaseProduct("OnPurchaseFailed: FAIL. " + failureReason, Array.Find(IAPProductsData.IAPProducts, p => p.GlobalPlatformId == product.definition.id));
         }
 
         public void OnInitialized(IStoreController controller, IExtensionProvider extensions)

@@ -3,10 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using WelbeVel.Analytics;
-using WelbeVel.Gameplay;
-using WelbeVel.Gameplay.GlobalSystems;
-using WelbeVel.Gameplay.MenuSystem.Transitions;
-using ArchimedsLab;
 
 namespace WelbeVel.UI
 {

@@ -154,11 +154,11 @@ namespace WelbeVel.IAP.SpecialOffers
 				dailyOfferData.CurrentIndex = productList.Count == 0 ? 0 : (dailyOfferData.CurrentIndex + 1) % productList.Count; //Get next index
 				int ID = productList.Count == 0 ? -1 : productList[dailyOfferData.CurrentIndex].Index;					//Get the real position within the list
 				// If the next pick is the product just shown, it steps two places instead. With a
-				// single candidate, (i+2)%1 is 0, so the same product is picked again.
+				// single candidate, (i+1)%1 is 0, so the same product is picked again.
 				if(dailyOfferData.CurrentProduct == ID)
 				{
 					//Check to see if we have the same IAPProduct, if so, skip it
-					dailyOfferData.CurrentIndex = productList.Count == 0 ? 0 : (dailyOfferData.CurrentIndex + 2) % productList.Count;
+					dailyOfferData.CurrentIndex = productList.Count == 0 ? 0 : (dailyOfferData.CurrentIndex + 1) % productList.Count;
 					dailyOfferData.CurrentProduct = productList.Count == 0 ? -1 : productList[dailyOfferData.CurrentIndex].Index;
 				}
 				else

@@ -1,0 +1,23 @@
+using System;
+using StandIn;
+
+namespace Example
+{
+    /// <summary>
+    /// The start: plays the engine's part. Builds the first scene, opens the menu scene and reads
+    /// typed commands until quit or the end of input. The prefs file is the first argument, else
+    /// PREFS_PATH, else game.prefs.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            if (args.Length > 0)
+                Engine.PrefsPath = args[0];
+
+            Scenes.Register();
+            Scenes.Start();
+            Device.Run(Console.In, Console.Out);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using StandIn;
+using WelbeVel.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// The scenes LoadInScenes loads for a mission: the campaign's sea, the essentials with the
+    /// button back to the menu, the mission, and the victory and defeat animations.
+    /// </summary>
+    public static class MissionScenes
+    {
+        public static void Register()
+        {
+            Combat.RegisterPrefabs();
+            Engine.RegisterScene("Campaign1", () => { Ui.Panel("Sea", null); });
+            Engine.RegisterScene("Essentials", () =>
+            {
+                var hud = Ui.Panel("Hud", null).transform;
+                Ui.Button<UIButton>("Menu", hud, "Menu", EventManager.LoadMenu);
+                Menus.BuildMission(hud);
+                Combat.Essentials();
+            });
+            Engine.RegisterScene("Mission1", () => { Ui.Text("MissionTitle", null, "Mission 1"); Combat.Mission1(); });
+            Engine.RegisterScene("VictoryAnimation", () => { Ui.Panel("Victory", null, false); });
+            Engine.RegisterScene("DefeatAnimation", () => { Ui.Panel("Defeat", null, false); });
+        }
+    }
+}

@@ -1,0 +1,6 @@
+// Account stores the int and loads 1 (Touch) by default.
+public enum ControlType
+{
+    Tilt,
+    Touch
+}

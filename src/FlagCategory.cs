@@ -1,0 +1,7 @@
+// Default is the flag every page ends with; it belongs to no page of its own.
+public enum FlagCategory
+{
+    Default,
+    National,
+    Special
+}

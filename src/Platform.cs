@@ -1,0 +1,6 @@
+public enum Platform
+{
+    Android,
+    Iphone,
+    WindowsPhone
+}

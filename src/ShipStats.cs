@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A ship's saved state: unlocked or not and one upgrade level per slot.
+/// </summary>
+public class ShipStats
+{
+    public bool Unlocked { get; set; }
+    public List<UpgradeSlotInfo> Upgrades { get; set; }
+
+    public UpgradeSlotInfo GetUpgrade(UpgradeSlotType slotType)
+    {
+        return Upgrades.Find(x => x.SlotType == slotType);
+    }
+}

@@ -1,0 +1,6 @@
+public enum SlotType
+{
+    MainGunsA1,
+    SideGunsD,
+    JPSideGunsD
+}

@@ -1,0 +1,7 @@
+namespace WelbeVel.IAP
+{
+    public interface IProduct
+    {
+        string ID { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine.UI;
+
+namespace WelbeVel.UI
+{
+    [System.Serializable]
+    public class PageExpressionInfo
+    {
+        public string PageExpression;
+        public Text PageText;
+    }
+}

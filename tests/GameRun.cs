@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using Example;
+using StandIn;
+using UnityEngine.SceneManagement;
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs the game as the start command does, on a prefs file of the test's own.
+    /// </summary>
+    static class GameRun
+    {
+        public static string NewPrefsPath()
+        {
+            return Path.Combine(Path.GetTempPath(), "h4-" + Guid.NewGuid().ToString("N") + ".prefs");
+        }
+
+        public static void Reset(string prefsPath)
+        {
+            Engine.Reset();
+            Engine.PrefsPath = prefsPath;
+            Scenes.Register();
+        }
+
+        public static void Start(string prefsPath)
+        {
+            Reset(prefsPath);
+            Scenes.Start();
+        }
+
+        /// <summary>
+        /// Only the first scene, with the objects that live across scenes.
+        /// </summary>
+        public static void StartFirstScene(string prefsPath)
+        {
+            Reset(prefsPath);
+            SceneManager.LoadScene(StartScene.Name);
+            Engine.Frame();
+        }
+
+        /// <summary>
+        /// Typed commands as the device reads them; returns what it printed.
+        /// </summary>
+        public static string Type(params string[] lines)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                foreach (string line in lines)
+                    Device.Execute(line);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>
+        /// Ends the run as the end of input does.
+        /// </summary>
+        public static void Quit()
+        {
+            Device.Run(new StringReader(""), new StringWriter());
+        }
+    }
+}
