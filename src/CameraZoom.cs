@@ -206,6 +206,8 @@ public class CameraZoom : MonoBehaviour
 	}
 
 	private void EnableScope() {
+		if(scope != null)
+			scope.SetActive(true);
 		if(VisionBlock != null)
 			VisionBlock.SetActive(true);
 	}
@@ -213,6 +215,8 @@ public class CameraZoom : MonoBehaviour
 	private void DisableScope() {
 		if(scope != null)
 			scope.SetActive(false);
+		if(VisionBlock != null)
+			VisionBlock.SetActive(false);
 	}
 
 	void OnEnable()

@@ -9,7 +9,6 @@ using WelbeVel.Serialize;
 
 using I2.Loc;
 using WelbeVel.Analytics;
-using WelbeVel.Internet;
 
 /// <summary>
 /// Switches between the free and premium wheels with a two-step flip animation run from Update.

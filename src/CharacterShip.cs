@@ -76,7 +76,7 @@ public class CharacterShip : Ship
         SetShipLayer(gameObject);
 
         // The hull's length is the ship's size.
-        BoxCollider hull = GetComponent<BoxCollider>();
+        BoxCollider hull = GetComponentInChildren<BoxCollider>();
         SetShipSize(hull != null ? hull.size.z : 0);
     }
 

@@ -95,6 +95,11 @@ public class Database : Singleton<Database>
         return Pickups.Find(x => x.Type == type);
     }
 
+    public PlayerShipData GetShipData(int index)
+    {
+        return (PlayerShipData)Ships[index].Prefab.GetComponent<ShipObject>().ShipData;
+    }
+
     protected override void Ini()
     {
         Ships = Resources.Load<ShipList>("Database/Ships").Ships;

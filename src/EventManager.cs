@@ -92,6 +92,12 @@ public class EventManager
             OnFireInput();
     }
 
+    public static void ZoomInput()
+    {
+        if (OnZoomInput != null)
+            OnZoomInput();
+    }
+
     public static void SetXAcceleration(float input)
     {
         if (OnXAccelerationSet != null)

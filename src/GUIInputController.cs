@@ -3,8 +3,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The on-screen controls. Ship inputs last one frame, so the steering wheel and the throttle
-/// lever (forward above 0, brake below) are sent every frame they are off centre; device tilt is
-/// sent when it changes. Power-up buttons click specials; parts of the HUD turn on and off by path.
+/// lever (forward above 0, brake below) are sent every frame they are off centre; with tilt camera
+/// controls, device tilt is sent first and when it changes. Power-up buttons click specials; parts
+/// of the HUD turn on and off by path.
 /// </summary>
 public class GUIInputController : MonoBehaviour
 {
@@ -18,7 +19,6 @@ public class GUIInputController : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        acceleration = Input.acceleration;
     }
 
     void OnDestroy()
@@ -45,7 +45,7 @@ public class GUIInputController : MonoBehaviour
             EventManager.UpdateBrakeInput(-Throttle.value);
         }
 
-        if (Input.acceleration != acceleration)
+        if (Input.acceleration != acceleration && Account.Instance.RotateControls == ControlType.Tilt)
         {
             acceleration = Input.acceleration;
             EventManager.UpdateXAcceleration(acceleration.x);

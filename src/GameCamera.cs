@@ -37,6 +37,8 @@ public class GameCamera : RCCCamera
 
     private ControlType rotateControlInput = ControlType.Touch;
 
+    public Targetting targetting;
+
     protected override void OnEnable()
     {
         base.OnEnable();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -25,5 +26,26 @@ public class GlobalCondition : ObjectiveCondition
 		globalCondition.GlobalConditionSuccess -= ConditionSuccess;
 		globalCondition.GlobalConditionFail -= ConditionFail;
 		base.Stop ();
+	}
+
+	// The objective list shows the relayed condition's rows and progress.
+	public override void SetConditionUpdatedCallback(System.Action<int> cb, int index)
+	{
+		globalCondition.SetConditionUpdatedCallback(cb, index);
+	}
+
+	public override int GetConditionAmount()
+	{
+		return globalCondition.GetConditionAmount();
+	}
+
+	public override List<string> GetPrefixes()
+	{
+		return globalCondition.GetPrefixes();
+	}
+
+	public override List<string> GetSuffix()
+	{
+		return globalCondition.GetSuffix();
 	}
 }

@@ -63,7 +63,7 @@ public class LevelManager : MonoBehaviour
 
     void OnEnable()
     {
-        EventManager.OnMissionComplete += EventManager_OnMissionComplete;
+        MissionEvents.OnMissionComplete += EventManager_OnMissionComplete;
 
         //Set the mission/campaign to what the selected level is
         EventManager.OnSetMission += EventManager_SetMission;
@@ -72,7 +72,7 @@ public class LevelManager : MonoBehaviour
 
     void OnDisable()
     {
-        EventManager.OnMissionComplete -= EventManager_OnMissionComplete;
+        MissionEvents.OnMissionComplete -= EventManager_OnMissionComplete;
         EventManager.OnSetMission -= EventManager_SetMission;
         EventManager.OnSetCampaign -= EventManager_SetCampaign;
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArchimedsLab;
 
 [System.Serializable]
 public class ObjectiveConditionData

@@ -66,10 +66,10 @@ public class Ship : MonoBehaviour
     protected void IncreaseSpeed(float amount, float time)
     {
         speedIncrease = amount;
-        Invoke("ResetSpeed", time);
+        Invoke("ResetSpeedIncrease", time);
     }
 
-    void ResetSpeed()
+    void ResetSpeedIncrease()
     {
         speedIncrease = 0;
     }
@@ -85,7 +85,7 @@ public class Ship : MonoBehaviour
 
             // Letting go of the throttle without braking keeps the current speed instead of
             // slowing down.
-            if (currentSpeed > targetSpeed && brakeInput == 0)
+            if (currentSpeed > targetSpeed && brakeInput == 0 && throttleInput == 0)
             {
                 acceleration = 0;
             }

@@ -62,12 +62,7 @@ public class ShootingTutorial : UIPageSequence
         SpecialCount = Account.Instance.SpecialPowerAmounts[SpecialType.Repair];
         if (SpecialCount <= 0)
         {
-            // Repair is topped up only when torpedo was also empty.
-            if (torpedoWasEmpty)
-            {
-                Account.Instance.SpecialPowerAmounts[SpecialType.Repair] = 1;
-            }
-
+            Account.Instance.SpecialPowerAmounts[SpecialType.Repair] = 1;
             RepairWasEmtpy = true;
         }
         else

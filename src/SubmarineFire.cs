@@ -63,6 +63,7 @@ public class SubmarineFire : MonoBehaviour
         // OnFireInput was only subscribed when primaryTorpedoFire is true.
         if (primaryTorpedoFire)
             EventManager.OnFireInput -= EventManager_OnFireInput;
+        EventManager.OnSpecialClick -= EventManager_OnSpecialClick;
     }
 
     void EventManager_OnFireInput()

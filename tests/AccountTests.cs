@@ -66,6 +66,7 @@ namespace Tests
         public void PurchaseWithoutEnoughGoldAsksAndYesOpensTheShop()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
             Account.Instance.HardCurrency = 30;
 
             Assert.False(Account.Instance.PurchaseItem(50, CurrencyType.HardCurrency));
@@ -73,8 +74,10 @@ namespace Tests
             GameRun.Type("click Yes");
 
             Assert.False(GameObject.Find("Canvas/MessageBox"));
-            Assert.True(GameObject.Find("Canvas/MainMenu"));
+            Assert.False(GameObject.Find("Canvas/MainMenu"));
             Assert.Equal(0, GameObject.Find("Canvas/Shop").GetComponent<UISwitchMenu>().SelectedIndex);
+            GameRun.Type("click Shop/Back");
+            Assert.True(GameObject.Find("Canvas/MainMenu"));
             Assert.True(Account.Instance.PurchaseItem(20, CurrencyType.HardCurrency));
             Assert.Equal(10, Account.Instance.HardCurrency);
         }

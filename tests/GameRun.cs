@@ -3,6 +3,7 @@ using System.IO;
 using Example;
 using StandIn;
 using UnityEngine.SceneManagement;
+using WelbeVel.UI;
 
 namespace Tests
 {
@@ -27,6 +28,16 @@ namespace Tests
         {
             Reset(prefsPath);
             Scenes.Start();
+        }
+
+        /// <summary>
+        /// Brings the main menu to the top, past the menus that open by themselves within a second
+        /// of the load (the daily rewards).
+        /// </summary>
+        public static void ShowMainMenu()
+        {
+            Engine.Wait(1.5f);
+            MenuManager.Instance.OpenMenu("MainMenu");
         }
 
         /// <summary>

@@ -38,6 +38,7 @@ namespace Tests
         {
             string prefs = GameRun.NewPrefsPath();
             GameRun.Start(prefs);
+            GameRun.ShowMainMenu();
             Assert.Equal("USSFletcher", Garage.CurrentItem.ShipID);
 
             Click("MainMenu/ShipSelect/Next");
@@ -50,6 +51,7 @@ namespace Tests
             GameRun.Quit();
 
             GameRun.Start(prefs);
+            GameRun.ShowMainMenu();
             Assert.Equal("Hiryu", Garage.CurrentItem.ShipID);
             Click("MainMenu/ShipSelect/Faction/Allies");
             Assert.Equal("USSGato", Garage.CurrentItem.ShipID);
@@ -61,6 +63,7 @@ namespace Tests
         {
             string prefs = GameRun.NewPrefsPath();
             GameRun.Start(prefs);
+            GameRun.ShowMainMenu();
             Account.Instance.HardCurrency = 100;
 
             Click("MainMenu/ShipSelect/Next", "MainMenu/ShipSelect/BuyGold");
@@ -71,6 +74,7 @@ namespace Tests
             GameRun.Quit();
 
             GameRun.Start(prefs);
+            GameRun.ShowMainMenu();
             Assert.True(Garage.Items[1].ShipStats.Unlocked);
             Assert.False(Garage.Items[2].ShipStats.Unlocked);
         }
@@ -79,6 +83,7 @@ namespace Tests
         public void ShortOfGoldOffersTheShopShortOfCashOnlySaysSoAndNothingIsTaken()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
             Account.Instance.HardCurrency = 50;
             Account.Instance.SoftCurrency = 11000;
 
@@ -99,6 +104,7 @@ namespace Tests
         {
             string prefs = GameRun.NewPrefsPath();
             GameRun.Start(prefs);
+            GameRun.ShowMainMenu();
             Account.Instance.SoftCurrency = 8000;
             Account.Instance.HardCurrency = 30;
 
@@ -117,6 +123,7 @@ namespace Tests
             GameRun.Quit();
 
             GameRun.Start(prefs);
+            GameRun.ShowMainMenu();
             Assert.Equal(5, Garage.CurrentItem.ShipStats.GetUpgrade(UpgradeSlotType.Armor).Level);
         }
 
@@ -124,6 +131,7 @@ namespace Tests
         public void SelectingASlotPreviewsItsNextLevelOnTheStatBars()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
             PlayerShipData data = Garage.CurrentItem.PlayerShipData;
 
             Click("MainMenu/ShipSelect/Stats/Speed", "Upgrades/Slots/Speed");
@@ -138,6 +146,7 @@ namespace Tests
         public void TheShipWearsTheGunsOfItsUpgradeLevel()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
             GaragePlayer ship = Garage.CurrentItem;
 
             ship.CreateNewSet(UpgradeSlotType.PrimairyGun, 5, true);
@@ -151,6 +160,7 @@ namespace Tests
         public void StatBarsShowTheShipDataAtItsLevelPlusTheCommander()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
             Assert.Equal("30", ShownText("MainMenu/ShipSelect/Stats/Armor/Value"));
 
             Account.Instance.CurrentCommandorIndex = 1;
@@ -161,6 +171,7 @@ namespace Tests
         public void ALockedShipOpensNoUpgrades()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
 
             Click("MainMenu/ShipSelect/Next", "MainMenu/ShipSelect/Stats/Armor");
 
@@ -171,6 +182,7 @@ namespace Tests
         public void ALockedFlagCosts20GoldAndAnOwnedOneIsFreeAndGoesOnTheShip()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
             Account.Instance.HardCurrency = 30;
 
             Click("MainMenu/ShipSelect/Flags", "FlagShop/Slot2");
@@ -190,6 +202,7 @@ namespace Tests
         public void TheNewUnlockMessageShowsOnEveryThirdMenuVisitAndChecksOutTheShip()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
             Account.Instance.SoftCurrency = 15000;
             Engine.Frames(2);
             Assert.False(Find("NewUnlock").activeSelf);
@@ -209,6 +222,7 @@ namespace Tests
         public void TheMessageOffersThePriciestLockedShipThePlayerCanAfford()
         {
             GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
             Account.Instance.SoftCurrency = 45000;
             PlayerPrefs.SetInt("NEWUNLOCK_TIMENOTSHOWEN", 2);
             Engine.Frames(2);

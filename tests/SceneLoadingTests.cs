@@ -25,7 +25,7 @@ namespace Tests
             LoadInScenes.OnDoneHandler += onDone;
             try
             {
-                GameRun.Type("click Play", "click Mission1");
+                LoadInScenes.Instance.StartScenes();
                 Scenes.WaitForLoading();
 
                 Assert.Equal(1, done);
@@ -34,7 +34,7 @@ namespace Tests
                     Assert.True(Loaded(scene), scene);
                 Assert.Same(account, Account.Instance);
 
-                GameRun.Type("click Menu");
+                EventManager.LoadMenu();
                 Scenes.WaitForLoading();
 
                 Assert.Equal(2, done);

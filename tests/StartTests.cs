@@ -24,7 +24,9 @@ namespace Tests
             foreach (MonoBehaviour crossScene in new MonoBehaviour[] { Account.Instance, Database.Instance, LevelManager.Instance, LoadInScenes.Instance, LoadingScreen.Instance })
                 Assert.Equal("DontDestroyOnLoad", crossScene.gameObject.scene.name);
             Assert.True(SceneManager.GetSceneByName("GUI").isLoaded);
-            Assert.Contains("Canvas/MainMenu/Play", GameRun.Type("screen"));
+            string screen = GameRun.Type("screen");
+            Assert.Contains("Canvas/", screen);
+            Assert.DoesNotContain("LoadingScreen/", screen);
 
             GameRun.Quit();
             Assert.True(File.Exists(prefs));

@@ -41,6 +41,7 @@ namespace Tests
         {
             FreshStore.Clear();
             GameRun.Start(prefs ?? GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
         }
 
         static string Output(Action action)
@@ -198,7 +199,8 @@ namespace Tests
             Start(prefs);
             SecurePlayerPrefs.SetInt("completedLevel", 2);
             GameRun.Quit();
-            Start(prefs);
+            FreshStore.Clear();
+            GameRun.Start(prefs);
             string screen = GameRun.Type("wait 1.5", "screen", "click Canvas/OilRigPromo/CheckItOut", "click Canvas/OilRigPack/WatchVideo");
             Assert.Contains("Canvas/OilRigPromo/Title", screen);
             Assert.Equal(1, PlayerPrefs.GetInt("OilRigMission_Unlocked"));

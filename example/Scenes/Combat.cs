@@ -16,10 +16,13 @@ namespace Example
     /// </summary>
     public static class Combat
     {
-        static readonly Vector3 HullSize = new Vector3(12, 20, 60);
-
         public static void RegisterPrefabs()
         {
+            // The project's layer matrix: the special powers' shells pass through each other and the player.
+            var layers = new[] { "SpecialPower", "EnemyDetection", "Player" }.Select(LayerMask.NameToLayer).ToArray();
+            foreach (int a in layers)
+                foreach (int b in layers)
+                    Physics.IgnoreLayerCollision(a, b);
             Engine.RegisterPrefab("Player", PlayerShip);
             Engine.RegisterPrefab("Projectiles/FlakCannon", () => Shell<StraightShell>("FlakCannon", 1).gameObject);
             Engine.RegisterPrefab("Projectiles/Torpedo", () => Shell<StraightShell>("Torpedo", 2).gameObject);
@@ -56,7 +59,6 @@ namespace Example
             var hitmarker = new GameObject("Hitmarker") { tag = "Hitmarker" };
             hitmarker.AddComponent<AudioSource>();
             hitmarker.AddComponent<Animator>();
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 
             var gui = Ui.Panel("GameGUI", null);
             var input = gui.AddComponent<GUIInputController>();
@@ -74,32 +76,39 @@ namespace Example
             readout.Ship = Ui.Text("Ship", status.transform, "");
             readout.Stock = Ui.Text("Stock", status.transform, "");
             readout.Fleet = Ui.Text("Fleet", status.transform, "");
+            Battle.Essentials(gui.transform);
         }
 
         /// <summary>
         /// Mission 1: the player starts at the origin heading north; a convoy ally beside it, a
-        /// destroyer ahead in gun range, a cruiser and a battleship further out, a speed pickup on
-        /// the way.
+        /// destroyer ahead in gun range, a cruiser and a battleship further out, pickups on the way.
         /// </summary>
         public static void Mission1()
         {
             new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>().PlayerPrefab = Resources.Load<GameObject>("Player");
-            AiShip(SetAI.AItype.ally_convoy, ShipType.Destroyer, new Vector3(-60, 0, 0), 0, 300);
+            AiShip(SetAI.AItype.ally_convoy, ShipType.Destroyer, new Vector3(-60, 0, -120), 0, 300);
             AiShip(SetAI.AItype.enemy_ambush, ShipType.Destroyer, new Vector3(40, 0, 300), 180, 300);
             AiShip(SetAI.AItype.enemy_Wanderer, ShipType.Cruiser, new Vector3(300, 0, 900), 180, 600);
             AiShip(SetAI.AItype.enemy_protector, ShipType.Battleship, new Vector3(-300, 0, 1200), 180, 1200);
-            Object.Instantiate(Resources.Load<GameObject>("Pickups/Speed"), new Vector3(0, 0, 100), Quaternion.identity);
+            var pickups = new[] { PickupType.Speed, PickupType.Torpedo, PickupType.Airstrike, PickupType.Gold, PickupType.Cash, PickupType.Repair };
+            for (int i = 0; i < pickups.Length; i++)
+                Object.Instantiate(Resources.Load<GameObject>("Pickups/" + pickups[i]), new Vector3(0, 0, 100 + 50 * i), Quaternion.identity);
         }
 
         static GameObject PlayerShip()
         {
             var go = new GameObject("Player") { tag = "Player" };
             go.AddComponent<Rigidbody>();
-            go.AddComponent<BoxCollider>().size = HullSize;
+            Hull(go);
             var player = go.AddComponent<Player>();
             player.ShipObject = Child("Bank", go.transform, Vector3.zero);
+            player.Acceleration = 4;
+            player.RotationSpeed = 20;
             player.BankCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
             go.AddComponent<PlayerHealth>();
+            var fire = Child("DeathFX", go.transform, new Vector3(0, 8, 0));
+            fire.AddComponent<PlayDeathFX>().fire = new[] { Child("Flames", fire.transform, Vector3.zero).AddComponent<ParticleSystem>() };
+            Battle.ShipParts(go.transform);
             Special(go, SpecialType.Torpedo, ProjectileType.Torpedo);
             Special(go, SpecialType.Missile, ProjectileType.Missile);
             var airstrike = go.AddComponent<AirstrikeSpawner>();
@@ -212,13 +221,13 @@ namespace Example
         /// A ship as the mission scene held it, before SetAI gives it its role: hull, rigidbody,
         /// the behaviour tree and navigator, and one tree per AI type.
         /// </summary>
-        static void AiShip(SetAI.AItype ai, ShipType type, Vector3 position, float heading, float health)
+        public static GameObject AiShip(SetAI.AItype ai, ShipType type, Vector3 position, float heading, float health)
         {
             var go = new GameObject(ai + " " + type) { tag = "UnassignedShip" };
             go.transform.position = position;
             go.transform.rotation = Quaternion.Euler(0, heading, 0);
             go.AddComponent<Rigidbody>();
-            go.AddComponent<BoxCollider>().size = HullSize;
+            Hull(go);
             var brain = Child("AI", go.transform, Vector3.zero);
             brain.AddComponent<BehaviorTree>();
             brain.AddComponent<NavMeshAgent>();
@@ -232,6 +241,15 @@ namespace Example
             setAI.protectorVariables = new SetAI.SetProtector { leader = go };
             for (int i = 0; i < 5; i++)
                 setAI.behaviortrees.Add(ScriptableObject.CreateInstance<ExternalBehaviorTree>());
+            return go;
+        }
+
+        /// <summary>
+        /// The hull's box, from 12 under the water to 8 above, below the turrets.
+        /// </summary>
+        public static void Hull(GameObject ship)
+        {
+            Child("Hull", ship.transform, new Vector3(0, -2, 0)).AddComponent<BoxCollider>().size = new Vector3(12, 20, 60);
         }
 
         static Slider Lever(string name, Transform parent)

@@ -25,13 +25,10 @@ namespace Example
 
             var missions = Ui.Panel("Missions", canvas.transform, false).transform;
             Ui.Text("Title", missions, "Missions");
-            Ui.Button<UIButton>("Mission1", missions, "Mission 1", () =>
-            {
-                EventManager.SetCampain(0);
-                EventManager.SetMission(1);
-                WelbeVel.Singleton<LoadInScenes>.Instance.StartScenes();
-            });
-            Ui.Button<UIButton>("Back", missions, "Back", () => { MenuManager.Instance.OpenMenu("MainMenu"); });
+            Missions.Menu(missions);
+            Endless.Menu(missions); OilRig.Menu(missions);
+            Battle.TutorialButtons(missions);
+            Ui.Button<UIButton>("Back", missions, "Back", () => { MenuManager.Instance.CloseMenu("Missions"); });
 
             BuildShop(canvas.transform);
 
@@ -43,6 +40,8 @@ namespace Example
             menuManager.OkayButton = Ui.Button<UIButton>("Okay", box, "Okay");
             Garage.Build(canvas.transform);
             Menus.Build(canvas.transform);
+            DailyRewards.Build(canvas.transform);
+            GemMine.Build(canvas.transform);
         }
 
         /// <summary>
@@ -57,7 +56,7 @@ namespace Example
             pages.Menus = new[] { (RectTransform)Ui.Panel("Gold", shop.transform).transform, (RectTransform)Ui.Panel("Cash", shop.transform).transform };
             Ui.Text("Offer", pages.Menus[0], "Gold packs");
             Ui.Text("Offer", pages.Menus[1], "Cash packs");
-            Ui.Button<UIButton>("Back", shop.transform, "Back", () => { MenuManager.Instance.OpenMenu("MainMenu"); });
+            Ui.Button<UIButton>("Back", shop.transform, "Back", () => { MenuManager.Instance.CloseMenu("Shop"); });
             Store.BuildShop(shop.transform);
         }
     }

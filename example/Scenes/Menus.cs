@@ -3,34 +3,41 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 using WelbeVel.Audio;
 using WelbeVel.Audio.UI;
+using WelbeVel.Effects;
 using WelbeVel.InfoScreens.Impl;
 using WelbeVel.Quality;
 using WelbeVel.Quality.UI;
+using WelbeVel.ShaderFx;
 using WelbeVel.UI;
 
 namespace Example
 {
     /// <summary>
-    /// The audio and quality managers (first scene); the settings, tutorial, help overlays and music
-    /// of the menu scene; the music and analytics hooks of a mission's essentials.
+    /// The audio and quality managers (first scene); the settings, tutorial, help overlays, music and
+    /// background of the menu scene; the briefing, music and analytics hooks of a mission's essentials.
     /// </summary>
     public static class Menus
     {
-        public static void BuildManagers()
+        public static void BuildManagers(Transform loadingPanel)
         {
+            Ui.Image("Spinner", loadingPanel).gameObject.AddComponent<UIRotate>().speed = new Vector3(0, 0, -6);
             new GameObject("AudioManager").AddComponent<AudioManager>().MasterMixer = Resources.Load<AudioMixer>("Audio/MasterMixer");
             new GameObject("QualityManager").AddComponent<QualityManager>();
         }
 
         public static void Build(Transform canvas)
         {
-            var camera = new GameObject("Main Camera").AddComponent<Camera>();
-            camera.tag = "MainCamera";
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             new GameObject("InfoScreenManager").AddComponent<InfoScreenManager>();
             var analytics = new GameObject("Analytics").AddComponent<AnalyticsFacilitator>();
-#if MISSION_EVENTS
             Music("MenuMusic", null, new AudioData { Clip = Clip("Music/MenuTheme"), Loop = true });
-#endif
+
+            new GameObject("Background").AddComponent<WaveFx>().WaveMaterial = Resources.Load<Material>("Materials/Waves");
+            var splash = Ui.Text("Splash", canvas, "WelbeVel");
+            splash.color = Color.clear;
+            var fade = splash.gameObject.AddComponent<FadeInFadeOutImage>();
+            fade.Graphics = new Graphic[] { splash };
+            fade.EndColor = Color.clear;
 
             var main = canvas.Find("MainMenu");
             Ui.Button<UIButton>("Settings", main, "Settings", () =>
@@ -80,6 +87,10 @@ namespace Example
         static void BuildSettings(Transform canvas)
         {
             var settings = Ui.Panel("Settings", canvas, false).transform;
+            settings.gameObject.AddComponent<AudioSource>().playOnAwake = false;
+            var open = settings.gameObject.AddComponent<PlaySoundOnEnable>();
+            open.SoundType = SoundType.UI;
+            open.AudioClips = new[] { Clip("UI/Open") };
             var tabs = settings.gameObject.AddComponent<UISwitchMenu>();
             tabs.PageExpressions = new[] { new PageExpressionInfo { PageExpression = "Settings: {CurrentName} ({Current}/{Total})", PageText = Ui.Text("Title", settings, "") } };
             string[] names = { "Audio", "Quality", "Controls" };
@@ -130,14 +141,30 @@ namespace Example
         /// </summary>
         public static void BuildMission(Transform essentials)
         {
-#if MISSION_EVENTS
+            var horn = new GameObject("Horn").AddComponent<PlayOnAwake>();
+            horn.transform.SetParent(essentials, false);
+            horn.Clip = Clip("FX/Horn");
+            horn.Type = SoundType.FX;
+            var briefing = Ui.Panel("Briefing", essentials).AddComponent<UIPageSequence>();
+            string[] pages = { "Convoy ahead.", "Sink the escorts.", "Bring the convoy home." };
+            briefing.Pages = new GameObject[pages.Length];
+            for (int i = 0; i < pages.Length; i++)
+            {
+                briefing.Pages[i] = Ui.Text("Page" + (i + 1), briefing.transform, pages[i]).gameObject;
+                Ui.Button<UIButton>("Next", briefing.Pages[i].transform, "Next", briefing.Next);
+            }
+            Ui.Button<UIButton>("Skip", briefing.Pages[0].transform, "Skip", () => { briefing.SkipTo(pages.Length - 1); });
+
+            var go = new GameObject("MissionAnalytics");
+            go.transform.SetParent(essentials, false);
+            var analytics = go.AddComponent<AnalyticsFacilitator>();
+            var powerUps = go.AddComponent<PowerUpsEvent>();
+            powerUps.OnUse = new PowerUpsEvent.SpecialUnityEvent();
+            powerUps.OnUse.AddListener(analytics.OnPowerUpEvent);
             Music("BattleMusic", essentials,
                 new AudioData { Clip = Clip("Music/BattleIntro") },
                 new AudioData { Clip = Clip("Music/Battle"), EndFrame = 2f },
                 new AudioData { Clip = Clip("Music/BattleLoop"), Loop = true });
-            var go = new GameObject("MissionAnalytics");
-            go.transform.SetParent(essentials, false);
-            var analytics = go.AddComponent<AnalyticsFacilitator>();
             var begin = go.AddComponent<MissionStatusEvent>();
             begin.OnStart = new UnityEngine.Events.UnityEvent();
             begin.OnStart.AddListener(analytics.SendMissionPlayEvent);
@@ -151,10 +178,6 @@ namespace Example
             end.OnDefeat.AddListener(analytics.SendDeathEvent);
             end.OnDefeat.AddListener(() => { AudioManager.Instance.PlayMusic("Defeat"); });
             end.OnAbort.AddListener(analytics.SendAbortEvent);
-            var powerUps = go.AddComponent<PowerUpsEvent>();
-            powerUps.OnUse = new PowerUpsEvent.SpecialUnityEvent();
-            powerUps.OnUse.AddListener(analytics.OnPowerUpEvent);
-#endif
         }
 
         static void Toggle()
@@ -162,7 +185,6 @@ namespace Example
             InfoScreenManager.Instance.Toggle();
         }
 
-#if MISSION_EVENTS
         static void Music(string name, Transform parent, params AudioData[] playList)
         {
             var go = new GameObject(name);
@@ -170,7 +192,6 @@ namespace Example
             go.AddComponent<AudioSource>().playOnAwake = false;
             go.AddComponent<AudioSequencePlayer>().PlayList = new System.Collections.Generic.List<AudioData>(playList);
         }
-#endif
 
         static AudioClip Clip(string name)
         {

@@ -12,17 +12,21 @@ namespace Example
         public static void Register()
         {
             Combat.RegisterPrefabs();
-            Engine.RegisterScene("Campaign1", () => { Ui.Panel("Sea", null); });
+            Battle.Register();
+            Missions.Register();
+            Endless.Register(); OilRig.Register();
+            Engine.RegisterScene("Campaign1", () => { Ui.Panel("Sea", null); Battle.Sea(); });
             Engine.RegisterScene("Essentials", () =>
             {
                 var hud = Ui.Panel("Hud", null).transform;
                 Ui.Button<UIButton>("Menu", hud, "Menu", EventManager.LoadMenu);
                 Menus.BuildMission(hud);
                 Combat.Essentials();
+                Missions.Essentials(hud);
             });
-            Engine.RegisterScene("Mission1", () => { Ui.Text("MissionTitle", null, "Mission 1"); Combat.Mission1(); });
-            Engine.RegisterScene("VictoryAnimation", () => { Ui.Panel("Victory", null, false); });
-            Engine.RegisterScene("DefeatAnimation", () => { Ui.Panel("Defeat", null, false); });
+            Engine.RegisterScene("Mission1", () => { Ui.Text("MissionTitle", null, "Mission 1"); Combat.Mission1(); Missions.Mission1(); });
+            Engine.RegisterScene("VictoryAnimation", () => { Missions.EndScreen(true); });
+            Engine.RegisterScene("DefeatAnimation", () => { Missions.EndScreen(false); });
         }
     }
 }

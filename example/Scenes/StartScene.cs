@@ -28,8 +28,9 @@ namespace Example
             progressBar.Bar = Ui.Image("Bar", panel.transform);
             progressBar.Text = Ui.Text("Percent", panel.transform, "0%");
             panel.AddComponent<LoadingText>().textComponent = Ui.Text("Loading", panel.transform, "Loading");
-            Menus.BuildManagers();
+            Menus.BuildManagers(panel.transform);
             Store.BuildServices();
+            DailyRewards.BuildManagers();
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Example
             FreeMoney("FreeCash", cash, CurrencyType.SoftCurrency, 500);
             Ui.Button<UIButton>("Restore", shop, "Restore purchases", () => { IAPManager.Instance.RestorePurchases(); });
 
-            Ui.Button<UIButton>("OilRig", canvas.Find("Missions"), "Oil Rig missions", () => { MenuManager.Instance.OpenMenu(OilRigPackMenu, false, true); });
+            Ui.Button<UIButton>("OilRig", canvas.Find("Missions"), "Oil Rig missions", () => { MenuManager.Instance.OpenMenu(OilRigPackMenu, true, true); });
             var pack = Ui.Panel(OilRigPackMenu, canvas, false);
             Ui.Text("Title", pack.transform, "Oil Rig Missions");
             var packAD = pack.AddComponent<MissionPackAD>();

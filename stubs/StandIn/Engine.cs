@@ -33,6 +33,7 @@ namespace StandIn
 
         public static void Reset()
         {
+            DG.Tweening.DOTween.KillAll();
             Runtime.Reset();
             SceneManager.Reset();
             Physics.Reset();

@@ -57,6 +57,7 @@ namespace UnityEngine
                 rt.gameObject = this;
                 return rt;
             }
+            Serialized.FillNulls(c);
             AttachComponent(c);
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var t in r.types)

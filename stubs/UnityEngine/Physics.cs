@@ -77,6 +77,17 @@ namespace UnityEngine
     public static class Physics
     {
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        // The project's layer collision matrix: pairs of layers whose colliders never meet
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var pair = (Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2));
+            if (ignore) ignoredLayers.Add(pair); else ignoredLayers.Remove(pair);
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Contains((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+
 
         internal static void Step(float dt)
         {
@@ -106,6 +117,7 @@ namespace UnityEngine
                     Collider a = colliders[i], b = colliders[j];
                     var rb = a.attachedRigidbody;
                     if (rb == null && b.attachedRigidbody == null || rb != null && rb == b.attachedRigidbody) continue;
+                    if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
                     var (amin, amax) = bounds[i];
                     var (bmin, bmax) = bounds[j];
                     if (amin.x > bmax.x || bmin.x > amax.x || amin.y > bmax.y || bmin.y > amax.y || amin.z > bmax.z || bmin.z > amax.z) continue;

@@ -11,7 +11,7 @@ namespace WelbeVel.GemMine
         public int ItemAmount;
         public int GoldAmount;
         public float RewardPriority;
-        public RewardState State;
+        public RewardState State = RewardState.Locked;
     }
 
     public abstract class GemMineRewardBase : ScriptableObject

@@ -212,7 +212,7 @@ namespace WelbeVel.GemMine
 				if (_gemMineSaveData.Active)
 				{
 					SetCartPosition(0f);
-					_gemMineSaveData.GenerateGems(GemsPrefabs.Length, MaxGems, true);
+					_gemMineSaveData.GenerateGems(GemsPrefabs.Length, MaxGems);
 					SpawnGems(_gemMineSaveData.Gems);
 					_timeInfo.CheatMinutes = CheatTime;
 					_timeInfo.UpdateTime();

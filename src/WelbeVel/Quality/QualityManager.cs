@@ -30,9 +30,9 @@ namespace WelbeVel.Quality
             {
                 Instance.LoadIfNotLoaded();
                 Instance.qualityData.AntiAliasing = value;
-                // The stored level is mapped to MSAA samples: 1 gives 2, 2 gives 4, 3 gives 9, and
+                // The stored level is mapped to MSAA samples: 1 gives 2, 2 gives 4, 3 gives 8, and
                 // 0 keeps it off. Load uses the same mapping.
-                var x = value == 1 ? 2 : value * value;
+                var x = value == 0 ? 0 : 1 << value;
                 QualitySettings.antiAliasing = x;
             }
         }
@@ -81,7 +81,7 @@ namespace WelbeVel.Quality
             Instance.qualityData = SerializeToString.XmlDeserializeFromString<QualityData>(PlayerPrefs.GetString("QualityData", string.Empty)) ?? new QualityData();
 
             var antiAliasing = Instance.qualityData.AntiAliasing;
-            QualitySettings.antiAliasing = antiAliasing == 1 ? 2 : antiAliasing * antiAliasing;
+            QualitySettings.antiAliasing = antiAliasing == 0 ? 0 : 1 << antiAliasing;
             QualitySettings.masterTextureLimit = Instance.qualityData.TextureQuality;
         }
 

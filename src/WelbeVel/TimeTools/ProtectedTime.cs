@@ -57,8 +57,7 @@ namespace WelbeVel.TimeTools
 		{
 			if(_timeProtectorData == null)
 			{
-				// Reads with plain PlayerPrefs, but Save writes with SecurePlayerPrefs.
-				_timeProtectorData = SerializeToString.XmlDeserializeFromString<TimeProtectorData>(PlayerPrefs.GetString("ProtectorTimeData", string.Empty));
+				_timeProtectorData = SerializeToString.XmlDeserializeFromString<TimeProtectorData>(SecurePlayerPrefs.GetString("ProtectorTimeData", string.Empty));
 				if(_timeProtectorData == null)
 				{
 					_timeProtectorData = new TimeProtectorData();

@@ -9,6 +9,7 @@ using UnityEngine.Serialization;
 using DG.Tweening;
 
 namespace WelbeVel.UI {
+    using RewardState = WelbeVel.GamerServices.DailyReward.RewardState;
     public class DailyCard : MonoBehaviour {
         public string Titel;
         public int CardNumber;

@@ -9,5 +9,7 @@ namespace WelbeVel.UI
     {
         public string Name;
         public RectTransform MenuRect;
+        // Shown over the menus opened before it, which it otherwise hides while open.
+        public bool Additive;
     }
 }

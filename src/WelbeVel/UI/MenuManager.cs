@@ -55,43 +55,64 @@ namespace WelbeVel.UI
         }
 
         /// <summary>
-        /// Shows the named menu. closeOpenMenus first closes the menus opened before; bringToFront
-        /// moves the menu above its siblings, over the menus left open.
+        /// Shows the named menu. An additive menu shows over the open ones; any other hides them
+        /// until it closes. bringToFront moves the menu above its siblings.
         /// </summary>
-        public MenuInfo OpenMenu(string menuName, bool closeOpenMenus = true, bool bringToFront = false)
+        public MenuInfo OpenMenu(string menuName, bool additive = false, bool bringToFront = false)
         {
-            MenuInfo menuInfo = new MenuInfo { Name = menuName, MenuRect = FindMenu(menuName) };
+            MenuInfo menuInfo = new MenuInfo { Name = menuName, MenuRect = FindMenu(menuName), Additive = additive };
             if (menuInfo.MenuRect == null)
             {
                 Debug.LogWarning("No menu named " + menuName + " in the loaded scenes");
                 return menuInfo;
             }
 
-            if (closeOpenMenus)
-            {
-                for (int i = _openMenus.Count - 1; i >= 0; i--)
-                    CloseMenu(_openMenus[i].Name);
-            }
             _openMenus.RemoveAll(x => x.Name == menuName);
             _openMenus.Add(menuInfo);
+            ShowOpenMenus();
 
-            menuInfo.MenuRect.gameObject.SetActive(true);
             if (bringToFront && menuInfo.MenuRect.parent != null)
                 menuInfo.MenuRect.SetSiblingIndex(menuInfo.MenuRect.parent.childCount - 1);
-            MenuUtilitys.InterfaceFunctionCall(menuInfo.MenuRect, MenuState.Show);
             return menuInfo;
         }
 
+        /// <summary>
+        /// Hides the named menu; the menus it hid show again.
+        /// </summary>
         public void CloseMenu(string menuName)
         {
-            _openMenus.RemoveAll(x => x.Name == menuName);
+            MenuInfo menuInfo = _openMenus.Find(x => x.Name == menuName);
+            if (menuInfo == null)
+            {
+                SetMenu(FindMenu(menuName), false);
+                return;
+            }
 
-            RectTransform menu = FindMenu(menuName);
-            if (menu == null || !menu.gameObject.activeSelf)
+            _openMenus.Remove(menuInfo);
+            SetMenu(menuInfo.MenuRect, false);
+            ShowOpenMenus();
+        }
+
+        /// <summary>
+        /// The open menus show from the last opened down to the last one that was not additive.
+        /// </summary>
+        protected void ShowOpenMenus()
+        {
+            bool hidden = false;
+            for (int i = _openMenus.Count - 1; i >= 0; i--)
+            {
+                SetMenu(_openMenus[i].MenuRect, !hidden);
+                hidden |= !_openMenus[i].Additive;
+            }
+        }
+
+        protected void SetMenu(RectTransform menu, bool show)
+        {
+            if (menu == null || menu.gameObject.activeSelf == show)
                 return;
 
-            menu.gameObject.SetActive(false);
-            MenuUtilitys.InterfaceFunctionCall(menu, MenuState.Hide);
+            menu.gameObject.SetActive(show);
+            MenuUtilitys.InterfaceFunctionCall(menu, show ? MenuState.Show : MenuState.Hide);
         }
 
         /// <summary>
@@ -108,7 +129,7 @@ namespace WelbeVel.UI
             _onYes = onYes;
             _onNo = onNo;
 
-            OpenMenu(MessageBoxMenu, false, true);
+            OpenMenu(MessageBoxMenu, true, true);
         }
 
         protected void AnswerMessageBox(Action answer)

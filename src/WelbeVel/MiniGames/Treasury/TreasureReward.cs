@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using WelbeVel.Ads.Fyber;
 using WelbeVel.Analytics;
-using WelbeVel.AppConnect.PushNotification;
 using WelbeVel.Audio;
-using WelbeVel.Rewards;
 using WelbeVel.UI;
 using UnityEngine;
 

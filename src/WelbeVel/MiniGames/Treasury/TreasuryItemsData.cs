@@ -251,7 +251,7 @@ namespace WelbeVel.MiniGames.Treasury
 				if (TreasureSaveData[i].SlotOnly) count++;
 			}
 
-			return count < MaxSlots;
+			return count >= MaxSlots;
 		}
 
 		[ContextMenu("Get Random Treasure")]

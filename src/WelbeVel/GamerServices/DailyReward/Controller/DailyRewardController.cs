@@ -86,8 +86,8 @@ namespace WelbeVel.GamerServices.DailyReward.Controller {
         }
 
         public void Reset() {
-            // The model's Reset also clears MaxDays and both reset flags, so Init has to run again
-            // before those settings are used.
+            // The model's Reset also clears both reset flags, so Init has to run again before they
+            // are used.
             model.Reset();
             Save();
         }
@@ -124,21 +124,18 @@ namespace WelbeVel.GamerServices.DailyReward.Controller {
         }
 
         private void SetRewarded() {
+            // After the last day, the next reward starts over at day one.
+            if (model.ResetAfterMaxDays && model.CurrentDay >= model.MaxDays) {
+                Reset();
+            }
+
             // Advances first and then notifies, so listeners receive the new day number. For
             // example, a first claim sends 1.
             model.CurrentDay++;
 
             onRewarded(model.CurrentDay);
 
-            // Progress is saved only below MaxDays; reaching the cap leaves the save to Reset when
-            // ResetAfterMaxDays is on.
-            if (model.CurrentDay < model.MaxDays) {
-                Save();
-            }
-
-            if (model.ResetAfterMaxDays && model.CurrentDay >= model.MaxDays) {
-                Reset();
-            }
+            Save();
         }
 
 
@@ -194,13 +191,13 @@ namespace WelbeVel.GamerServices.DailyReward.Controller {
                     }
 
                     // Two or more full days since the last reward counts as absence: progress is
-                    // reset and nothing is granted on this check.
+                    // reset and day one is granted again.
                     if (model.ResetAfterAbscence && dif.Days >= 2) {
                         if (DEBUG) {
                             Debug.Log("Difference is more then 2, so its more then 1 day! Reset progress and reward day one again.");
                         }
                         Reset();
-                        return false;
+                        return true;
                     } else if (dif.Days > 0) {
                         if (DEBUG) {
                             Debug.Log("Difference is less then 2, so its whithin 1 day!");

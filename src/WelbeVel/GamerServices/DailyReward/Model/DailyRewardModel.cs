@@ -76,8 +76,9 @@ namespace WelbeVel.GamerServices.DailyReward.Model {
         public void Reset() {
             currentDay = 0;
             lastRewardedTime = DateTime.MinValue;
-            // After this, the claim array shrinks to length 0 on the next ClaimReward.
-            maxDays = 0;
+            // The claimed days start over as well.
+            claimedRewards = new bool[maxDays];
+            SecurePlayerPrefs.SetString("claimedRewards", SerializeToString.XmlSerializeToString(claimedRewards));
 
             resetAfterAbsence = false;
             resetAfterMaxDays = false;

@@ -72,7 +72,7 @@ namespace WelbeVel.GamerServices.DailyReward.View
         {
 			ShipStats stats2 = CharacterShip.CreateDefaultShipsStats(true);
 			stats2.Unlocked = true;
-			string text2 = WelbeVel.Serialize.SerializeToString.XmlSerializeToString<ShipStats>(stats2);
+			string text2 = WelbeVel.Serialize.SerializeToString.XmlSerializeToString(stats2);
 			// The stats are saved under the ship name followed by "_Stats".
 			SecurePlayerPrefs.SetString(ShipName + "_Stats", text2);
 			ZPlayerPrefs.Save();

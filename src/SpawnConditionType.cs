@@ -1,0 +1,5 @@
+public enum SpawnConditionType
+{
+    EnemyShips,
+    AllyShips
+}

@@ -1,0 +1,4 @@
+// Spawner keeps a SpawnType field but reads no value of it.
+public enum SpawnType
+{
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace WelbeVel.Pool.Api
+{
+    public interface IPoolableItem
+    {
+        GameObject GameObject { get; }
+        Transform Transform { get; }
+        bool IsAlive { get; }
+
+        void SetAutomaticState(bool state, IPool pool);
+        void ResetState();
+        void Enable();
+        void Disable();
+    }
+}

@@ -1,0 +1,8 @@
+namespace WelbeVel.SpinTheWheel
+{
+	public enum WheelMode
+	{
+		Free,
+		IAP
+	}
+}
