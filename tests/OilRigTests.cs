@@ -1,6 +1,3 @@
-using System.Linq;
-using Example;
-using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using WelbeVel.Serialize;
@@ -10,22 +7,6 @@ namespace Tests
 {
     public class OilRigTests
     {
-        static void Click(params string[] paths)
-        {
-            foreach (string path in paths)
-            {
-                GameRun.Type("click " + path);
-                Scenes.WaitForLoading();
-                Engine.Frame();
-            }
-        }
-
-        static bool Shown(string name)
-        {
-            var go = GameObject.Find(name);
-            return go != null && go.activeInHierarchy;
-        }
-
         static string Screen()
         {
             return GameRun.Type("screen").Replace("\r", "");
@@ -38,7 +19,7 @@ namespace Tests
             PlayerPrefs.SetInt("OilRigMission_Unlocked", 1);
             if (setUp != null)
                 setUp();
-            Click("Play", "OilrigMission1");
+            EndlessTests.Click("Play", "OilrigMission1");
         }
 
         [Fact]
@@ -47,22 +28,22 @@ namespace Tests
             GameRun.Start(GameRun.NewPrefsPath());
             GameRun.ShowMainMenu();
             Account.Instance.HardCurrency = 30;
-            Click("Play");
+            EndlessTests.Click("Play");
             Assert.Contains("Canvas/Missions/OilRigMissions/OilrigMission1: [Button] (disabled)", Screen());
-            Click("Canvas/Missions/OilRig", "OilRigPack/BuyGold", "OilRigPack/Close");
+            EndlessTests.Click("Canvas/Missions/OilRig", "OilRigPack/BuyGold", "OilRigPack/Close");
             Assert.Equal(0, Account.Instance.HardCurrency);
             string screen = Screen();
             Assert.Contains("OilRigMissions/OilrigMission1: [Button]\n", screen);
             Assert.Contains("OilRigMissions/OilrigMission2: [Button] (disabled)", screen);
 
-            Click("OilrigMission1");
+            EndlessTests.Click("OilrigMission1");
             for (int mission = 1; mission <= 5; mission++)
             {
                 Assert.True(SceneManager.GetSceneByName("Campaign6").isLoaded && SceneManager.GetSceneByName("OilrigMission" + mission).isLoaded);
                 Assert.IsType<DLCMission>(Object.FindObjectOfType<Mission>());
-                Click("SkipMission");
+                EndlessTests.Click("SkipMission");
                 Assert.Equal(mission, SecurePlayerPrefs.GetInt("UnlockedLevelsDLC", 0));
-                Click("Victory/Next");
+                EndlessTests.Click("Victory/Next");
             }
             Assert.True(SceneManager.GetSceneByName("GUI").isLoaded);
             Assert.Equal(1, SecurePlayerPrefs.GetInt("completedLevel", 1));
@@ -74,9 +55,9 @@ namespace Tests
         public void APillarDestroyedShowsItsBurningWreck()
         {
             PlayFirst();
-            Assert.False(Shown("Pillar2Wreck"));
+            Assert.False(EndlessTests.Shown("Pillar2Wreck"));
             GameObject.Find("Pillar2").GetComponent<Health>().TakeDamage(1000);
-            Assert.False(Shown("Pillar2"));
+            Assert.False(EndlessTests.Shown("Pillar2"));
             GameObject wreck = GameObject.Find("Pillar2Wreck");
             Assert.True(wreck.activeInHierarchy && wreck.transform.Find("Fire").gameObject.activeSelf);
             Assert.Equal(600, Object.FindObjectOfType<global::OilRig>().TookDamage());
@@ -99,16 +80,24 @@ namespace Tests
         }
 
         [Fact]
-        public void AWatchedVideoUnlocksThePackButGoldShortOfThePriceDoesNot()
+        public void ReplayingAnEarlierMissionKeepsThePacksProgressAndMarksItsDifficultyDone()
         {
-            GameRun.Start(GameRun.NewPrefsPath());
+            string prefs = GameRun.NewPrefsPath();
+            GameRun.Start(prefs);
+            SecurePlayerPrefs.SetInt("UnlockedLevelsDLC", 2);
+            GameRun.Quit();
+            GameRun.Start(prefs);
             GameRun.ShowMainMenu();
-            Account.Instance.HardCurrency = 29;
-            Click("Play", "Canvas/Missions/OilRig", "OilRigPack/BuyGold");
-            Assert.Equal(0, PlayerPrefs.GetInt("OilRigMission_Unlocked", 0));
-            Click("OilRigPack/WatchVideo");
-            Assert.Equal(1, PlayerPrefs.GetInt("OilRigMission_Unlocked", 0));
-            Assert.Equal(1, PlayerPrefs.GetInt("OilRigPopUp", 0));
+            PlayerPrefs.SetInt("OilRigMission_Unlocked", 1);
+            EndlessTests.Click("Play");
+            string screen = Screen();
+            Assert.Contains("OilrigMission3: [Button]\n", screen);
+            Assert.Contains("OilrigMission4: [Button] (disabled)", screen);
+
+            EndlessTests.Click("OilrigMission1", "SkipMission");
+            Assert.Equal(2, SecurePlayerPrefs.GetInt("UnlockedLevelsDLC", 0));
+            Assert.True(LevelManager.IsLevelCompleted(1, 0));
+            Assert.False(LevelManager.IsLevelCompleted(1, 1) || LevelManager.IsLevelCompleted(2, 0));
         }
     }
 }

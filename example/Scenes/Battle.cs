@@ -79,7 +79,7 @@ namespace Example
 
             Ui.Panel("MissionObjectives", gui);
             Ui.Image("MissionTimeBG", Ui.Panel("Targetting", controls).transform);
-            Ui.Button<Button>("Pauze", controls, "Pause", () => { Time.timeScale = Time.timeScale > 0 ? 0 : 1; });
+            Ui.Panel("Pauze", controls);
 
             var aim = Ui.Panel("Targetting", gui);
             var readout = aim.AddComponent<CameraReadout>();

@@ -31,15 +31,15 @@ namespace Example
         }
 
         /// <summary>
-        /// Waves start at 6 weight, growing by 2, 3, 4...; stats grow 10% a wave; a boss every third
+        /// Waves start at 3 weight, growing by 1, 2, 3...; stats grow 10% a wave; a boss every third
         /// wave. Eight spawn points 1050 from the spawner.
         /// </summary>
         static void Build()
         {
             var manager = new GameObject("EndlessManager").AddComponent<EndlessManager>();
             manager.gameObject.AddComponent<Payout>();
-            manager.StartWeight = 6;
-            manager.WeightIncreasePerLevel = 2;
+            manager.StartWeight = 3;
+            manager.WeightIncreasePerLevel = 1;
             manager.ExponentialWeightIncrease = 1;
             manager.StatsIncreasePerLevel = 10;
             manager.BossSpawnInterval = 3;

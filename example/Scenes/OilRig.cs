@@ -67,14 +67,15 @@ namespace Example
             new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>().PlayerPrefab = Resources.Load<GameObject>("Player");
             var rig = Rig(new Vector3(0, 0, 700));
             var guards = Enumerable.Range(0, number).Select(i => Combat.AiShip(SetAI.AItype.enemy_ambush, i % 2 == 0 ? ShipType.Destroyer : ShipType.Cruiser,
-                new Vector3(150 * i - 75 * (number - 1), 0, 450), 180, 300)).ToArray();
+                new Vector3(150 * i - 75 * (number - 1), 0, 450), 180, i % 2 == 0 ? 300 : 600)).ToArray();
             var group = Missions.Group<MissionDestructibles>("RigGuards", guards, new[] { Combat.AiShip(SetAI.AItype.enemy_Wanderer, ShipType.Cruiser, new Vector3(0, 0, 900), 180, 600) });
             group.Description = "Rig guards:";
             Missions.Make<DLCMission>("OilrigMission", number, new ObjectiveConditionData[0],
                 Missions.Objective("Sink the rig's guards", Missions.Destroy((uint)number, group)),
                 Missions.Objective("Sail to the rig", Missions.Reach(Missions.Point("RigLanding", rig.transform.position + new Vector3(0, 0, -60)))));
-            var strength = Ui.Text("EnemyStrength", Ui.Panel("OilRigHud", null).transform, "");
-            strength.gameObject.AddComponent<Strength>().Text = strength;
+            var status = Ui.Text("Status", Ui.Panel("OilRigHud", null).transform, "").gameObject.AddComponent<Status>();
+            status.Text = status.GetComponent<Text>();
+            status.Rig = rig;
         }
 
         /// <summary>
@@ -110,15 +111,16 @@ namespace Example
         }
 
         /// <summary>
-        /// The enemy strength multiplier the mission answers (RequestDifficulty).
+        /// The enemy strength multiplier the mission answers (RequestDifficulty) and the rig's health.
         /// </summary>
-        sealed class Strength : MonoBehaviour
+        sealed class Status : MonoBehaviour
         {
             public Text Text;
+            public global::OilRig Rig;
 
             void Update()
             {
-                Text.text = string.Format(CultureInfo.InvariantCulture, "Enemy strength x{0:0.00}", EventManager.RequestDifficulty());
+                Text.text = string.Format(CultureInfo.InvariantCulture, "Enemy strength x{0:0.00}; oil rig health {1:0}", EventManager.RequestDifficulty(), Rig.TookDamage());
             }
         }
     }
