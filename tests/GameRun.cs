@@ -55,18 +55,23 @@ namespace Tests
         /// </summary>
         public static string Type(params string[] lines)
         {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
+            return Printed(() =>
             {
                 foreach (string line in lines)
                     Device.Execute(line);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            });
+        }
+
+        /// <summary>
+        /// What the action printed.
+        /// </summary>
+        public static string Printed(Action action)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try { action(); }
+            finally { Console.SetOut(console); }
             return output.ToString();
         }
 

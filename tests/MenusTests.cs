@@ -15,16 +15,6 @@ namespace Tests
     {
         const string Help = "Canvas/Settings/SettingsHelp/HelpOverlay/";
 
-        static string Printed(Action action)
-        {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try { action(); }
-            finally { Console.SetOut(console); }
-            return output.ToString();
-        }
-
         /// <summary>
         /// The game started and its main menu open (the daily rewards may have opened over it).
         /// </summary>
@@ -152,11 +142,11 @@ namespace Tests
             AudioSource music = audio.GetAudioSources(SoundType.Music);
             Assert.Equal("Victory", music.clip.name);
             Assert.True(music.isPlaying && music.loop);
-            Assert.Matches("FX_Audio plays Explosion[12] once", Printed(() => audio.PlayOneShot("Explosion")));
-            Assert.Equal("", Printed(() => audio.PlayMusic(music.clip)));
+            Assert.Matches("FX_Audio plays Explosion[12] once", GameRun.Printed(() => audio.PlayOneShot("Explosion")));
+            Assert.Equal("", GameRun.Printed(() => audio.PlayMusic(music.clip)));
             var clip = Resources.Load<AudioClip>("Audio/Music/Other");
-            Assert.Contains("Music_Audio plays Other looped at volume 0.5", Printed(() => audio.PlayMusic(clip, 0.5f)));
-            Assert.Equal("", Printed(() => audio.PlayOneShot("NoSuchId")));
+            Assert.Contains("Music_Audio plays Other looped at volume 0.5", GameRun.Printed(() => audio.PlayMusic(clip, 0.5f)));
+            Assert.Equal("", GameRun.Printed(() => audio.PlayOneShot("NoSuchId")));
         }
 
         [Fact]
@@ -165,7 +155,7 @@ namespace Tests
             Start(GameRun.NewPrefsPath());
             var menu = GameObject.Find("MenuMusic").GetComponent<AudioSource>();
             Assert.True(menu.isPlaying && menu.loop);
-            string played = Printed(() =>
+            string played = GameRun.Printed(() =>
             {
                 GameRun.Type("click Play", "click Mission1");
                 Example.Scenes.WaitForLoading();
@@ -174,7 +164,7 @@ namespace Tests
             int intro = played.IndexOf("BattleMusic plays BattleIntro at"), battle = played.IndexOf("BattleMusic plays Battle at");
             Assert.True(intro >= 0 && intro < battle && battle < played.IndexOf("BattleMusic plays BattleLoop looped"), played);
 
-            string ended = Printed(MissionEvents.MissionComplete);
+            string ended = GameRun.Printed(MissionEvents.MissionComplete);
             Assert.Contains("event Victory at mission {Mission 1=1}", ended);
             Assert.Contains("Music_Audio plays Victory looped", ended);
             Engine.Wait(0.6f);
@@ -186,14 +176,14 @@ namespace Tests
         {
             Start(GameRun.NewPrefsPath());
             Assert.Contains("[Analytics] screen  (Settings)", GameRun.Type("click Settings"));
-            Assert.Contains("[Analytics] Transaction gems 4.99 USD", Printed(() => WelbeVel.Analytics.AnalyticsManager.Transaction("gems", 4.99m, "USD")));
+            Assert.Contains("[Analytics] Transaction gems 4.99 USD", GameRun.Printed(() => WelbeVel.Analytics.AnalyticsManager.Transaction("gems", 4.99m, "USD")));
             GameRun.Type("click Back", "click Play", "click Mission1");
             Example.Scenes.WaitForLoading();
-            Assert.Contains("event Powerups {Air raid=1}", Printed(() => EventManager.SpecialUsed(SpecialType.Airstrike, 2)));
-            Assert.DoesNotContain("Powerups", Printed(() => EventManager.SpecialUsed(SpecialType.Missile, 1)));
-            Assert.DoesNotContain("Powerups", Printed(() => EventManager.SpecialUsed(SpecialType.Repair, 0)));
+            Assert.Contains("event Powerups {Air raid=1}", GameRun.Printed(() => EventManager.SpecialUsed(SpecialType.Airstrike, 2)));
+            Assert.DoesNotContain("Powerups", GameRun.Printed(() => EventManager.SpecialUsed(SpecialType.Missile, 1)));
+            Assert.DoesNotContain("Powerups", GameRun.Printed(() => EventManager.SpecialUsed(SpecialType.Repair, 0)));
             var facilitator = Find<AnalyticsFacilitator>("Hud/MissionAnalytics");
-            Assert.Contains("event Played Mission {Mission 1=1}", Printed(facilitator.SendMissionPlayEvent));
+            Assert.Contains("event Played Mission {Mission 1=1}", GameRun.Printed(facilitator.SendMissionPlayEvent));
         }
 
         [Fact]

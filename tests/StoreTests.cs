@@ -44,20 +44,10 @@ namespace Tests
             GameRun.ShowMainMenu();
         }
 
-        static string Output(Action action)
-        {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try { action(); }
-            finally { Console.SetOut(console); }
-            return output.ToString();
-        }
-
         static string Approved(string productId)
         {
             StandIn.Store.ApproveNextPurchase();
-            return Output(() => IAPManager.Instance.BuyProduct(productId));
+            return GameRun.Printed(() => IAPManager.Instance.BuyProduct(productId));
         }
 
         [Fact]
