@@ -8,8 +8,6 @@ public class EndlessAI : Enemy
 {
     public float EliteStatsModifier = 1.5f;
 
-    private float statsModifier = 1;
-
     public void SetEnemy(ShipType type, float statsModifier, bool elite)
     {
         ShipType = type;
@@ -19,16 +17,7 @@ public class EndlessAI : Enemy
 
     protected override void InitializeShip(ShipObject obj)
     {
+        GetComponent<Health>().StartHealth = ((EnemyShipData)obj.EnemyData).Health;
         base.InitializeShip(obj);
-
-        Health health = GetComponent<Health>();
-        health.StartHealth = ((EnemyShipData)Data).Health * statsModifier;
-        health.ResetHealth();
-    }
-
-    protected override void GetGunValues(SlotType slot, out float damage, out float fireRate, out float range)
-    {
-        base.GetGunValues(slot, out damage, out fireRate, out range);
-        damage *= statsModifier;
     }
 }

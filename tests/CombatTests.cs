@@ -82,9 +82,10 @@ namespace Tests
             var player = StartMission();
             var enemy = Ship("enemy_ambush Destroyer");
 
-            for (int i = 0; i < 10 && enemy.CurrentHealth == 300; i++)
+            Assert.Equal(300 * EventManager.RequestDifficulty(), enemy.StartHealth, 3);
+            for (int i = 0; i < 10 && enemy.CurrentHealth == enemy.StartHealth; i++)
                 GameRun.Type("click Fire", "wait 1.1");
-            Assert.True(enemy.CurrentHealth < 300);
+            Assert.True(enemy.CurrentHealth < enemy.StartHealth);
             Assert.Equal(player.transform, enemy.lastAttacker);
 
             float health = enemy.CurrentHealth;
