@@ -17,9 +17,13 @@ namespace Tests
             return Path.Combine(Path.GetTempPath(), "h4-" + Guid.NewGuid().ToString("N") + ".prefs");
         }
 
+        /// <summary>
+        /// A new start, with the same rolls each time (as RANDOM_SEED gives).
+        /// </summary>
         public static void Reset(string prefsPath)
         {
             Engine.Reset();
+            UnityEngine.Random.InitState(12345);
             Engine.PrefsPath = prefsPath;
             Scenes.Register();
         }

@@ -53,9 +53,10 @@ namespace Tests
             GameRun.Start(prefs);
             GameRun.ShowMainMenu();
             Assert.Equal("Hiryu", Garage.CurrentItem.ShipID);
+            // quitting put back the locked ship left on show on the other side
             Click("MainMenu/ShipSelect/Faction/Allies");
-            Assert.Equal("USSGato", Garage.CurrentItem.ShipID);
-            Assert.Equal(1, Account.Instance.CurrentShipIndex);
+            Assert.Equal("USSFletcher", Garage.CurrentItem.ShipID);
+            Assert.Equal(0, Account.Instance.CurrentShipIndex);
         }
 
         [Fact]

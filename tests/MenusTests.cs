@@ -86,10 +86,11 @@ namespace Tests
             Start(prefs);
             GameRun.Type("click Settings", "wait 0.2");
             Assert.Contains("Music_Audio plays Preview once", GameRun.Type("drag MusicVolume -50 0"));
-            GameRun.Type("drag MasterVolume -160 0", "click QualityTab");
+            GameRun.Type("drag MasterVolume -160 0");
             Assert.Equal(0.5f, AudioManager.Instance.GetVolume(SoundType.Music), 3);
             Assert.Equal(-5f, Mixer("Music"), 3);
             Assert.Equal(-80f, Mixer("Master"), 3);
+            // quit with the settings still open
             GameRun.Quit();
 
             Start(prefs);
@@ -103,7 +104,7 @@ namespace Tests
         {
             string prefs = GameRun.NewPrefsPath();
             Start(prefs);
-            GameRun.Type("click Settings", "click QualityTab", "drag AntiAliasing 33 0", "drag TextureQuality -67 0", "click AudioTab");
+            GameRun.Type("click Settings", "click QualityTab", "drag AntiAliasing 33 0", "drag TextureQuality -67 0");
             Assert.Equal(2, QualitySettings.antiAliasing);
             Assert.Equal(2, QualitySettings.masterTextureLimit);
             GameRun.Quit();

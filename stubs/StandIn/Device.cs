@@ -1,4 +1,4 @@
-// Stand-in for the phone: typed touch, tilt and time commands, and a text dump of the active UI.
+// Stand-in for the phone: typed touch, tilt and time commands, and a text dump of the active UI (an image's place in its parent when not at its centre).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -184,7 +184,8 @@ namespace StandIn
                 parts.Add("Slider " + F(slider.value) + (slider.minValue != 0f || slider.maxValue != 1f ? $" ({F(slider.minValue)}..{F(slider.maxValue)})" : "")
                     + (slider.interactable ? "" : " (disabled)"));
             if (image != null && (image.fillAmount < 1f || (button == null && slider == null)))
-                parts.Add("Image" + (image.sprite != null ? " " + image.sprite.name : "") + (image.fillAmount < 1f ? " fill=" + F(image.fillAmount) : ""));
+                parts.Add("Image" + (image.sprite != null ? " " + image.sprite.name : "") + (image.fillAmount < 1f ? " fill=" + F(image.fillAmount) : "")
+                    + (go.transform is RectTransform r && r.anchoredPosition != Vector2.zero ? $" at ({F(r.anchoredPosition.x)}, {F(r.anchoredPosition.y)})" : ""));
             return string.Join(" ", parts);
         }
 

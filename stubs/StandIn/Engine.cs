@@ -52,9 +52,11 @@ namespace StandIn
             for (float elapsed = 0; elapsed < seconds - 1e-5f; elapsed += Time.timeScale > 0 ? Time.deltaTime : FrameTime) Frame();
         }
 
+        // As the player quits: OnApplicationQuit, then the live objects are disabled and destroyed, then the prefs are saved
         public static void Quit()
         {
             Runtime.Broadcast("OnApplicationQuit");
+            Runtime.DestroyAll();
             PlayerPrefs.Save();
         }
 

@@ -282,8 +282,10 @@ namespace UnityEngine
 
     public static class Random
     {
-        internal static System.Random rng = new System.Random(Seed);
-        internal const int Seed = 12345;
+        // Seeded from the clock at each start, as the engine does, or from the setting RANDOM_SEED
+        static System.Random rng = new System.Random(int.TryParse(Environment.GetEnvironmentVariable("RANDOM_SEED"), out int seed) ? seed : Environment.TickCount);
+
+        public static void InitState(int seed) => rng = new System.Random(seed);
 
         public static float value => (float)(rng.Next(0, 16777217) / 16777216.0);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);

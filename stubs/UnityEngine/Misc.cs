@@ -23,8 +23,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        // The device the game believes it runs on: env PLATFORM (e.g. IPhonePlayer), else LinuxPlayer; tests may set it.
-        public static RuntimePlatform platform { get; set; } = Enum.TryParse(Environment.GetEnvironmentVariable("PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
+        // The device the game believes it runs on: env GAME_PLATFORM (e.g. IPhonePlayer), else LinuxPlayer; tests may set it.
+        public static RuntimePlatform platform { get; set; } = Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
     }
@@ -42,8 +42,9 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int antiAliasing { get; set; }
-        public static int masterTextureLimit { get; set; }
+        static int aa, textureLimit;
+        public static int antiAliasing { get => aa; set { aa = value; Debug.Log($"[Quality] antiAliasing = {value}"); } }
+        public static int masterTextureLimit { get => textureLimit; set { textureLimit = value; Debug.Log($"[Quality] masterTextureLimit = {value}"); } }
     }
 
     public struct LayerMask

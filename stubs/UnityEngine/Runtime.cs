@@ -300,9 +300,18 @@ namespace UnityEngine
             }
         }
 
+        // Every object, as the player's quit does: first all are disabled, then destroyed; the scenes' objects before those kept across scenes
+        internal static void DestroyAll()
+        {
+            var roots = objects.Where(go => go && go.transform.parent == null).OrderBy(go => go.sceneData == SceneManager.dontDestroyScene).ToArray();
+            foreach (var go in roots)
+                foreach (var c in go.GetComponentsInChildren<Component>(true)) if (c is MonoBehaviour b) Disable(b);
+            foreach (var go in roots) DestroyNow(go);
+        }
+
         internal static void Reset()
         {
-            foreach (var go in objects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
+            DestroyAll();
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pending.Clear();
             defer = template = 0;
             buildingScene = null;
@@ -311,7 +320,6 @@ namespace UnityEngine
             Time.timeScale = 1;
             Time.fixedDeltaTime = 0.02f;
             Input.acceleration = new Vector3(0, 0, -1);
-            Random.rng = new System.Random(Random.Seed);
         }
     }
 }
