@@ -35,7 +35,7 @@ public class DLCMission : Mission
             UpgradeSlotType upgradeType = (UpgradeSlotType)k;
             float upgradeLevel = playerShipData.GetUpgradeLevel(upgradeType);
             float upgradeMax = playerShipData.GetUpgradeLevel(upgradeType, true);
-            float upgrade01 = shipStats.GetUpgrade(upgradeType).Level / (float)Account.MaxUpgradeLevel;
+            float upgrade01 = shipStats.GetUpgrade01(upgradeType);
 
             f += Mathf.Lerp(upgradeLevel, upgradeMax, upgrade01);
         }

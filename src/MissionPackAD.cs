@@ -62,6 +62,7 @@ public class MissionPackAD : MonoBehaviour
         // Same two keys OilRigProduct sets, so both unlock paths leave identical state.
         PlayerPrefs.SetInt("OilRigPopUp", 1);
         PlayerPrefs.SetInt("OilRigMission_Unlocked", 1);
+        OnClickClose();
     }
 
     public void OnPurchase(int value, CurrencyType currencyType)

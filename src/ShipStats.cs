@@ -12,4 +12,12 @@ public class ShipStats
     {
         return Upgrades.Find(x => x.SlotType == slotType);
     }
+
+    /// <summary>
+    /// The slot's upgrade level as a fraction of the highest level, 0 to 1.
+    /// </summary>
+    public float GetUpgrade01(UpgradeSlotType slotType)
+    {
+        return GetUpgrade(slotType).Level / (float)Account.MaxUpgradeLevel;
+    }
 }

@@ -19,7 +19,7 @@ namespace Tests
 {
     public class DailyRewardsTests
     {
-        // The game from its start, on prefs of its own that setPrefs may fill first; the time server
+        // The game from its start, on prefs of its own (the language pop-up seen) that setPrefs may fill first; the time server
         // is down unless the test starts one. calendar: the calendar may open by itself.
         static void Start(Action setPrefs = null, bool calendar = false)
         {
@@ -29,6 +29,7 @@ namespace Tests
             ServerTimeChecker.Url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
             port.Stop();
             DailyRewardInitialize._showOnlyOnes = !calendar;
+            PlayerPrefs.SetInt("AskedLanguage", 1);
             if (setPrefs != null)
                 setPrefs();
             Scenes.Start();
@@ -153,6 +154,16 @@ namespace Tests
             Engine.Wait(2);
             Assert.True(Unlocked("USSGato"));
             Assert.True(ItemSelect<GaragePlayer>.GetInstance("Shop").Items.Find(x => x.ShipID == "USSGato").ShipStats.Unlocked);
+        }
+
+        [Fact]
+        public void CalendarsSecondBatchIsDrawnFromTheRandomRewards()
+        {
+            Start(() => SaveCalendar(6, DateTime.MinValue), true);
+
+            Assert.Equal(6, Calendar().Day);
+            Assert.Equal(RewardState.UnLocked, States()[0]);
+            Assert.All(Calendar().GenerateRewards, x => Assert.NotEqual("ussgato", x.id));
         }
 
         [Fact]

@@ -67,17 +67,33 @@ namespace Tests
             GameRun.ShowMainMenu();
             Account.Instance.HardCurrency = 100;
 
-            Click("MainMenu/ShipSelect/Next", "MainMenu/ShipSelect/BuyGold");
+            Click("MainMenu/ShipSelect/Next");
+            Assert.False(Find("MainMenu/Play").GetComponent<UIButton>().Interactable);
+            Click("MainMenu/ShipSelect/Buy/BuyGold");
 
             Assert.Equal(40, Account.Instance.HardCurrency);
             Assert.True(Garage.CurrentItem.ShipStats.Unlocked);
-            Assert.False(Find("MainMenu/ShipSelect/BuyCash").activeSelf);
+            Assert.True(Find("MainMenu/Play").GetComponent<UIButton>().Interactable);
+            Assert.False(Find("MainMenu/ShipSelect/Buy/BuyCash").activeSelf);
             GameRun.Quit();
 
             GameRun.Start(prefs);
             GameRun.ShowMainMenu();
             Assert.True(Garage.Items[1].ShipStats.Unlocked);
             Assert.False(Garage.Items[2].ShipStats.Unlocked);
+        }
+
+        [Fact]
+        public void AStoreOnlyShipShowsOnlyItsStoreButtons()
+        {
+            GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
+
+            Click("MainMenu/ShipSelect/Faction/Axis", "MainMenu/ShipSelect/Previous");
+
+            Assert.Equal("Hiryu", Garage.CurrentItem.ShipID);
+            Assert.True(Find("MainMenu/ShipSelect/IAP").activeSelf);
+            Assert.False(Find("MainMenu/ShipSelect/Buy").activeSelf);
         }
 
         [Fact]
@@ -88,11 +104,11 @@ namespace Tests
             Account.Instance.HardCurrency = 50;
             Account.Instance.SoftCurrency = 11000;
 
-            Click("MainMenu/ShipSelect/Next", "MainMenu/ShipSelect/BuyCash");
+            Click("MainMenu/ShipSelect/Next", "MainMenu/ShipSelect/Buy/BuyCash");
             Assert.True(Find("MessageBox/Okay").activeSelf);
             Assert.False(Find("MessageBox/Yes").activeSelf);
 
-            Click("MessageBox/Okay", "MainMenu/ShipSelect/BuyGold", "MessageBox/Yes");
+            Click("MessageBox/Okay", "MainMenu/ShipSelect/Buy/BuyGold", "MessageBox/Yes");
             Assert.True(Find("Shop").activeSelf);
             Assert.Equal(0, Find("Shop").GetComponent<UISwitchMenu>().SelectedIndex);
             Assert.Equal(50, Account.Instance.HardCurrency);

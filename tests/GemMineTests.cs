@@ -227,7 +227,8 @@ namespace Tests
             Open(Example.GemMine.SpinMenu, "click Canvas/SpinTheWheel/ChangeWheel", "wait 2");
             var change = UnityEngine.Object.FindObjectOfType<ChangeSpinType>();
             change.FreeWheelScript.ItemEffects[0].SetActive(true);
-            GameRun.Type("click Canvas/SpinTheWheel/Back");
+            Assert.DoesNotContain("Error", GameRun.Type("click Canvas/SpinTheWheel/Back"));
+            Assert.False(change.gameObject.activeSelf);
 
             Assert.False(change.FreeWheelScript.ItemEffects[0].activeSelf);
             Assert.True(change.FreeWheel.activeSelf);

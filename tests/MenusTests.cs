@@ -52,6 +52,7 @@ namespace Tests
             Assert.False(GameObject.Find("Canvas/MainMenu"));
             MenuManager.Instance.CloseMenu("Settings");
             Assert.False(GameObject.Find("Canvas/Settings"));
+            Assert.DoesNotContain("Tutorial", GameRun.Type("screen"));
             GameRun.Quit();
 
             Start(prefs);
@@ -303,7 +304,7 @@ namespace Tests
         public void PagersStopAtTheirEnds()
         {
             Start(GameRun.NewPrefsPath());
-            var tutorial = Find<TutorialUI>("Canvas/MainMenu/Tutorial");
+            var tutorial = Find<TutorialUI>("Canvas/Tutorial");
             tutorial.Previous();
             Assert.Equal(0, tutorial.SelectedIndex);
             tutorial.Next();

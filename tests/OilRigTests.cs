@@ -30,7 +30,7 @@ namespace Tests
             Account.Instance.HardCurrency = 30;
             EndlessTests.Click("Play");
             Assert.Contains("Canvas/Missions/OilRigMissions/OilrigMission1: [Button] (disabled)", Screen());
-            EndlessTests.Click("Canvas/Missions/OilRig", "OilRigPack/BuyGold", "OilRigPack/Close");
+            EndlessTests.Click("Canvas/Missions/OilRig", "OilRigPack/BuyGold");
             Assert.Equal(0, Account.Instance.HardCurrency);
             string screen = Screen();
             Assert.Contains("OilRigMissions/OilrigMission1: [Button]\n", screen);

@@ -173,14 +173,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ClosingTheOilRigPackBringsBackTheMenuItCameFrom()
+        {
+            Start();
+            GameRun.Type("click Canvas/MainMenu/Play", "click Canvas/Missions/OilRig", "click Canvas/OilRigPack/Close", "click Canvas/Missions/Back");
+            Assert.True(GameObject.Find("Canvas/MainMenu"));
+            Assert.False(GameObject.Find("Canvas/OilRigPack"));
+
+            WelbeVel.UI.MenuManager.Instance.OpenMenu(Example.Store.OilRigPromoMenu);
+            GameRun.Type("click Canvas/OilRigPromo/CheckItOut", "click Canvas/OilRigPack/Close");
+            Assert.True(GameObject.Find("Canvas/OilRigPromo"));
+        }
+
+        [Fact]
         public void OilRigPackUnlocksForGoldOrAVideoAndThePromoShowsUntilCheckedOut()
         {
             string prefs = GameRun.NewPrefsPath();
             Start(prefs);
-            Account.Instance.HardCurrency = 40;
-            GameRun.Type("click Canvas/MainMenu/Play", "click Canvas/Missions/OilRig", "click Canvas/OilRigPack/BuyGold");
-            Assert.Equal(10, Account.Instance.HardCurrency);
+            Account.Instance.HardCurrency = 65;
+            GameRun.Type("click Canvas/MainMenu/Play", "click Canvas/Missions/OilRig", "click Canvas/OilRigPack/BuyGold", "click Canvas/OilRigPack/BuyGold");
+            Assert.Equal(35, Account.Instance.HardCurrency);
             Assert.Equal(1, PlayerPrefs.GetInt("OilRigMission_Unlocked"));
+            Assert.False(GameObject.Find("Canvas/OilRigPack"));
             GameRun.Quit();
             Start(prefs);
             Assert.DoesNotContain("OilRigPack/", GameRun.Type("click Canvas/MainMenu/Play", "click Canvas/Missions/OilRig", "screen"));

@@ -51,8 +51,14 @@ namespace Example
             var locked = Ui.Text("Locked", ui, "Locked").gameObject;
             garage.Itemlocked = new BoolEvent();
             garage.Itemlocked.AddListener(locked.SetActive);
-            garage.HardCurrencyButton = Ui.Button<UIButton>("BuyGold", ui, "");
-            garage.SoftCurrencyButton = Ui.Button<UIButton>("BuyCash", ui, "");
+            var play = canvas.Find("MainMenu/Play").GetComponent<UIButton>();
+            garage.ItemUnlocked = new BoolEvent();
+            garage.ItemUnlocked.AddListener(unlocked => { play.Interactable = unlocked; });
+            var buy = Ui.Panel("Buy", ui).transform;
+            garage.IAPOnlyInvert = new BoolEvent();
+            garage.IAPOnlyInvert.AddListener(buy.gameObject.SetActive);
+            garage.HardCurrencyButton = Ui.Button<UIButton>("BuyGold", buy, "");
+            garage.SoftCurrencyButton = Ui.Button<UIButton>("BuyCash", buy, "");
             Price(root, ui, "GoldPrice", CurrencyType.HardCurrency, garage);
             Price(root, ui, "CashPrice", CurrencyType.SoftCurrency, garage);
             Ui.Button<UIButton>("Flags", ui, "Flags", () => { MenuManager.Instance.OpenMenu("FlagShop"); });

@@ -106,7 +106,9 @@ namespace Example
                 buy.transform.position = change.TweenStartPos.position;
                 change.IAPBuyButtons.Add(buy);
             }
-            change.BackBtn = Ui.Button<UIButton>("Back", menu, "Back", () => { MenuManager.Instance.CloseMenu(SpinMenu); });
+            change.BackBtn = Ui.Button<UIButton>("Back", menu, "Back");
+            // the close sits on a second button of Back, so that the wheel's own Back listener (added as it wakes) runs first
+            change.BackBtn.gameObject.AddComponent<Button>().onClick.AddListener(() => { MenuManager.Instance.CloseMenu(SpinMenu); });
         }
 
         // A wheel of prizes, each with the effect that lights it when won.

@@ -38,6 +38,9 @@ namespace Example
             menuManager.YesButton = Ui.Button<UIButton>("Yes", box, "Yes");
             menuManager.NoButton = Ui.Button<UIButton>("No", box, "No");
             menuManager.OkayButton = Ui.Button<UIButton>("Okay", box, "Okay");
+            var language = Ui.Panel("LanguagePopup", canvas.transform, false).transform;
+            Ui.Text("Title", language, "Language");
+            Ui.Button<UIButton>("Close", language, "Close", () => { MenuManager.Instance.CloseMenu("LanguagePopup"); });
             Garage.Build(canvas.transform);
             Menus.Build(canvas.transform);
             DailyRewards.Build(canvas.transform);

@@ -50,7 +50,7 @@ namespace Example
             help.Screen = Screen("HelpScreen", help.transform);
             help.AnalyticsScreenID = "Help Main Menu";
             Ui.Text("Text", help.Screen.transform, "Play picks a mission, Shop sells gold and cash.");
-            BuildTutorial(main);
+            BuildTutorial(canvas);
 
             BuildSettings(canvas);
 
@@ -59,12 +59,12 @@ namespace Example
         }
 
         /// <summary>
-        /// Shown over the main menu once: three pages over a backdrop that holds the page number and
+        /// Shown over the menus once: three pages over a backdrop that holds the page number and
         /// the buttons, all hidden when the tutorial closes.
         /// </summary>
-        static void BuildTutorial(Transform main)
+        static void BuildTutorial(Transform canvas)
         {
-            var go = Ui.Panel("Tutorial", main);
+            var go = Ui.Panel("Tutorial", canvas);
             var tutorial = go.AddComponent<TutorialUI>();
             string[] pages = { "Steer with the paddles or the joystick.", "Fire at the enemy ships.", "Finish the mission objectives." };
             tutorial.Menus = new RectTransform[pages.Length];

@@ -115,10 +115,10 @@ namespace WelbeVel.DailyReward
 
             if (allRewardsCollected)
             {
-                _saveData.GenerateRewards = DailyRewardsData.GenerateRewards(_saveData.Day, MaxDays + 1);
                 // When the batch is complete, a new batch starts and the displayed day numbers
                 // advance, e.g. with Day 0 and MaxDays 5, Day becomes 6.
                 _saveData.Day = _saveData.Day + MaxDays + 1;
+                _saveData.GenerateRewards = DailyRewardsData.GenerateRewards(_saveData.Day, MaxDays + 1);
                 unlockButtonPicked = true;
                 _needsASave = true;
                 _showNewRewardsFx = true;

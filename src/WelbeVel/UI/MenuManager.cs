@@ -55,6 +55,22 @@ namespace WelbeVel.UI
         }
 
         /// <summary>
+        /// A shown menu that its own script hid counts as closed: the menus it covered show again.
+        /// </summary>
+        void LateUpdate()
+        {
+            for (int i = _openMenus.Count - 1; i >= 0 && (i == _openMenus.Count - 1 || _openMenus[i + 1].Additive); i--)
+            {
+                if (_openMenus[i].MenuRect == null || !_openMenus[i].MenuRect.gameObject.activeSelf)
+                {
+                    _openMenus.RemoveAt(i);
+                    ShowOpenMenus();
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
         /// Shows the named menu. An additive menu shows over the open ones; any other hides them
         /// until it closes. bringToFront moves the menu above its siblings.
         /// </summary>
