@@ -11,7 +11,7 @@ public class AnalyticsFacilitator : MonoBehaviour
     /// <summary>
     /// Scenes SendCurrentScenes never reports. Names must match exactly, case included.
     /// </summary>
-    private static readonly string[] ignoreScenes = { "StartUpScene", "GUI", "Essentials", "VictoryAnimation" };
+    private static readonly string[] ignoreScenes = { "StartUpScene", "GUI", "Essentials", "VictoryAnimation", "DefeatAnimation" };
 
     public void SendDeathEvent()
     {

@@ -2,23 +2,64 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The on-screen controls. Ship inputs last one frame, so the steering wheel and the throttle
-/// lever (forward above 0, brake below) are sent every frame they are off centre; with tilt camera
-/// controls, device tilt is sent first and when it changes. Power-up buttons click specials; parts
-/// of the HUD turn on and off by path.
+/// The on-screen controls. The movement controls chosen in the settings are turned on by their
+/// ThrottleType's name under NewControls, the other set off. Ship inputs last one frame, so the
+/// steering wheel and the throttle lever (forward above 0, brake below), or the joystick's stick,
+/// are sent every frame they are off centre; with tilt camera controls, device tilt is sent first
+/// and when it changes. Power-up buttons click specials and show the stock left of each, asked
+/// when the controls are enabled and after a special is used or picked up; parts of the HUD turn
+/// on and off by path.
 /// </summary>
 public class GUIInputController : MonoBehaviour
 {
+    [System.Serializable]
+    public class SpecialAmount
+    {
+        public SpecialType Type;
+        public Text Amount;
+    }
+
     public static GUIInputController Instance { get; private set; }
 
     public Slider Steering;
     public Slider Throttle;
+    public Joystick Joystick;
+    public SpecialAmount[] SpecialAmounts = new SpecialAmount[0];
 
     private Vector3 acceleration;
+    private bool useJoystick;
 
     void Awake()
     {
         Instance = this;
+    }
+
+    void Start()
+    {
+        EventManager.GetMovementControl(controls =>
+        {
+            useJoystick = controls == (int)ThrottleType.Joystick;
+            foreach (ThrottleType type in System.Enum.GetValues(typeof(ThrottleType)))
+            {
+                if ((int)type == controls)
+                    TurnOnByName("NewControls/" + type);
+                else
+                    TurnOffByName("NewControls/" + type);
+            }
+        });
+    }
+
+    void OnEnable()
+    {
+        EventManager.OnSpecialUsed += EventManager_OnSpecialUsed;
+        EventManager.OnPickup += EventManager_OnPickup;
+        ShowSpecialAmounts();
+    }
+
+    void OnDisable()
+    {
+        EventManager.OnSpecialUsed -= EventManager_OnSpecialUsed;
+        EventManager.OnPickup -= EventManager_OnPickup;
     }
 
     void OnDestroy()
@@ -31,18 +72,19 @@ public class GUIInputController : MonoBehaviour
 
     void Update()
     {
-        if (Steering.value != 0)
+        Vector2 input = useJoystick ? Joystick.Value : new Vector2(Steering.value, Throttle.value);
+        if (input.x != 0)
         {
-            EventManager.UpdateSteeringInput(Steering.value);
+            EventManager.UpdateSteeringInput(input.x);
         }
 
-        if (Throttle.value > 0)
+        if (input.y > 0)
         {
-            EventManager.UpdateThrottleInput(Throttle.value);
+            EventManager.UpdateThrottleInput(input.y);
         }
-        else if (Throttle.value < 0)
+        else if (input.y < 0)
         {
-            EventManager.UpdateBrakeInput(-Throttle.value);
+            EventManager.UpdateBrakeInput(-input.y);
         }
 
         if (Input.acceleration != acceleration && Account.Instance.RotateControls == ControlType.Tilt)
@@ -66,5 +108,27 @@ public class GUIInputController : MonoBehaviour
     public void TurnOffByName(string name)
     {
         transform.Find(name).gameObject.SetActive(false);
+    }
+
+    private void EventManager_OnSpecialUsed(SpecialType type, int amount)
+    {
+        ShowSpecialAmounts();
+    }
+
+    private void EventManager_OnPickup(PickupType type, float value)
+    {
+        ShowSpecialAmounts();
+    }
+
+    private void ShowSpecialAmounts()
+    {
+        EventManager.RequestSpecialAmount((type, amount) =>
+        {
+            foreach (SpecialAmount special in SpecialAmounts)
+            {
+                if (special.Type == type)
+                    special.Amount.text = amount.ToString();
+            }
+        });
     }
 }

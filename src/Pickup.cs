@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A dropped pickup: when the player's ship reaches it, it is reported through EventManager.Pickup
-/// (gold, cash and speed are handled by their listeners), specials go to the account's stock, a
-/// repair heals Value as a share of full health; then the pickup is gone.
+/// A dropped pickup: when the player's ship reaches it, specials go to the account's stock, a
+/// repair heals Value as a share of full health, and it is reported through EventManager.Pickup
+/// (gold, cash and speed are handled by their listeners); then the pickup is gone.
 /// </summary>
 public class Pickup : MonoBehaviour
 {
@@ -19,8 +19,6 @@ public class Pickup : MonoBehaviour
             return;
         }
 
-        EventManager.Pickup(Type, Value);
-
         switch (Type)
         {
             case PickupType.Airstrike:
@@ -35,6 +33,8 @@ public class Pickup : MonoBehaviour
                 break;
         }
 
+        // Reported after the stock has the special, so that its listeners see the new amount.
+        EventManager.Pickup(Type, Value);
         Destroy(gameObject);
     }
 

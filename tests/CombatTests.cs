@@ -77,6 +77,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheJoystickChosenInTheSettingsTakesThePaddlesPlaceAndDrivesTheShip()
+        {
+            var player = StartMission(() => { Account.Instance.MovementControls = ThrottleType.Joystick; });
+            Assert.False(GameObject.Find("GameGUI/NewControls/Paddels"));
+
+            GameRun.Type("drag Joystick 50 100", "wait 3");
+            Assert.True(player.CurrentSpeed > 0);
+            Assert.InRange(player.transform.eulerAngles.y, 10f, 90f);
+        }
+
+        [Fact]
         public void TheFireButtonsShellsHitTheEnemyAndSideGunsFireByThemselves()
         {
             var player = StartMission();
@@ -113,6 +124,23 @@ namespace Tests
             GameRun.Type("click Repair");
             Assert.Equal(health.StartHealth, health.CurrentHealth);
             Assert.Equal(0, stock[SpecialType.Repair]);
+        }
+
+        [Fact]
+        public void ThePowerUpButtonsShowTheStockLeft()
+        {
+            var player = StartMission();
+            Func<string> torpedoes = () => GameObject.Find("GameGUI/NewControls/Power-Ups/Torpedo/Amount").GetComponent<UnityEngine.UI.Text>().text;
+            Assert.Equal("0", torpedoes());
+
+            UnityEngine.Object.Instantiate(Database.Instance.GetPickup(PickupType.Torpedo).Prefab, player.transform.position, Quaternion.identity);
+            GameRun.Type("frames 2");
+            Assert.Equal("1", torpedoes());
+            GameRun.Type("click Torpedo");
+            int fired = Count<StraightShell>("Torpedo");
+            Assert.Equal("0", torpedoes());
+            GameRun.Type("click Torpedo");
+            Assert.Equal(fired, Count<StraightShell>("Torpedo"));
         }
 
         [Fact]

@@ -86,7 +86,7 @@ namespace Tests
         {
             Mission mission = Play(1);
             string screen = GameRun.Type("screen");
-            Assert.Contains("Hud/Objectives/Title: Text \"Objectives 1/2\"", screen);
+            Assert.Contains("GameGUI/MissionObjectives/Title: Text \"Objectives 1/2\"", screen);
             Assert.Contains("Text \"Destroy targets: <color=orange>0/1</color>\"", screen);
             Assert.Contains("Hud/Markers/enemy_ambush Destroyer", screen);
 

@@ -63,13 +63,20 @@ namespace Example
             var gui = Ui.Panel("GameGUI", null);
             var input = gui.AddComponent<GUIInputController>();
             var controls = Ui.Panel("NewControls", gui.transform).transform;
-            input.Steering = Lever("Steering", controls);
-            input.Throttle = Lever("Throttle", controls);
+            var paddles = Ui.Panel(ThrottleType.Paddels.ToString(), controls).transform;
+            input.Steering = Lever("Steering", paddles);
+            input.Throttle = Lever("Throttle", paddles);
+            input.Joystick = Ui.Panel(ThrottleType.Joystick.ToString(), controls).AddComponent<Joystick>();
+            input.Joystick.Stick = (RectTransform)Ui.Image("Stick", input.Joystick.transform).transform;
             var fire = Ui.Button<Button>("Fire", controls, "Fire").gameObject.AddComponent<TempFireButtonFix>();
             fire.GetComponent<Button>().onClick.AddListener(fire.OnFireButton);
             var powerUps = Ui.Panel("Power-Ups", controls).transform;
-            foreach (SpecialType special in new[] { SpecialType.Torpedo, SpecialType.Missile, SpecialType.Airstrike, SpecialType.Repair })
-                Ui.Button<Button>(special.ToString(), powerUps, special.ToString(), () => input.UseSpecial((int)special));
+            input.SpecialAmounts = new[] { SpecialType.Torpedo, SpecialType.Missile, SpecialType.Airstrike, SpecialType.Repair }.Select(special =>
+                new GUIInputController.SpecialAmount
+                {
+                    Type = special,
+                    Amount = Ui.Text("Amount", Ui.Button<Button>(special.ToString(), powerUps, special.ToString(), () => input.UseSpecial((int)special)).transform, "")
+                }).ToArray();
 
             var status = Ui.Panel("Status", gui.transform);
             var readout = status.AddComponent<StatusReadout>();
@@ -124,6 +131,8 @@ namespace Example
             fireable.SpecialPowerType = type;
             fireable.ProjectileType = projectile;
             fireable.Guns.Add(MakeGun(type + "Launcher", ship.transform));
+            if (type == SpecialType.Torpedo)
+                fireable.Guns[0].transform.localPosition = Vector3.zero; // at the waterline
         }
 
         /// <summary>

@@ -189,7 +189,9 @@ namespace Example
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
-            go.AddComponent<AudioSource>().playOnAwake = false;
+            var source = go.AddComponent<AudioSource>();
+            source.playOnAwake = false;
+            source.outputAudioMixerGroup = Resources.Load<AudioMixer>("Audio/MasterMixer").FindMatchingGroups("Music")[0];
             go.AddComponent<AudioSequencePlayer>().PlayList = new System.Collections.Generic.List<AudioData>(playList);
         }
 

@@ -19,7 +19,7 @@ namespace Example
             Engine.RegisterScene("Essentials", () =>
             {
                 var hud = Ui.Panel("Hud", null).transform;
-                Ui.Button<UIButton>("Menu", hud, "Menu", EventManager.LoadMenu);
+                Ui.Button<UIButton>("Menu", hud, "Menu", () => { MissionEvents.AbortMission(); EventManager.LoadMenu(); });
                 Menus.BuildMission(hud);
                 Combat.Essentials();
                 Missions.Essentials(hud);

@@ -91,12 +91,12 @@ namespace Example
         }
 
         /// <summary>
-        /// The HUD of the essentials: objective rows, markers over targets, the convoy's health
-        /// and the skip button.
+        /// The HUD of the essentials: objective rows (on the battle HUD's MissionObjectives), markers
+        /// over targets, the convoy's health and the skip button.
         /// </summary>
         public static void Essentials(Transform hud)
         {
-            var list = Ui.Panel("Objectives", hud);
+            var list = GameObject.Find("GameGUI/MissionObjectives");
             var objectives = list.AddComponent<MissionObjectiveUI>();
             objectives.ObjectiveText = Ui.Text("Title", list.transform, "");
             objectives.ObjectiveTextPrefab = Resources.Load<GameObject>("Hud/ObjectiveText");

@@ -40,7 +40,7 @@ namespace UnityEngine
         {
             if (!isActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; }
             if (clip == null) return;
-            Debug.Log($"[Audio] {name} plays {clip.name}{(loop ? " looped" : "")} at volume {volume:0.##}");
+            Debug.Log($"[Audio] {name} plays {clip.name}{(loop ? " looped" : "")} at volume {volume:0.##}{(outputAudioMixerGroup != null ? " on " + outputAudioMixerGroup.name : "")}");
             playing = true;
             playTime = 0f;
             Playing.Add(this);
