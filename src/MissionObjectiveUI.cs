@@ -184,7 +184,6 @@ public class MissionObjectiveUI : MonoBehaviour
     private void OnConditionUpdated(int index)
     {
         Objective objective = objectives[index];
-        ObjectiveConditionData data = _mission.CurrentMissionObjective.ObjectiveConditionData[index];
         List<string> suffix = objective.condition.GetSuffix();
 
         for (int j = 0; j < objective.amount; j++)

@@ -18,12 +18,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// A new start, with the same rolls each time (as RANDOM_SEED gives).
+        /// A new start (no pack mission played), with the same rolls each time (as RANDOM_SEED gives).
         /// </summary>
         public static void Reset(string prefsPath)
         {
             Engine.Reset();
             UnityEngine.Random.InitState(12345);
+            LevelManager.IsPlayingDLC = false;
             Engine.PrefsPath = prefsPath;
             Scenes.Register();
         }

@@ -207,17 +207,18 @@ namespace Tests
         }
 
         [Fact]
-        public void BriefingPagesStepAndSkipToTheLast()
+        public void BriefingPagesShowTheMissionsTitleAndDescriptionAndSkipToTheLast()
         {
             Start(GameRun.NewPrefsPath());
             Assert.Contains("FX_Audio plays Horn once", GameRun.Type("click Play", "click Mission1"));
             Example.Scenes.WaitForLoading();
             var briefing = Find<UIPageSequence>("Hud/Briefing");
+            Assert.Equal("Ambush", Find<UnityEngine.UI.Text>("Hud/Briefing/Page1").text);
             GameRun.Type("click Briefing/Page1/Next");
-            Assert.True(GameObject.Find("Hud/Briefing/Page2"));
+            Assert.Equal("Sink the destroyer lying in wait ahead of the fleet.", Find<UnityEngine.UI.Text>("Hud/Briefing/Page2").text);
             briefing.SkipTo(0);
             Assert.True(GameObject.Find("Hud/Briefing/Page2"));
-            GameRun.Type("click Briefing/Page2/Next", "click Briefing/Page3/Next");
+            GameRun.Type("click Briefing/Page2/Next");
             Assert.Empty(briefing.GetComponentsInChildren<UnityEngine.UI.Text>());
 
             GameRun.Type("click Menu");
@@ -226,7 +227,7 @@ namespace Tests
             GameRun.Type("click Play", "click Mission1");
             Example.Scenes.WaitForLoading();
             GameRun.Type("click Briefing/Page1/Skip");
-            Assert.True(GameObject.Find("Hud/Briefing/Page3"));
+            Assert.True(GameObject.Find("Hud/Briefing/Page2"));
             Assert.False(GameObject.Find("Hud/Briefing/Page1"));
         }
 

@@ -130,6 +130,11 @@ namespace Tests
             string screen = OpenMissions("click Normal", "screen");
             Assert.Contains("Canvas/Missions/Mission3: [Button]\n", screen.Replace("\r", ""));
             Assert.Contains("Canvas/Missions/Normal/Selected", screen);
+
+            // campaign 2 is not won on Easy yet: its highest unlocked difficulty is chosen
+            screen = GameRun.Type("click Campaign2", "screen");
+            Assert.Contains("Canvas/Missions/Easy/Selected", screen);
+            Assert.Contains("Canvas/Missions/Mission4: [Button]\n", screen.Replace("\r", ""));
         }
 
         [Fact]
@@ -164,6 +169,24 @@ namespace Tests
         }
 
         [Fact]
+        public void VictoryPaysThePlayedDifficultysRewardOnceAndDefeatPaysNothing()
+        {
+            string prefs = GameRun.NewPrefsPath();
+            Play(1, 1, prefs);
+            GameRun.Type("click SkipMission");
+            MissionEvents.MissionComplete();
+            Assert.Equal(new[] { 200, 1 }, new[] { Account.Instance.SoftCurrency, Account.Instance.HardCurrency });
+            Assert.Contains("MissionInfo/Reward: Text \"Reward: 200 cash, 1 gold\"", GameRun.Type("screen"));
+            GameRun.Quit();
+
+            Play(1, 0, prefs);
+            GameObject.FindGameObjectWithTag("Player").GetComponent<Health>().TakeDamage(100000);
+            Engine.Frame();
+            Assert.True(Shown("Defeat"));
+            Assert.Equal(200, Account.Instance.SoftCurrency);
+        }
+
+        [Fact]
         public void ProtectFailsWhenTheConvoySinksAndSucceedsWhenItArrives()
         {
             Play(2);
@@ -184,7 +207,7 @@ namespace Tests
             Engine.Wait(50);
             Assert.Contains("Time left <color=red>00:0", GameRun.Type("screen"));
             Assert.False(Shown("Victory"));
-            Engine.Wait(11);
+            Assert.DoesNotContain("Exception", GameRun.Printed(() => Engine.Wait(11)));
             Assert.True(Shown("Victory"));
         }
 

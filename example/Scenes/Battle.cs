@@ -162,7 +162,7 @@ namespace Example
         /// </summary>
         static void SteeringTutorial()
         {
-            Spawn("Tutorial: steering");
+            Spawn();
             Transform harbour = Missions.Point("Harbour", new Vector3(0, 0, 900));
             Missions.Make(0, new ObjectiveConditionData[0], Missions.Objective("Sail to the harbour", Missions.Reach(harbour)));
             Pages<global::SteeringTutorial>("Push the throttle up to sail ahead.", "Drag the screen to look around.", "Tilt the phone to look around.",
@@ -175,7 +175,7 @@ namespace Example
         /// </summary>
         static void ShootingTutorial()
         {
-            Spawn("Tutorial: shooting");
+            Spawn();
             Combat.AiShip(SetAI.AItype.enemy_ambush, ShipType.Destroyer, new Vector3(250, 0, 100), 270, 100);
             Combat.AiShip(SetAI.AItype.enemy_ambush, ShipType.Cruiser, new Vector3(500, 0, 300), 270, 600);
             Missions.Make(24, new ObjectiveConditionData[0], Missions.Objective("Follow the instructions"));
@@ -183,9 +183,8 @@ namespace Example
                 "Use three special powers.", "You are hit: repair your ship.", "Well done: the tutorial is complete.");
         }
 
-        static void Spawn(string title)
+        static void Spawn()
         {
-            Ui.Text("MissionTitle", null, title);
             new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>().PlayerPrefab = Resources.Load<GameObject>("Player");
         }
 

@@ -176,7 +176,11 @@ namespace Example
             Ui.Button<UIButton>("Back", menu.transform, "Back", () => { MenuManager.Instance.OpenMenu("MainMenu"); });
         }
 
-        static void UnlockMessage(GameObject root, Transform canvas, GarageMenu garage)
+        /// <summary>
+        /// The new-unlock message; with no garage, the form outside the menu that checks the ship
+        /// out in the menu scene.
+        /// </summary>
+        public static void UnlockMessage(GameObject root, Transform canvas, GarageMenu garage)
         {
             var tab = Ui.Panel("NewUnlock", canvas, false).transform;
             Ui.Text("Description", tab, "You can afford a new ship!");
@@ -187,9 +191,9 @@ namespace Example
             Set(layout, "bt_close", Ui.Button<UIButton>("Close", tab, "X"));
 
             var manager = root.AddComponent<UnlockMessageManager>();
-            Set(manager, "shopItem", garage.BoatPrefab);
+            Set(manager, "shopItem", Resources.Load<GameObject>("Garage/Boat"));
             Set(manager, "messageTab", layout);
-            Set(manager, "inMenu", true);
+            Set(manager, "inMenu", garage != null);
             Set(manager, "garageMenu", garage);
             Set(manager, "useSoftCurreny", true);
             Set(manager, "useHardCurreny", true);

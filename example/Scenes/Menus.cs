@@ -14,7 +14,8 @@ namespace Example
 {
     /// <summary>
     /// The audio and quality managers (first scene); the settings, tutorial, help overlays, music and
-    /// background of the menu scene; the briefing, music and analytics hooks of a mission's essentials.
+    /// background of the menu scene; the mission's info and briefing (its title and description
+    /// pages), music and analytics hooks of a mission's essentials.
     /// </summary>
     public static class Menus
     {
@@ -145,15 +146,16 @@ namespace Example
             horn.transform.SetParent(essentials, false);
             horn.Clip = Clip("FX/Horn");
             horn.Type = SoundType.FX;
+            var info = Ui.Panel("MissionInfo", essentials).AddComponent<MissionInfoUI>();
+            info.Reward = Ui.Text("Reward", info.transform, "");
+            info.Reward.gameObject.SetActive(false);
             var briefing = Ui.Panel("Briefing", essentials).AddComponent<UIPageSequence>();
-            string[] pages = { "Convoy ahead.", "Sink the escorts.", "Bring the convoy home." };
-            briefing.Pages = new GameObject[pages.Length];
-            for (int i = 0; i < pages.Length; i++)
-            {
-                briefing.Pages[i] = Ui.Text("Page" + (i + 1), briefing.transform, pages[i]).gameObject;
-                Ui.Button<UIButton>("Next", briefing.Pages[i].transform, "Next", briefing.Next);
-            }
-            Ui.Button<UIButton>("Skip", briefing.Pages[0].transform, "Skip", () => { briefing.SkipTo(pages.Length - 1); });
+            info.Title = Ui.Text("Page1", briefing.transform, "");
+            info.Description = Ui.Text("Page2", briefing.transform, "");
+            briefing.Pages = new[] { info.Title.gameObject, info.Description.gameObject };
+            foreach (GameObject page in briefing.Pages)
+                Ui.Button<UIButton>("Next", page.transform, "Next", briefing.Next);
+            Ui.Button<UIButton>("Skip", briefing.Pages[0].transform, "Skip", () => { briefing.SkipTo(briefing.Pages.Length - 1); });
 
             var go = new GameObject("MissionAnalytics");
             go.transform.SetParent(essentials, false);

@@ -24,7 +24,7 @@ namespace Example
                 Combat.Essentials();
                 Missions.Essentials(hud);
             });
-            Engine.RegisterScene("Mission1", () => { Ui.Text("MissionTitle", null, "Mission 1"); Combat.Mission1(); Missions.Mission1(); });
+            Engine.RegisterScene("Mission1", () => { Combat.Mission1(); Missions.Mission1(); });
             Engine.RegisterScene("VictoryAnimation", () => { Missions.EndScreen(true); });
             Engine.RegisterScene("DefeatAnimation", () => { Missions.EndScreen(false); });
         }

@@ -50,7 +50,6 @@ namespace Example
         {
             System.Action scene = () =>
             {
-                Ui.Text("MissionTitle", null, "Mission " + number);
                 new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>().PlayerPrefab = Resources.Load<GameObject>("Player");
                 build();
             };
@@ -61,25 +60,18 @@ namespace Example
 
         /// <summary>
         /// The menu's missions page: campaign tabs, difficulty buttons and a button per mission
-        /// that starts it; only unlocked ones can be clicked.
+        /// that starts it, wired to the game's MissionSelect.
         /// </summary>
         public static void Menu(Transform page)
         {
             var select = page.gameObject.AddComponent<MissionSelect>();
-            select.Campaigns = new[] { 1, 2 }.Select(c => Toggle("Campaign" + c, page, "Campaign " + c, () => { select.Campaign = c; EventManager.SetCampain(c - 1); })).ToArray();
-            select.Difficulties = Enumerable.Range(0, 3).Select(d => Toggle(Difficulties[d], page, Difficulties[d], () => { EventManager.SetDifficulty(d); })).ToArray();
+            select.Campaigns = new[] { 1, 2 }.Select(c => Toggle("Campaign" + c, page, "Campaign " + c, () => { select.SelectCampaign(c); })).ToArray();
+            select.Difficulties = Enumerable.Range(0, 3).Select(d => Toggle(Difficulties[d], page, Difficulties[d], () => { select.SelectDifficulty(d); })).ToArray();
             select.Missions = Enumerable.Range(1, Count).Select(m =>
             {
                 var data = Resources.Load<MissionDataObject>("Missions/Mission" + m);
-                return Toggle("Mission" + m, page, data.Title + ": " + data.SubTitle, () =>
-                {
-                    EventManager.SetCampain(select.Campaign - 1);
-                    EventManager.SetMission(m);
-                    WelbeVel.Singleton<LoadInScenes>.Instance.StartScenes();
-                });
+                return Toggle("Mission" + m, page, data.Title + ": " + data.SubTitle, () => { select.StartMission(m); });
             }).ToArray();
-            foreach (UIButton button in select.Campaigns.Concat(select.Difficulties))
-                button.onClick.AddListener(select.Refresh);
         }
 
         static UIButton Toggle(string name, Transform parent, string label, UnityAction onClick)
@@ -112,7 +104,7 @@ namespace Example
 
         /// <summary>
         /// The victory or defeat screen, shown when the mission ends so; "next" only while a
-        /// further mission ships.
+        /// further mission ships. The victory screen holds the new-unlock message.
         /// </summary>
         public static void EndScreen(bool victory)
         {
@@ -125,6 +117,7 @@ namespace Example
                 var next = Ui.Button<UIButton>("Next", panel, "Next mission", EventManager.LoadNextMission);
                 shown.AddListener(() => { next.Interactable = LoadInScenes.Instance.CurrentMission < Count; });
                 end.OnVictory = shown;
+                Garage.UnlockMessage(panel.gameObject, panel, null);
             }
             else
                 end.OnDefeat = shown;
@@ -304,42 +297,6 @@ namespace Example
             marker.TextTop = icon.Find("Top").GetComponent<Text>();
             marker.TextBottem = icon.Find("Bottom").GetComponent<Text>();
             marker.Arrow = icon.Find("Arrow").GetComponent<Image>();
-        }
-
-        /// <summary>
-        /// Lets only unlocked missions and difficulties be chosen and shows the chosen campaign's
-        /// missions.
-        /// </summary>
-        sealed class MissionSelect : MonoBehaviour
-        {
-            public UIButton[] Campaigns, Difficulties, Missions;
-            public int Campaign = 1;
-
-            void OnEnable() { Refresh(); }
-
-            public void Refresh()
-            {
-                LevelManager levels = LevelManager.Instance;
-                int difficulty = LoadInScenes.Instance.Difficulty;
-                int[] campaignLevels = LevelManager.GetCampaignLevels(Campaign);
-                for (int c = 0; c < Campaigns.Length; c++)
-                {
-                    Campaigns[c].Selected = c + 1 == Campaign;
-                    Campaigns[c].Interactable = LevelManager.GetCampaignLevels(c + 1)[0] <= levels.UnlockedLevels;
-                }
-                for (int d = 0; d < Difficulties.Length; d++)
-                {
-                    Difficulties[d].Selected = d == difficulty;
-                    Difficulties[d].Interactable = d <= levels.GetDifficultyUnlocked(campaignLevels[0]);
-                }
-                for (int m = 1; m <= Missions.Length; m++)
-                {
-                    UIButton button = Missions[m - 1];
-                    button.SetButtonState(ButtonState.HideButton, campaignLevels.Contains(m));
-                    button.Interactable = m <= levels.UnlockedLevels && difficulty <= levels.GetDifficultyUnlocked(m)
-                        && Resources.Load<MissionDataObject>("Missions/Mission" + m).HasDifficulty(difficulty);
-                }
-            }
         }
     }
 }

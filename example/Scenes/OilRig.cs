@@ -8,8 +8,8 @@ using WelbeVel.UI;
 namespace Example
 {
     /// <summary>
-    /// The oil-rig mission pack: its mission buttons on the menu's missions page (once the pack is
-    /// unlocked, each after the one before), the sea ("Campaign6") and the scenes
+    /// The oil-rig mission pack: its mission buttons on the menu's missions page (wired to the game's
+    /// PackSelect), the sea ("Campaign6") and the scenes
     /// "OilrigMission1".."OilrigMission5": the rig on its four pillars, its guards and the DLCMission.
     /// </summary>
     public static class OilRig
@@ -26,36 +26,14 @@ namespace Example
             }
         }
 
-        /// <summary>
-        /// In the menu scene, where no pack mission is being played.
-        /// </summary>
         public static void Menu(Transform missions)
         {
-            LevelManager.IsPlayingDLC = false;
             var pack = Ui.Panel("OilRigMissions", missions).AddComponent<PackSelect>();
             pack.Missions = Enumerable.Range(1, Count).Select(m =>
             {
                 var data = Resources.Load<MissionDataObject>("Missions/OilrigMission" + m);
-                return Ui.Button<UIButton>("OilrigMission" + m, pack.transform, data.Title + ": " + data.SubTitle, () =>
-                {
-                    LevelManager.IsPlayingDLC = true;
-                    EventManager.SetCampain(5);
-                    EventManager.SetMission(m);
-                    LoadInScenes.Instance.StartScenes();
-                });
+                return Ui.Button<UIButton>("OilrigMission" + m, pack.transform, data.Title + ": " + data.SubTitle, () => { pack.StartMission(m); });
             }).ToArray();
-        }
-
-        sealed class PackSelect : MonoBehaviour
-        {
-            public UIButton[] Missions;
-
-            void Update()
-            {
-                bool unlocked = PlayerPrefs.GetInt("OilRigMission_Unlocked", 0) == 1;
-                for (int m = 1; m <= Missions.Length; m++)
-                    Missions[m - 1].Interactable = unlocked && m <= LevelManager.UnlockedLevelsDLC + 1;
-            }
         }
 
         /// <summary>
@@ -63,7 +41,6 @@ namespace Example
         /// </summary>
         static void Mission(int number)
         {
-            Ui.Text("MissionTitle", null, "Oil rig mission " + number);
             new GameObject("PlayerSpawner").AddComponent<PlayerSpawner>().PlayerPrefab = Resources.Load<GameObject>("Player");
             var rig = Rig(new Vector3(0, 0, 700));
             var guards = Enumerable.Range(0, number).Select(i => Combat.AiShip(SetAI.AItype.enemy_ambush, i % 2 == 0 ? ShipType.Destroyer : ShipType.Cruiser,
