@@ -153,7 +153,7 @@ public class EndlessManager : MonoBehaviour
 	void EventManager_OnEmergencyRepairShip ()
 	{
 		// This consumes a repair and restarts the same wave without advancing it.
-		EventManager.SpecialClicked (SpecialType.Repair, 1);
+		EventManager.SpecialUsed (SpecialType.Repair, 1);
 
 		LoadInScenes.Instance.ReloadAnimationScenes ();
 

@@ -45,7 +45,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AWaveSpawnsAroundThePlayerAndClearingItPaysAndLeadsToAHarderOne()
+        public void AWaveSpawnsAroundThePlayerAndClearingItShowsItsStatsAndLeadsToAHarderOne()
         {
             EndlessManager endless = StartEndless();
             Assert.All(new[] { "Campaign4", "Essentials", "EndlessClearAnimation", "EndlessFailAnimation", "Endless" }, s => Assert.True(SceneManager.GetSceneByName(s).isLoaded));
@@ -60,8 +60,8 @@ namespace Tests
             Engine.Wait(2.1f);
             Assert.False(Shown("WaveCleared"));
             Assert.Contains("Wave 1: 3 kills; rewards 100 cash, 1 gold; kills 3 cash", GameRun.Type("screen"));
-            Assert.Equal(103, Account.Instance.SoftCurrency);
-            Assert.Equal(1, Account.Instance.HardCurrency);
+            Assert.Equal(0, Account.Instance.SoftCurrency);
+            Assert.Equal(0, Account.Instance.HardCurrency);
 
             Click("NextWave");
             Assert.False(Shown("WaveComplete"));
@@ -71,7 +71,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFirstDeathOffersARepairThatRestartsTheWaveTheSecondEndsTheRun()
+        public void TheFirstDeathOffersARepairThatRevivesWithNoneInStockAndRestartsTheWaveTheSecondEndsTheRun()
         {
             EndlessManager endless = StartEndless();
             Health player = GameObject.FindGameObjectWithTag("Player").GetComponent<Health>();
@@ -79,10 +79,9 @@ namespace Tests
             Sink(player);
             Assert.True(Shown("EmergencyRepair"));
 
-            Account.Instance.SpecialPowerAmounts[SpecialType.Repair] = 1;
+            Assert.Equal(0, Account.Instance.SpecialPowerAmounts[SpecialType.Repair]);
             Click("EmergencyRepair/Repair");
             Assert.False(Shown("EmergencyRepair"));
-            Assert.Equal(0, Account.Instance.SpecialPowerAmounts[SpecialType.Repair]);
             Assert.Equal(player.StartHealth, player.CurrentHealth);
             Assert.Equal(1, endless.CurrentWave);
             Assert.Equal(3, Alive().Length);

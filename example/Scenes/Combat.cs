@@ -283,11 +283,6 @@ namespace Example
         sealed class StatusReadout : MonoBehaviour
         {
             public Text Ship, Stock, Fleet;
-            bool playerKilled;
-
-            void OnEnable() { EventManager.OnPlayerKilled += OnPlayerKilled; }
-            void OnDisable() { EventManager.OnPlayerKilled -= OnPlayerKilled; }
-            void OnPlayerKilled() { playerKilled = true; }
 
             void Update()
             {
@@ -300,7 +295,7 @@ namespace Example
                     Vector3 p = player.transform.position;
                     Ship.text = string.Format(c, "{0}: health {1:0}/{2:0}, speed {3:0.0} of {4:0.0}, heading {5:0}, at ({6:0}, {7:0}){8}",
                         player.ShipID, health.CurrentHealth, health.StartHealth, player.CurrentSpeed, player.Speed,
-                        player.transform.eulerAngles.y, p.x, p.z, playerKilled ? ", killed" : "");
+                        player.transform.eulerAngles.y, p.x, p.z, health.IsAlive() ? "" : ", killed");
                 }
                 var account = Account.Instance;
                 Stock.text = string.Join(", ", account.SpecialPowerAmounts.Select(s => s.Key + " " + s.Value))

@@ -37,7 +37,6 @@ namespace Example
         static void Build()
         {
             var manager = new GameObject("EndlessManager").AddComponent<EndlessManager>();
-            manager.gameObject.AddComponent<Payout>();
             manager.StartWeight = 3;
             manager.WeightIncreasePerLevel = 1;
             manager.ExponentialWeightIncrease = 1;
@@ -147,22 +146,6 @@ namespace Example
                     Vector3 d = x.transform.position - player.transform.position;
                     return string.Format(CultureInfo.InvariantCulture, "{0} {1:0} at {2:0}, {3:0} away", x.name, x.GetComponent<Health>().CurrentHealth, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, d.magnitude);
                 }));
-            }
-        }
-
-        /// <summary>
-        /// Pays the wave's rewards when it ends: wave and kill rewards (the drops paid as picked up).
-        /// </summary>
-        sealed class Payout : MonoBehaviour
-        {
-            void OnEnable() { EventManager.OnWaveClear += Pay; EventManager.OnWaveFailed += Pay; }
-            void OnDisable() { EventManager.OnWaveClear -= Pay; EventManager.OnWaveFailed -= Pay; }
-
-            void Pay(int wave)
-            {
-                EndlessManager.WaveStats stats = EndlessManager.Instance.CurrentWaveStats;
-                Account.Instance.SoftCurrency += stats.WaveRewardsSoft + stats.KillRewards;
-                Account.Instance.HardCurrency += stats.WaveRewardsHard;
             }
         }
 
