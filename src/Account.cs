@@ -408,7 +408,7 @@ public class Account : WelbeVel.Singleton<Account>
 
 	public void SaveShipIndex ()
 	{
-		PlayerPrefs.SetInt("CurrentShipIndex", _currentShipIndex);
+		SecurePlayerPrefs.SetInt("CurrentShipIndex", _currentShipIndex);
 	}
 
 	#endregion

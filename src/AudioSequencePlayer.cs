@@ -16,7 +16,9 @@ public class AudioSequencePlayer : MonoBehaviour {
 
 	void Awake(){
         source = GetComponent<AudioSource>();
+	}
 
+	void OnEnable(){
 		if(PlayOnAwake){
 			LoadInScenes.OnDoneHandler += OnStart;
 		}
@@ -37,6 +39,7 @@ public class AudioSequencePlayer : MonoBehaviour {
 
 	public void Stop(){
 		PlayIndex = 0;
+		StopAllCoroutines();
 		source.Stop();
 	}
 
@@ -44,7 +47,7 @@ public class AudioSequencePlayer : MonoBehaviour {
 		AudioData a = PlayList[PlayIndex];
 
 		source.clip = a.Clip;
-		StopCoroutine(CheckTime());
+		StopAllCoroutines();
 		// A negative EndFrame waits the full clip length. Otherwise it advances after EndFrame
 		// seconds. Looping clips never advance.
 		if(a.Loop == false && a.EndFrame<0){
@@ -76,13 +79,16 @@ public class AudioSequencePlayer : MonoBehaviour {
 
 	void Next(){
 		PlayIndex++;
-		Play();
+		// After the last clip the sequence ends.
+		if(PlayIndex < PlayList.Count){
+			Play();
+		}
 	}
 
     void OnDisable(){
         MissionEvents.OnMissionFail -= FadeOut;
         MissionEvents.OnMissionComplete -= FadeOut;
-        // PlayOnAwake must not change after Awake, or the unsubscribe mismatches.
+        // PlayOnAwake must not change while enabled, or the unsubscribe mismatches.
         if (PlayOnAwake)
         {
             LoadInScenes.OnDoneHandler -= OnStart;

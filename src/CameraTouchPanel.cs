@@ -35,9 +35,9 @@ public class CameraTouchPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHa
     
     public Quaternion GetRotation()
     {
-        // Decays the force by drag times frame time each call; with drag 50 at 60 fps about 83% is
-        // removed per frame.
-        force -= force * (drag * Time.deltaTime);
+        // Decays the force at the rate drag over the frame time each call; with drag 50 at 60 fps
+        // about 57% is removed per frame, and at any frame rate it stays one way and fades.
+        force *= Mathf.Exp(-drag * Time.deltaTime);
         float x = Invert ? -force.x : force.x;
      
         // Only yaw is kept; the new rotation is the current y angle plus the force's x.

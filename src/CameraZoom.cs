@@ -51,6 +51,7 @@ public class CameraZoom : MonoBehaviour
 	bool init = false;
 
 	private float rotationOffset = 12.0f;
+	private bool pitchOffset = false; //Is the pitch lowered by rotationOffset while zoomed in.
 
 	CameraShake cameraShake;
 	CameraShake aimShake;
@@ -105,6 +106,7 @@ public class CameraZoom : MonoBehaviour
 
 	public void ResetZoom()
 	{
+		zoomLv = 0;
 		Zoom(0);
 	}
 
@@ -152,9 +154,12 @@ public class CameraZoom : MonoBehaviour
 		case CameraZoom.ZoomType.FieldOfView:
 			ZoomFoVType(_lv);
 
-			// This adds +12 pitch at level 0 and -12 at every other level, including the Zoom(0)
-			// call from Init.
-			gameCamera.CurrentMovementRotation += _lv == 0 ? new Vector3(rotationOffset, 0, 0) : new Vector3(-rotationOffset, 0, 0);
+			// Leaving level 0 lowers the pitch by 12 and coming back to it raises it by 12 again, so
+			// the Zoom(0) call from Init and a reset at level 0 leave it as it is.
+			if (pitchOffset != (_lv != 0)) {
+				pitchOffset = _lv != 0;
+				gameCamera.CurrentMovementRotation += pitchOffset ? new Vector3(-rotationOffset, 0, 0) : new Vector3(rotationOffset, 0, 0);
+			}
 			break;
 		case CameraZoom.ZoomType.Hybrid:
 			ZoomCameraType(_lv);

@@ -173,7 +173,7 @@ public class ChangeSpinType : MonoBehaviour
 
         // The back wheel begins edge-on at -90 degrees on Y and turns to 0 after the front one
         // turns away.
-        backWheel.transform.eulerAngles = new Vector3(0, -90f, backWheel.transform.rotation.z);
+        backWheel.transform.eulerAngles = new Vector3(0, -90f, backWheel.transform.eulerAngles.z);
 
         FlipWheel = true;
         frontrotation = true;
@@ -263,7 +263,7 @@ public class ChangeSpinType : MonoBehaviour
             if (frontrotation)
             {
                 // Turns the front wheel edge-on over 0.75 seconds on unscaled time.
-                front = frontWheel.transform.DORotate(new Vector3(0, -90, frontWheel.transform.rotation.z), 0.75f).SetUpdate(true);
+                front = frontWheel.transform.DORotate(new Vector3(0, -90, frontWheel.transform.eulerAngles.z), 0.75f).SetUpdate(true);
                 frontrotation = false;
                 isSpinButtonInteracableUpdate = true;
 
@@ -280,7 +280,7 @@ public class ChangeSpinType : MonoBehaviour
 
             if (backrotation)
             {
-                back = backWheel.transform.DORotate(new Vector3(0, 0, backWheel.transform.rotation.z), 0.75f).SetUpdate(true);
+                back = backWheel.transform.DORotate(new Vector3(0, 0, backWheel.transform.eulerAngles.z), 0.75f).SetUpdate(true);
                 backrotation = false;
             }
 

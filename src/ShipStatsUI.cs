@@ -193,7 +193,7 @@ public class ShipStatsUI : MonoBehaviour
 
           , playerShipData.GetUpgradeLevel(SlotType, false)
 
-          , _currentStats.GetUpgrade(SlotType).Level);
+          , GarageMenu.CurrentItem.ShipStats.GetUpgrade(SlotType).Level);
 
         float commanderValue = GetcommanderLevel();
         SetCurrentLevelText(newValue);

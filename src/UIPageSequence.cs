@@ -38,7 +38,12 @@ public class UIPageSequence : MonoBehaviour
     public void Next()
     {
         // The post-increment hides the current page before advancing. Stepping past the last page
-        // calls OnFinished instead of showing a page.
+        // calls OnFinished instead of showing a page; once finished, Next does nothing.
+        if (currentIndex >= Pages.Length)
+        {
+            return;
+        }
+
         Pages[currentIndex++].SetActive(false);
 
         if (currentIndex < Pages.Length)

@@ -163,8 +163,8 @@ public class UpgradeItemUI : MonoBehaviour
   {
     var upgradeInfo = GetUpgradeInfo();
 
-    // The level rises and is saved only when the purchase succeeds.
-    if (Account.Instance.PurchaseItem(upgradeInfo.Currency, upgradeInfo.CurrencyType))
+    // The level rises and is saved only when the purchase succeeds; an empty price table buys nothing.
+    if (upgradeInfo != null && Account.Instance.PurchaseItem(upgradeInfo.Currency, upgradeInfo.CurrencyType))
     {
       _currentSlotInfo.Level++;
       GarageMenu.CurrentItem.Save();

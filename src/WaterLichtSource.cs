@@ -10,9 +10,9 @@ public class WaterLichtSource : MonoBehaviour
   {
     if(LichtSource != null && WaterMaterial != null)
     {
-      // The direction comes from this object's forward axis, and LichtSource only gates the
-      // update. ExecuteInEditMode makes the material update in the editor as well.
-      WaterMaterial.SetVector("_WorldLightDir", transform.rotation * Vector3.forward);
+      // The direction is LichtSource's forward axis. ExecuteInEditMode makes the material update
+      // in the editor as well.
+      WaterMaterial.SetVector("_WorldLightDir", LichtSource.rotation * Vector3.forward);
     }
   }
 }

@@ -31,6 +31,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ShipIndexSavedOnItsOwnIsTheNextRunsShip()
+        {
+            string prefs = GameRun.NewPrefsPath();
+            GameRun.Start(prefs);
+            Account.Instance.CurrentShipIndex = 2;
+            Account.Instance.SaveShipIndex();
+            GameRun.Quit();
+
+            GameRun.StartFirstScene(prefs);
+
+            Assert.Equal(2, Account.Instance.CurrentShipIndex);
+        }
+
+        [Fact]
         public void WithoutPrefsFileAccountStartsFromItsDefaults()
         {
             GameRun.Start(GameRun.NewPrefsPath());

@@ -112,6 +112,22 @@ namespace Tests
         }
 
         [Fact]
+        public void FieldOfViewZoomGivesBackThePitchItTookAndAResetAtLevelZeroLeavesIt()
+        {
+            Play(1);
+            var camera = One<GameCamera>();
+            One<CameraZoom>().zoomtype = CameraZoom.ZoomType.FieldOfView;
+            float pitch = camera.CurrentMovementRotation.x;
+
+            MissionEvents.MissionFail();
+            Assert.Equal(pitch, camera.CurrentMovementRotation.x);
+            GameRun.Type("click Zoom");
+            Assert.Equal(pitch - 12, camera.CurrentMovementRotation.x);
+            MissionEvents.MissionFail();
+            Assert.Equal(pitch, camera.CurrentMovementRotation.x);
+        }
+
+        [Fact]
         public void FiringShakesTheCameraByTheGunsIntensityButNotWhileZoomed()
         {
             Play(1);

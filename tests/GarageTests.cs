@@ -185,6 +185,42 @@ namespace Tests
         }
 
         [Fact]
+        public void StatBarsShownOnlyAfterTheShipIsChosenShowItsLevel()
+        {
+            GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
+            var panel = new GameObject("LaterBars");
+            panel.SetActive(false);
+            var bars = panel.AddComponent<ShipStatsUI>();
+            bars.GarageMenu = Garage;
+            bars.SlotType = UpgradeSlotType.Armor;
+            bars.BarValue = new GameObject("Value").AddComponent<Text>();
+
+            Assert.DoesNotContain("Exception", GameRun.Printed(() => panel.SetActive(true)));
+            Assert.Equal("30", bars.BarValue.text);
+        }
+
+        [Fact]
+        public void DraggingTheShowTurnsTheShipTheDragsWayUntilItComesToRest()
+        {
+            GameRun.Start(GameRun.NewPrefsPath());
+            GameRun.ShowMainMenu();
+            Transform ship = Garage.CurrentItem.transform;
+            float start = ship.localEulerAngles.y;
+
+            GameRun.Type("drag Canvas/MainMenu/ShipSelect/TouchPanel 100 0");
+            float turned = 0;
+            for (int i = 0; i < 10; i++, Engine.Frame())
+            {
+                float now = Mathf.DeltaAngle(start, ship.localEulerAngles.y);
+                Assert.True(now > 0 && now >= turned, now + " after " + turned);
+                turned = now;
+            }
+            GameRun.Type("wait 1");
+            Assert.Equal(turned, Mathf.DeltaAngle(start, ship.localEulerAngles.y), 2);
+        }
+
+        [Fact]
         public void ALockedShipOpensNoUpgrades()
         {
             GameRun.Start(GameRun.NewPrefsPath());

@@ -174,6 +174,31 @@ namespace Tests
         }
 
         [Fact]
+        public void SequenceEndsAfterItsLastClipThatDoesNotLoop()
+        {
+            Start(GameRun.NewPrefsPath());
+            GameRun.Type("click Play", "click Mission1");
+            Example.Scenes.WaitForLoading();
+            Find<AudioSequencePlayer>("Hud/BattleMusic").PlayList.RemoveAt(2);
+
+            string played = GameRun.Printed(() => Engine.Wait(4f));
+            Assert.DoesNotContain("Exception", played);
+            Assert.Contains("BattleMusic plays Battle at", played);
+        }
+
+        [Fact]
+        public void StoppedSequencePlaysNoMoreClips()
+        {
+            Start(GameRun.NewPrefsPath());
+            GameRun.Type("click Play", "click Mission1");
+            Example.Scenes.WaitForLoading();
+            Assert.Contains("BattleMusic plays Battle at", GameRun.Printed(() => Engine.Wait(1.5f)));
+
+            Find<AudioSequencePlayer>("Hud/BattleMusic").Stop();
+            Assert.DoesNotContain("BattleMusic plays", GameRun.Printed(() => Engine.Wait(3f)));
+        }
+
+        [Fact]
         public void AnalyticsGetsScreensPurchasesAndPowerUps()
         {
             Start(GameRun.NewPrefsPath());

@@ -173,5 +173,6 @@ namespace UnityEngine
         }
         public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Runtime.Send(this, methodName));
         public void StopCoroutine(IEnumerator routine) => Runtime.StopCoroutines(c => c.owner == this && c.root == routine);
+        public void StopAllCoroutines() => Runtime.StopCoroutines(c => c.owner == this);
     }
 }

@@ -242,6 +242,7 @@ namespace UnityEngine
         public const float Rad2Deg = 180f / PI;
 
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Exp(float power) => (float)Math.Exp(power);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
