@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class GroundFireable : Fireable
 {
+    private EnemyDetection grounder;
+
     protected override void Start()
     {
         base.Start();
@@ -21,17 +23,27 @@ public class GroundFireable : Fireable
         detection.radius = range;
         detection.isTrigger = true;
 
-        EnemyDetection grounder = enemyDetection.AddComponent<EnemyDetection>();
+        grounder = enemyDetection.AddComponent<EnemyDetection>();
         grounder.FireOnEnemy.AddListener(AutomaticFireOnTarget);
     }
 
     /// <summary>
-    /// Assumes the detection child exists; disabling before Start runs makes ed null.
+    /// Start adds the listener on the first enable, when the detection child does not exist yet.
     /// </summary>
+    private void OnEnable()
+    {
+        if (grounder != null)
+        {
+            grounder.FireOnEnemy.AddListener(AutomaticFireOnTarget);
+        }
+    }
+
     private void OnDisable()
     {
-        var ed = GetComponentInChildren<EnemyDetection>();
-        ed.FireOnEnemy.RemoveListener(AutomaticFireOnTarget);
+        if (grounder != null)
+        {
+            grounder.FireOnEnemy.RemoveListener(AutomaticFireOnTarget);
+        }
     }
 
     private void AutomaticFireOnTarget(Transform target)

@@ -105,16 +105,17 @@ public class Gun : MonoBehaviour
     }
 
     /// <summary>
-    /// Limits are offsets from the current yaw. A yaw near 0 makes the lower limit wrap: -45
-    /// becomes 315 while the upper stays 45, which marks the arc as inverted.
+    /// Limits are offsets from the current yaw, wrapped into 0-360. An arc that crosses 0 wraps a
+    /// limit: at yaw 0, -45 becomes 315 while the upper stays 45, which marks the arc as inverted.
     /// </summary>
     public void SetRotationLimit(Vector2 limit)
     {
         startY = transform.localEulerAngles.y;
 
-        float xLimit = (startY > -0.01f && startY < 0.01f) ? 360 + limit.x : startY + limit.x;
+        float xLimit = startY + limit.x < 0 ? 360 + startY + limit.x : startY + limit.x;
+        float yLimit = startY + limit.y > 360 ? startY + limit.y - 360 : startY + limit.y;
 
-		RotationLimit = new Vector2 (xLimit, startY + limit.y);
+		RotationLimit = new Vector2 (xLimit, yLimit);
 		inverted = RotationLimit.x > RotationLimit.y;
 
         if (DoDebug)

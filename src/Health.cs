@@ -38,7 +38,7 @@ public class Health : MonoBehaviour, IDamageable
 	{
 		ResetHealth();
 
-		// The hit marker is shared HUD; if it is missing, enemy hits throw in TakeDamage.
+		// The hit marker is shared HUD; without it, enemy hits show no marker.
 		GameObject go = GameObject.FindGameObjectWithTag( "Hitmarker" );
 
 		if(go == null)
@@ -81,8 +81,10 @@ public class Health : MonoBehaviour, IDamageable
 		//player and ally shouldn't be able to hit their own HUD
 		if (this.tag != "Player" && this.tag != "Ally") 
 		{
-			HitMarkerSound.Play ();
-			HitMarkerAnimator.Play ("Hitmarker");
+			if (HitMarkerSound != null)
+				HitMarkerSound.Play ();
+			if (HitMarkerAnimator != null)
+				HitMarkerAnimator.Play ("Hitmarker");
 		}
 
 		// Health never goes below 0, and reaching exactly 0 is what triggers Death.

@@ -48,12 +48,10 @@ public class IsShipVisibleListener : MonoBehaviour {
 			return;
 		}
 
-		// Only the handler added for the current state is removed, matching the single
-		// subscription made in ToggleVisibility.
-		if(VisibilityState)
-			curShip.BecameInVisible -= IsInvisible;
-		else
-			curShip.BecameVisible -= IsVisible;
+		// Both handlers are removed: ToggleVisibility calls this after SetVisibility has already
+		// changed VisibilityState, so the one subscribed may be either.
+		curShip.BecameInVisible -= IsInvisible;
+		curShip.BecameVisible -= IsVisible;
 	}
 
     private void ToggleVisibility() {

@@ -58,8 +58,7 @@ public class PlayerShip : CharacterShip
 
     void Bank()
     {
-        // This bank ignores MaxSideBank and always uses 10 degrees at full steering.
-        float sideBank = 10f * -steerInput;
+        float sideBank = MaxSideBank * -steerInput;
 
         //Smooth transition
         if (sideBank != currentSideBank)

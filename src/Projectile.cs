@@ -50,9 +50,7 @@ public class Projectile : MonoBehaviour
             health.lastAttacker = shipOrigin;
             if (onHitEnemyCallback != null)
                 onHitEnemyCallback(collision.contacts[0].point);
-            // The hit effect and sound play only if DestroyFX is set, even though HitFX is the
-            // effect used.
-            if (DestroyFX != null)
+            if (HitFX != null)
             {
                 PlayFX(HitFX);
                 if (HitClip != null)

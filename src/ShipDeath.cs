@@ -180,12 +180,12 @@ public class ShipDeath : Death
         }
 
         // Once the bank passes the random threshold, rotation stops and the ship drops faster, in
-        // proportion to its ShipSize.
+        // proportion to its size as CheckShipDepth reads it.
         if (SinkOnSide == 1 && shipZ < -sinkWhenReachedRotation && shipZ < 0
             || SinkOnSide == 2 && shipZ > sinkWhenReachedRotation)
         {
             rotate = false;
-            shipYside = Time.deltaTime * SinkSpeed * (shipRoot.ShipSize / 20);
+            shipYside = Time.deltaTime * SinkSpeed * (shipSize / 20);
             if (SinkForwardsOrBackwards == 1) //forward
             {
                 sinkSide = -0.3f;
@@ -213,7 +213,8 @@ public class ShipDeath : Death
         }
 
         shipSize = shipRoot.ShipSize;
-        // A ShipSize of zero would end the sink at once, so 100 is used in its place.
+        // A ShipSize of zero would end the sink at once (and stop the drop in SinkSides), so 100 is
+        // used in its place.
         if (shipSize == 0)
         {
             shipSize = 100;

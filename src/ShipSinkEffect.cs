@@ -9,6 +9,7 @@ public class ShipSinkEffect : MonoBehaviour
 {
     public Transform sinkEffectTransform;
     ParticleSystem[] sinkEffect;
+    IEnumerator sinkDuration;
     public float effectDuration = 20;
 
     void OnDestroy()
@@ -23,7 +24,10 @@ public class ShipSinkEffect : MonoBehaviour
 
     void OnDisable()
     {
-        StopCoroutine(SinkDuration());
+        if (sinkDuration != null)
+        {
+            StopCoroutine(sinkDuration);
+        }
 
         if (sinkEffect != null)
         {
@@ -77,7 +81,7 @@ public class ShipSinkEffect : MonoBehaviour
             sinkEffect[i].Play();
         }
 
-        StartCoroutine(SinkDuration());
+        StartCoroutine(sinkDuration = SinkDuration());
     }
 
     IEnumerator SinkDuration()

@@ -106,6 +106,32 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAIShipsGunsFireAgainWhenReEnabledAndTheShipCanBeHidden()
+        {
+            var player = StartMission().GetComponent<Health>();
+            var enemy = Ship("enemy_ambush Destroyer");
+            var guns = enemy.GetComponent<GroundFireable>();
+            guns.enabled = false;
+            guns.enabled = true;
+            float health = player.CurrentHealth;
+            GameRun.Type("wait 20");
+            Assert.True(player.CurrentHealth < health);
+
+            Assert.DoesNotContain("Exception", GameRun.Printed(() => enemy.gameObject.SetActive(false)));
+        }
+
+        [Fact]
+        public void AnEnemyHitInASceneWithoutTheHitMarkerStillTakesTheDamage()
+        {
+            GameRun.Start(GameRun.NewPrefsPath());
+            var health = new GameObject("Target") { tag = "Enemy" }.AddComponent<Health>();
+            GameRun.Type("frames 1");
+
+            health.TakeDamage(40);
+            Assert.Equal(60, health.CurrentHealth, 3);
+        }
+
+        [Fact]
         public void SpecialsUseOneFromTheStockAndRepairHeals()
         {
             var player = StartMission();
@@ -165,6 +191,36 @@ namespace Tests
             GameRun.Type("wait 120");
             Assert.True(enemy == null);
             Assert.False(PoolManager.Pools["Ships"].IsSpawned(model));
+        }
+
+        [Fact]
+        public void APlaceholderAShipLeftInThePoolNoLongerSwapsThatShip()
+        {
+            StartMission();
+            var enemy = Ship("enemy_ambush Destroyer").GetComponent<IsShipVisibleListener>();
+            var placeholder = enemy.GetComponentInChildren<IsShipVisible>();
+            placeholder.OnBecameVisible();
+            Assert.Same(placeholder.gameObject, EventManager.RequestEnemy(Resources.Load<GameObject>("Ships/Placeholder")));
+
+            enemy.GetComponentInChildren<IsShipVisible>().OnBecameInvisible();
+            placeholder.OnBecameVisible();
+            Assert.False(enemy.VisibilityState);
+        }
+
+        [Fact]
+        public void AShipOfNoSizeStillSinksToTheEnd()
+        {
+            Engine.Reset();
+            UnityEngine.Random.InitState(1);
+            for (int i = 0; i < 6; i++)
+                new GameObject("Ship").AddComponent<Ship>().gameObject.AddComponent<ShipDeath>();
+            Engine.Frames(2);
+            int sunk = 0;
+            foreach (var death in UnityEngine.Object.FindObjectsOfType<ShipDeath>())
+                death.DoDeath(() => sunk++);
+
+            Engine.Wait(120);
+            Assert.Equal(6, sunk);
         }
 
         [Fact]
@@ -251,6 +307,29 @@ namespace Tests
             Engine.Wait(1.1f);
             gun.Rotate(180);
             Assert.False(gun.CanAttack(1));
+        }
+
+        [Fact]
+        public void AGunWhoseArcCrossesNorthFiresOnBothSidesOfIt()
+        {
+            Engine.Reset();
+            var ship = new GameObject("Ship").transform;
+            foreach (float yaw in new[] { 10f, 350f })
+            {
+                var gun = new GameObject("Gun").AddComponent<Gun>();
+                gun.transform.SetParent(ship);
+                gun.transform.localEulerAngles = new Vector3(0, yaw, 0);
+                gun.SetRotationLimit(new Vector2(-90, 90));
+
+                gun.Rotate((yaw + 60) % 360);
+                Assert.True(gun.CanAttack(1));
+                Engine.Wait(1.1f);
+                gun.Rotate((yaw + 300) % 360);
+                Assert.True(gun.CanAttack(1));
+                Engine.Wait(1.1f);
+                gun.Rotate((yaw + 180) % 360);
+                Assert.False(gun.CanAttack(1));
+            }
         }
 
         [Fact]
