@@ -15,13 +15,21 @@ public class ConvoyObjective : MissionDestructibles
 	protected override void OnEnable()
 	{
 		base.OnEnable ();
-		// Re-subscribes on every enable without removing the handler, so re-enabling adds another
-		// subscription.
+		// Subscribes on every enable; OnDisable removes the handler again.
 		waypoint = GetComponentInChildren<TriggerObject>();
 
 		if (waypoint != null)
 		{
 			waypoint.OnTransformEnterEvent += TriggerEnterEvent;
+		}
+	}
+
+	protected override void OnDisable()
+	{
+		base.OnDisable ();
+		if (waypoint != null)
+		{
+			waypoint.OnTransformEnterEvent -= TriggerEnterEvent;
 		}
 	}
 

@@ -29,6 +29,17 @@ public class ConvoyUI : MonoBehaviour
         EventManager.OnRegisterAlly -= RegisterEnemy;
     }
 
+    protected void OnDestroy()
+    {
+        for (int i = 0; i < _enemysHealth.Count; i++)
+        {
+            if (_enemysHealth[i] != null)
+            {
+                _enemysHealth[i].OnHit -= OnEnemyHit;
+            }
+        }
+    }
+
     #endregion
 
     #region Custom Functions

@@ -97,17 +97,25 @@ public class DestroyTargetsCondition : ObjectiveCondition
     public override void Stop()
     {
         EventManager.OnEnemyKilled -= OnTargetKilled;
+        for (int i = 0; i < destructibles.Length; i++)
+        {
+            if (destructibles[i] is ConvoyObjective)
+            {
+                (destructibles[i] as ConvoyObjective).TargetsReachedDestinationChanged -= TargetsReachedDestination;
+            }
+        }
         base.Stop();
     }
 
     void TargetsReachedDestination(Transform target)
     {
-        // Arrivals of transforms that are not this condition's targets are ignored.
-        if (targets.FirstOrDefault(x => x == target) == null) return;
+        // Arrivals while inactive, or of transforms that are not this condition's targets, are
+        // ignored.
+        if (!_active || targets.FirstOrDefault(x => x == target) == null) return;
         destinationReachedTargets++;
-        // Arrivals are compared against requiredTargets in both counting modes. The global handler
-        // runs before the condition's own.
-        if (destinationReachedTargets >= requiredTargets)
+        // Arrivals are compared against requiredTargets in both counting modes, and the fail is
+        // raised once. The global handler runs before the condition's own.
+        if (destinationReachedTargets == requiredTargets)
         {
             if (GlobalConditionFail != null) GlobalConditionFail();
             if (ConditionFail != null) ConditionFail();

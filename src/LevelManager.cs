@@ -280,8 +280,8 @@ public class LevelManager : MonoBehaviour
 
             if (levels[c] < list.Count)
             {
-                //Save that this mission is now unlocked on this difficulty
-                list[levels[c]] = (int)difficulty + 1;
+                //Save that this mission is now unlocked on this difficulty, never lowering it
+                list[levels[c]] = Mathf.Max(list[levels[c]], (int)difficulty + 1);
             }
             else
             {

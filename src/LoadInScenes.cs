@@ -119,17 +119,18 @@ public class LoadInScenes : WelbeVel.Singleton<LoadInScenes>
     /// <param name="campaign">Campaign.</param>
     void UnloadMissionScenes(int mission, int campaign)
     {
-        string levelLoadId = "Mission" + mission;
+        // The DLC's mission scenes carry the "Oilrig" prefix and never the faction suffix.
+        string levelLoadId = (LevelManager.IsPlayingDLC ? "Oilrig" : string.Empty) + "Mission" + mission;
         string campaignLevelLoadId = "Campaign" + campaign;
         // Missions from 4 onward have a separate "_Japan" scene for the second faction; the first
         // campaign shares its scenes.
-        string japaneseAddition = WelbeVel.Singleton<Account>.Instance.CurrentFactionIndex == 0 || mission < 4 ? string.Empty : "_Japan";
+        string japaneseAddition = LevelManager.IsPlayingDLC || WelbeVel.Singleton<Account>.Instance.CurrentFactionIndex == 0 || mission < 4 ? string.Empty : "_Japan";
         
 
         if (mission >= 0)
         {
             //Unload the level
-            if (SceneManager.GetSceneByName(levelLoadId).isLoaded)
+            if (SceneManager.GetSceneByName(levelLoadId + japaneseAddition).isLoaded)
             {
                 SceneManager.UnloadSceneAsync(levelLoadId + japaneseAddition);
             }
@@ -279,7 +280,7 @@ public class LoadInScenes : WelbeVel.Singleton<LoadInScenes>
         // When an ad may show, LoadFake takes over from the loading screen; ShowAdvertisement is
         // reset to true only on the other branch.
         if(WelbeVel.Singleton<Account>.Instance.CanShowAd && ShowAdvertisement)
-            WelbeVel.Singleton<LoadingScreen>.Instance.LoadFake(showAd: false);
+            WelbeVel.Singleton<LoadingScreen>.Instance.LoadFake(showAd: true);
         else
         {
             WelbeVel.Singleton<LoadingScreen>.Instance.HideLoadingScreen();

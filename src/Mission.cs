@@ -260,7 +260,10 @@ public class Mission : MonoBehaviour
 
     protected virtual void OnObjectiveFail()
     {
-
+        if (!active)
+        {
+            return;
+        }
         Objectives[CurrentObjectiveIndex].ObjectiveSuccess -= OnObjectiveSuccess; // Stop listening to successful completion of this condition;
         Objectives[CurrentObjectiveIndex].ObjectiveFail -= OnObjectiveFail; // Stop listening to failing this condition;
         Debug.Log("MISSION FAIL");

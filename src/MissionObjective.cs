@@ -15,14 +15,17 @@ public class MissionObjective
     public System.Action ObjectiveFail;
     protected bool active = false;
     /// <summary>
-    /// Counts every condition slot, including null ones, no matter whether they are complete.
+    /// Counts the conditions that are complete; null slots are skipped.
     /// </summary>
     public int ObjectiveConditionCompleteCount()
     {
         int count = 0;
         for (int index = 0; index < objectiveConditions.Length; index++)
         {
-            count++;
+            if (objectiveConditions[index] != null && objectiveConditions[index].Complete)
+            {
+                count++;
+            }
         }
         return count;
     }

@@ -78,6 +78,13 @@ public class ProtectTargetsCondition : ObjectiveCondition
 	{
 		EventManager.OnAllyKilled -= OnTargetKilled;
 		EventManager.OnEnemyKilled -= OnTargetKilled;
+		for (int i = 0; i < destructibles.Length; i++)
+		{
+			if (destructibles [i] is ConvoyObjective)
+			{
+				(destructibles [i] as ConvoyObjective).TargetsReachedDestinationChanged -= TargetsReachedDestination;
+			}
+		}
 		base.Stop ();
 	}
 
@@ -93,8 +100,8 @@ public class ProtectTargetsCondition : ObjectiveCondition
 
 		destinationReachedTargets++;
 
-		// Condition success
-		if (destinationReachedTargets >= requiredAliveTargets)
+		// Condition success, raised once when the count reaches the requirement
+		if (destinationReachedTargets == requiredAliveTargets)
 		{
 			if (GlobalConditionSuccess != null)
 			{

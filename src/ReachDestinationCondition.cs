@@ -19,8 +19,7 @@ public class ReachDestinationCondition : ObjectiveCondition
 
     public override void Begin()
     {
-        // Each Begin adds a new TriggerObject. Stop only unsubscribes and leaves the component in
-        // place.
+        // Each Begin adds a new TriggerObject; Stop removes it again.
         triggerObject = targetDestination.gameObject.AddComponent<TriggerObject>();
         // The PlayerTriggers layer lets the physics layer settings decide which colliders can
         // enter.
@@ -34,6 +33,7 @@ public class ReachDestinationCondition : ObjectiveCondition
     public override void Stop()
     {
         triggerObject.OnTriggerEnterEvent -= DestinationReached;
+        Object.Destroy(triggerObject);
         EventManager.UnregisterDestination(targetDestination);
         base.Stop();
     }

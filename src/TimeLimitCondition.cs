@@ -37,19 +37,25 @@ public class TimeLimitCondition : ObjectiveCondition
 		// clamps to zero; the raise happens again on every later update while the condition stays
 		// active.
 		if (remainingTime <= 0) {
-			if (successOnZero && GlobalConditionSuccess != null)
+			if (successOnZero)
 			{
-                GlobalConditionSuccess();
-            }
+				if (GlobalConditionSuccess != null)
+				{
+					GlobalConditionSuccess();
+				}
+			}
 			else if (GlobalConditionFail != null)
 			{
                 GlobalConditionFail();
             }
 
-			if (successOnZero && ConditionSuccess != null)
-            {
-                ConditionSuccess();
-            }
+			if (successOnZero)
+			{
+				if (ConditionSuccess != null)
+				{
+					ConditionSuccess();
+				}
+			}
 			else if (ConditionFail != null)
 			{
                 ConditionFail();

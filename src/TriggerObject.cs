@@ -10,11 +10,13 @@ public class TriggerObject : MonoBehaviour
     private class CollisionData
     {
         public readonly Transform Transform;
+        public readonly Transform Root;
         public readonly Health Health;
 
         public CollisionData(Transform transform, Health health)
         {
             Transform = transform;
+            Root = transform.root;
             Health = health;
         }
     }
@@ -105,7 +107,7 @@ public class TriggerObject : MonoBehaviour
         // exits.
         for (int index = 0; index < collisions.Count; index++)
         {
-            if (col.transform == collisions[index].Transform.transform)
+            if (col.transform == collisions[index].Transform)
             {
                 collisions.RemoveAt(index);
                 break;
@@ -135,16 +137,21 @@ public class TriggerObject : MonoBehaviour
             return;
         }
 
-        // Walks backwards so RemoveAt does not skip the next entry; the exit event fires once per
-        // dropped entry.
+        // Walks backwards so RemoveAt does not skip the next entry; the exit events fire once per
+        // dropped entry, the transform one with the root given on enter.
         for (int i = collisions.Count - 1; i >= 0; i--)
         {
             if (collisions[i].Transform == null || (collisions[i].Health != null && !collisions[i].Health.IsAlive()))
             {
+                Transform root = collisions[i].Root;
                 collisions.RemoveAt(i);
                 if (OnTriggerExitEvent != null)
                 {
                     OnTriggerExitEvent.Invoke();
+                }
+                if (OnTransformExitEvent != null)
+                {
+                    OnTransformExitEvent.Invoke(root);
                 }
             }
         }

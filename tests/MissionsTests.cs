@@ -42,6 +42,20 @@ namespace Tests
             Engine.Frames(2);
         }
 
+        /// <summary>
+        /// Mission 2's other ships as a further group of targets, as the mission's groups gather them.
+        /// </summary>
+        static MissionDestructibles Escorts(int count)
+        {
+            return Missions.Group<MissionDestructibles>("Escorts", new[] { "enemy_ambush Destroyer", "enemy_ambush Cruiser" }.Take(count).Select(GameObject.Find).ToArray());
+        }
+
+        static void Arrive(Transform ship)
+        {
+            ship.position = GameObject.Find("Harbour").transform.position;
+            Engine.Frames(2);
+        }
+
         static bool Shown(string panel)
         {
             var go = GameObject.Find(panel);
@@ -138,6 +152,50 @@ namespace Tests
         }
 
         [Fact]
+        public void ReplayingTheLastMissionOnALowerDifficultyKeepsTheUnlockedDifficulty()
+        {
+            string prefs = GameRun.NewPrefsPath();
+            GameRun.Start(prefs);
+            SecurePlayerPrefs.SetInt("completedLevel", 3);
+            GameRun.Quit();
+            Play(3, 1, prefs);
+            SailTo("Rendezvous");
+            GameRun.Quit();
+
+            Play(3, 0, prefs);
+            SailTo("Rendezvous");
+            Assert.True(Shown("Victory"));
+            Assert.Equal(new[] { 2, 2, 2 }, new[] { 1, 2, 3 }.Select(LevelManager.Instance.GetDifficultyUnlocked));
+        }
+
+        [Fact]
+        public void AnEndedMissionIgnoresLaterFails()
+        {
+            int fails = 0;
+            MissionEvents.Event onFail = () => { fails++; };
+            MissionEvents.OnMissionFail += onFail;
+            try
+            {
+                Play(1);
+                Sink("enemy_ambush Destroyer");
+                SailTo("ConvoyCourse");
+                Assert.True(Shown("Victory"));
+                Sink(GameObject.FindGameObjectWithTag("Player"));
+                Assert.False(Shown("Defeat"));
+                Assert.Equal(0, fails);
+
+                Play(1);
+                Sink(GameObject.FindGameObjectWithTag("Player"));
+                MissionEvents.ExternalFailMission();
+                Assert.Equal(1, fails);
+            }
+            finally
+            {
+                MissionEvents.OnMissionFail -= onFail;
+            }
+        }
+
+        [Fact]
         public void LosingShowsTheDefeatScreenFromWhichRestartAndMenuWork()
         {
             Play(1);
@@ -198,6 +256,70 @@ namespace Tests
             GameObject.Find("ally_convoy Destroyer").transform.position = GameObject.Find("Harbour").transform.position;
             Engine.Frames(2);
             Assert.True(Shown("Victory"));
+        }
+
+        [Fact]
+        public void ProtectSucceedsOnceAndNoLongerCountsArrivalsOnceStopped()
+        {
+            Play(2);
+            var supply = Object.FindObjectOfType<ConvoyObjective>();
+            MissionDestructibles escorts = Escorts(1);
+            var protect = new ProtectTargetsCondition(new[] { supply, escorts }, 1);
+            int successes = 0;
+            protect.ConditionSuccess += () => { successes++; };
+            protect.Begin();
+            Arrive(supply.DestructibleItems[0]);
+            Arrive(escorts.DestructibleItems[0]);
+            Assert.Equal(1, successes);
+
+            Mission mission = Play(2);
+            var stopped = (ProtectTargetsCondition)mission.CurrentMissionObjective.objectiveConditions[0];
+            Engine.Wait(61);
+            Assert.True(Shown("Victory"));
+            Arrive(GameObject.Find("ally_convoy Destroyer").transform);
+            Assert.Equal(0u, stopped.DestinationReachedTargets);
+        }
+
+        [Fact]
+        public void ConvoyArrivalsFailADestroyConditionOnceAndOnlyWhileActive()
+        {
+            Play(2);
+            var supply = Object.FindObjectOfType<ConvoyObjective>();
+            MissionDestructibles escorts = Escorts(2);
+            var destroy = new DestroyTargetsCondition(new[] { supply, escorts }, 1, false, null);
+            int fails = 0;
+            destroy.ConditionFail += () => { fails++; };
+            Arrive(supply.DestructibleItems[0]);
+            Assert.Equal(0, fails);
+
+            destroy.Begin();
+            Arrive(escorts.DestructibleItems[0]);
+            Arrive(escorts.DestructibleItems[1]);
+            Assert.Equal(1, fails);
+        }
+
+        [Fact]
+        public void AShipSunkInsideATriggerIsReportedAsLeavingIt()
+        {
+            Play(2);
+            var exits = new List<Transform>();
+            GameObject.Find("Harbour").GetComponent<TriggerObject>().OnTransformExitEvent += exits.Add;
+            GameObject enemy = GameObject.Find("enemy_ambush Destroyer");
+            Arrive(enemy.transform);
+            Sink(enemy);
+            Engine.Frames(2);
+            Assert.Equal(new[] { enemy.transform }, exits);
+        }
+
+        [Fact]
+        public void TimeLimitWithSuccessOnZeroDoesNotFailWithoutASuccessHandler()
+        {
+            var limit = new TimeLimitCondition(0, true);
+            int fails = 0;
+            limit.ConditionFail += () => { fails++; };
+            limit.Begin();
+            limit.UpdateCondition();
+            Assert.Equal(0, fails);
         }
 
         [Fact]

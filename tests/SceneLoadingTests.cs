@@ -50,6 +50,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ALoadShowsTheInterstitialAdWhileAdsAreAllowed()
+        {
+            GameRun.Start(GameRun.NewPrefsPath());
+            int shown = 0;
+            HeyzapHandler.Instance.OnInterstitialAdShow += tag => { shown++; };
+            HeyzapHandler.Instance.PreloadInterstitialAd();
+            LoadInScenes.Instance.StartScenes();
+            Scenes.WaitForLoading();
+            Assert.Equal(1, shown);
+
+            Account.Instance.CanShowAd = false;
+            EventManager.LoadMenu();
+            Scenes.WaitForLoading();
+            Assert.Equal(1, shown);
+        }
+
+        [Fact]
         public void SingleReplacesAdditiveAddsAndCrossSceneObjectsStayAlone()
         {
             GameRun.Start(GameRun.NewPrefsPath());
