@@ -53,6 +53,8 @@ namespace Tests
             MenuManager.Instance.CloseMenu("Settings");
             Assert.False(GameObject.Find("Canvas/Settings"));
             Assert.DoesNotContain("Tutorial", GameRun.Type("screen"));
+            var tutorial = GameObject.Find("Canvas/Tutorial");
+            Assert.DoesNotContain("Tutorial", GameRun.Printed(() => { tutorial.SetActive(false); tutorial.SetActive(true); }) + GameRun.Type("screen"));
             GameRun.Quit();
 
             Start(prefs);
@@ -149,6 +151,34 @@ namespace Tests
             var clip = Resources.Load<AudioClip>("Audio/Music/Other");
             Assert.Contains("Music_Audio plays Other looped at volume 0.5", GameRun.Printed(() => audio.PlayMusic(clip, 0.5f)));
             Assert.Equal("", GameRun.Printed(() => audio.PlayOneShot("NoSuchId")));
+        }
+
+        [Fact]
+        public void AudioManagerWithoutAMixerPlaysOnOneSourcePerType()
+        {
+            Start(GameRun.NewPrefsPath());
+            AudioManager audio = AudioManager.Instance;
+            audio.MasterMixer = null;
+            Assert.Contains("Music_Audio plays Victory looped", GameRun.Printed(() => audio.PlayMusic("Victory")));
+            audio.StopMusic();
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.name == "Music_Audio");
+        }
+
+        [Fact]
+        public void SoundOnEnablePicksItsRandomClipsEvenly()
+        {
+            Start(GameRun.NewPrefsPath());
+            GameRun.Type("click Settings");
+            var sound = Find<PlaySoundOnEnable>("Canvas/Settings");
+            sound.PlayType = PlayType.Random;
+            sound.AudioClips = new[] { Resources.Load<AudioClip>("Audio/UI/Open"), Resources.Load<AudioClip>("Audio/UI/Preview") };
+            string played = GameRun.Printed(() =>
+            {
+                for (int i = 0; i < 200; i++) { sound.enabled = false; sound.enabled = true; }
+            });
+            int open = played.Split("plays Open").Length - 1;
+            Assert.Equal(200, open + played.Split("plays Preview").Length - 1);
+            Assert.InRange(open, 80, 120);
         }
 
         [Fact]
@@ -291,6 +321,9 @@ namespace Tests
             GameRun.Type("click Settings", "click QualityTab");
             Assert.Equal(0f, Find<UISlider>("Canvas/Settings/Quality/TextureQuality").value);
             Assert.Equal(3f, Find<UISlider>("Canvas/Settings/Quality/AntiAliasing").value);
+            // as a click on the track or a key press moves it
+            Find<UISlider>("Canvas/Settings/Quality/AntiAliasing").value = 1f;
+            Assert.Equal(2, QualitySettings.antiAliasing);
         }
 
         enum Phase { Idle, Run }
@@ -347,8 +380,9 @@ namespace Tests
             tabs.Next();
             Assert.Equal(2, tabs.SelectedIndex);
             tabs.AllowSwitchOff = true;
-            GameRun.Type("click ControlsTab");
+            Assert.DoesNotContain("Exception", GameRun.Type("click ControlsTab"));
             Assert.Equal(-1, tabs.SelectedIndex);
+            Assert.Contains("Settings: Controls (0/3)", GameRun.Type("screen"));
         }
     }
 }

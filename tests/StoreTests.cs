@@ -222,6 +222,13 @@ namespace Tests
         }
 
         [Fact]
+        public void PlatformIdGivesThePlatformsOwnIdOverTheGlobalOne()
+        {
+            var id = new WelbeVel.PlatformID { GlobalId = "g", platformID = new[] { new WelbeVel.PlatformID.ID { Id = "a", Platform = WelbeVel.PlatformID.Platform.Android } } };
+            Assert.Equal("a", id.GetId());
+        }
+
+        [Fact]
         public void StoreReceiptMarksOnlyANonConsumableBought()
         {
             Start();

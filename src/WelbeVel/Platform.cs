@@ -11,7 +11,7 @@ namespace WelbeVel
 
         public string GetId()
         {
-            if (!CurrentPlatform(out var platform))
+            if (CurrentPlatform(out var platform))
             {
                 var id = Array.Find(platformID, p => p.Platform == platform);
 

@@ -89,8 +89,9 @@ namespace WelbeVel.Audio {
             // A spatialBlend of 0 makes the source fully 2D, so position has no effect.
             source.spatialBlend = 0.0f;
             // FindMatchingGroups returns an empty array when no group matches the name, and
-            // indexing [0] then throws.
-            source.outputAudioMixerGroup = MasterMixer.FindMatchingGroups(name)[0];
+            // indexing [0] then throws. Without a mixer the source plays unrouted.
+            if (MasterMixer != null)
+                source.outputAudioMixerGroup = MasterMixer.FindMatchingGroups(name)[0];
             return source;
         }
 

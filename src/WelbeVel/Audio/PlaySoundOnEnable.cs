@@ -50,9 +50,9 @@ namespace WelbeVel.Audio {
                     break;
 
                 case PlayType.Random:
-                    // RoundToInt can reach Length when value is close to 1, so Min caps the
-                    // result. With 4 clips, 0.9 * 4 = 3.6 rounds to 4 and is capped to 3.
-                    int randomNumber = Mathf.Min(Mathf.RoundToInt(UnityEngine.Random.value * AudioClips.Length), AudioClips.Length - 1);
+                    // FloorToInt reaches Length only when value is exactly 1, so Min caps the
+                    // result. With 4 clips, 0.9 * 4 = 3.6 gives 3.
+                    int randomNumber = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * AudioClips.Length), AudioClips.Length - 1);
                     audioClip = AudioClips[randomNumber];
                     break;
             }

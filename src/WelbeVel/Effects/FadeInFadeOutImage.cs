@@ -32,8 +32,7 @@ namespace WelbeVel.Effects
 			for (int i = 0; i < Graphics.Length; i++) {
 				var startFade = Graphics [i].DOColor (StartColor, StartFadeDuration);
 				startFade.SetEase (StartEase);
-				// The start delay is taken from StartFade, not StartFadeDelay.
-				startFade.SetDelay (StartFade);
+				startFade.SetDelay (StartFadeDelay);
 				// This callback runs once per graphic, so every graphic gets its own full set of
 				// end fades for each one that finishes.
 				startFade.OnComplete (OnStartFadeComplete);
@@ -45,8 +44,7 @@ namespace WelbeVel.Effects
 			for (int i = 0; i < Graphics.Length; i++) {
 				var endFade = Graphics [i].DOColor (EndColor, EndFadeDuration);
 				endFade.SetEase (EndEase);
-				// The end delay comes from EndFade, which defaults to 1, not from EndFadeDelay.
-				endFade.SetDelay (EndFade);
+				endFade.SetDelay (EndFadeDelay);
 				endFade.OnComplete(() => gameObject.SetActive(false));
 				tweens.Add (endFade);
 			}

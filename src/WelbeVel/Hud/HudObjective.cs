@@ -33,7 +33,7 @@ namespace WelbeVel.Hud
 
         protected virtual void Awake()
         {
-            if (_instance != null)
+            if (_instance == null)
             {
                _instance = this;
             }

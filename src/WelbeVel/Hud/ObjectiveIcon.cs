@@ -124,7 +124,10 @@ namespace WelbeVel.Hud
             SetTextAlignment(Alignment.None);
             // Registers again after OnEnable; RegisterIcon ignores duplicates. Start covers the
             // case where the HUD was not found during OnEnable.
-            HudObjective.Instance.RegisterIcon(this);
+            if (HudObjective.Instance != null)
+            {
+                HudObjective.Instance.RegisterIcon(this);
+            }
         }
 
         protected virtual void OnEnable()

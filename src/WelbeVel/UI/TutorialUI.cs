@@ -48,8 +48,6 @@ namespace WelbeVel.UI
                 }
             }
             
-            // _unlocked is read only in Awake, so this instance shows the tutorial on every enable
-            // until it is loaded again.
             ShowTutorial(!_unlocked);
         }
 
@@ -73,6 +71,7 @@ namespace WelbeVel.UI
             if (!_unlocked && enable)
             {
                 SecurePlayerPrefs.SetInt(gameObject.name + "_TutorialUI", 1);
+                _unlocked = true;
                 AnalyticsManager.CreateScreen(gameObject.name + " Tutorial finish");
             }
 

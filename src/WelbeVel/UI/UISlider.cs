@@ -12,8 +12,11 @@ namespace WelbeVel.UI
         public ClickEvent onDrag;
         public ClickEvent onEndDrag;
 
+        protected bool _dragging;
+
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
+            _dragging = true;
             if (onBeginDrag != null && interactable)
             {
                 onBeginDrag.Invoke(eventData);
@@ -40,22 +43,24 @@ namespace WelbeVel.UI
             // Snaps a release at 2.6 to 3; onEndDrag listeners above still see the unrounded
             // value.
             value = Mathf.RoundToInt(value);
+            _dragging = false;
 
             // updates the value state.
             if (onValueChanged != null)
             {
-                // Set below suppresses callbacks, so this is the one place onValueChanged fires
-                // after a drag.
+                // Set below suppresses callbacks while dragging, so this is the one place
+                // onValueChanged fires for a drag.
                 onValueChanged.Invoke(value);
             }
         }
         protected override void Set(float input, bool sendCallback)
         {
-            // Always drops sendCallback, so dragging or assigning value never raises
-            // onValueChanged by itself.
-            base.Set(input, false);
+            // Drops sendCallback only while dragging; clicks, keys and assigned values raise
+            // onValueChanged as usual.
+            base.Set(input, sendCallback && !_dragging);
         }
     }
 
+    [System.Serializable]
     public class ClickEvent : UnityEngine.Events.UnityEvent<PointerEventData> { }
 }

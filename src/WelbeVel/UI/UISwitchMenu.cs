@@ -54,8 +54,9 @@ namespace WelbeVel.UI
                 MenuUtilitys.InterfaceFunctionCall(menu, i == SelectedIndex ? MenuState.Show: MenuState.Hide);
             }
 
-            // An index past the last menu leaves CurrentMenu on the previous menu.
-            if (index < Menus.Length)
+            // An index past the last menu, or -1 when switched off, leaves CurrentMenu on the
+            // previous menu.
+            if (index >= 0 && index < Menus.Length)
                 CurrentMenu = Menus[index];
 
             if (OnIndexChanged != null)

@@ -20,6 +20,9 @@ namespace WelbeVel.Audio.UI {
         }
 
         protected virtual void OnDisable() {
+            foreach (AudioSlider current in AudioSliders) {
+                if (current.Slider != null) current.Slider.onValueChanged.RemoveAllListeners();
+            }
             // Volumes are written to PlayerPrefs only when the panel closes, not on every slider
             // change.
             AudioManager.Instance.Save();
