@@ -8,11 +8,16 @@ using UnityEngine;
 using WelbeVel;
 using WelbeVel.DailyReward;
 using WelbeVel.Garage;
+using WelbeVel.GamerServices.DailyReward.Controller;
 using WelbeVel.GamerServices.DailyReward.Model;
+using WelbeVel.GamerServices.DailyReward.Service;
+using WelbeVel.GamerServices.DailyReward.View;
 using WelbeVel.Pool.Impl;
 using WelbeVel.Serialize;
 using WelbeVel.Services.Impl;
 using WelbeVel.TimeTools;
+using WelbeVel.UI;
+using WelbeVel.Utility;
 using Xunit;
 
 namespace Tests
@@ -56,11 +61,11 @@ namespace Tests
             return Calendar().GenerateRewards.Select(x => x.State).ToArray();
         }
 
-        static void SaveCalendar(int collected, DateTime nextUnlock)
+        static void SaveCalendar(int collected, DateTime nextUnlock, int unlocked = 0)
         {
             var data = new DailyRewardsUI.RewardsSaveData { LastUnlockTime = nextUnlock.Ticks };
             data.GenerateRewards = new[] { "gold", "cash", "gold", "cash", "gold", "ussgato" }.Select((id, i) =>
-                new GeneratedRewardSaveData { id = id, ItemAmount = 10, State = i < collected ? RewardState.Collected : RewardState.Locked }).ToArray();
+                new GeneratedRewardSaveData { id = id, ItemAmount = 10, State = i < collected ? RewardState.Collected : i < collected + unlocked ? RewardState.UnLocked : RewardState.Locked }).ToArray();
             SecurePlayerPrefs.SetString("DailyRewardsUI", data.JsonSerializeToString());
         }
 
@@ -83,6 +88,18 @@ namespace Tests
         static bool Unlocked(string ship)
         {
             return SecurePlayerPrefs.GetString(ship + "_Stats").XmlDeserializeFromString<ShipStats>()?.Unlocked == true;
+        }
+
+        static void SaveUpgradedShip(string ship)
+        {
+            ShipStats stats = CharacterShip.CreateDefaultShipsStats(true);
+            stats.Upgrades[0].Level = 3;
+            SecurePlayerPrefs.SetString(ship + "_Stats", stats.XmlSerializeToString());
+        }
+
+        static int FirstUpgrade(string ship)
+        {
+            return SecurePlayerPrefs.GetString(ship + "_Stats").XmlDeserializeFromString<ShipStats>().Upgrades[0].Level;
         }
 
         [Fact]
@@ -130,6 +147,19 @@ namespace Tests
         }
 
         [Fact]
+        public void CalendarStaysOpenWhileAnotherSlotWaits()
+        {
+            Start(() => SaveCalendar(2, DateTime.UtcNow.AddHours(20), 2), true);
+
+            GameRun.Type("click Canvas/DailyRewards/Days/Slot(Clone)/Open/Collect");
+            Engine.Wait(5);
+            Assert.True(Shows("DailyRewards"));
+            GameRun.Type("click Canvas/DailyRewards/Days/Slot(Clone)/Open/Collect");
+            Engine.Wait(5);
+            Assert.False(Shows("DailyRewards"));
+        }
+
+        [Fact]
         public void CalendarKeepsCollectedSlotsAndUnlocksOneSlotPerDay()
         {
             Start(() => SaveCalendar(1, DateTime.UtcNow.AddHours(20)), true);
@@ -157,6 +187,16 @@ namespace Tests
         }
 
         [Fact]
+        public void CalendarShipSlotKeepsTheGatosUpgrades()
+        {
+            Start(() => { SaveCalendar(5, DateTime.MinValue); SaveUpgradedShip("USSGato"); }, true);
+
+            GameRun.Type("click Canvas/DailyRewards/Final/Open/Collect");
+            Engine.Wait(2);
+            Assert.Equal(3, FirstUpgrade("USSGato"));
+        }
+
+        [Fact]
         public void CalendarsSecondBatchIsDrawnFromTheRandomRewards()
         {
             Start(() => SaveCalendar(6, DateTime.MinValue), true);
@@ -164,6 +204,18 @@ namespace Tests
             Assert.Equal(6, Calendar().Day);
             Assert.Equal(RewardState.UnLocked, States()[0]);
             Assert.All(Calendar().GenerateRewards, x => Assert.NotEqual("ussgato", x.id));
+        }
+
+        [Fact]
+        public void CalendarsLaterBatchTakesTheDaysFromItsDay()
+        {
+            GameRun.Reset(GameRun.NewPrefsPath());
+            var data = ScriptableObject.CreateInstance<DailyRewardsData>();
+            data.Days.AddRange(Enumerable.Repeat(Resources.Load<RewardBase>("WelbeVel/DailyReward/Gold"), 6));
+            data.Days.AddRange(Enumerable.Repeat(Resources.Load<RewardBase>("WelbeVel/DailyReward/USSGato"), 6));
+            data.RandomRewards.Add(Resources.Load<RewardBase>("WelbeVel/DailyReward/Cash"));
+
+            Assert.All(data.GenerateRewards(6, 6), x => Assert.Equal("ussgato", x.id));
         }
 
         [Fact]
@@ -192,6 +244,39 @@ namespace Tests
             Start(DayCards(6, 25, 6));
             GameRun.Type("click Canvas/DailyLogin/Day7/Current/Claim");
             Assert.True(Unlocked("Lexington"));
+        }
+
+        [Fact]
+        public void DayCardsLastCardKeepsTheShipsUpgrades()
+        {
+            Start(() => { DayCards(6, 25, 6)(); SaveUpgradedShip("Lexington"); });
+            GameRun.Type("click Canvas/DailyLogin/Day7/Current/Claim");
+            Assert.Equal(3, FirstUpgrade("Lexington"));
+        }
+
+        [Fact]
+        public void DayCardsRewardIsNoLongerAvailableOnceGranted()
+        {
+            GameRun.Reset(GameRun.NewPrefsPath());
+            var controller = new DailyRewardController { Model = new DailyRewardModel(), View = new GameObject("View").AddComponent<DailyRewardMessage>(), Service = new DailyRewardService { LoadSave = new PlayerPrefsLoadSave() } };
+            controller.Init(7, true, true);
+
+            Assert.Equal(1, PlayerPrefs.GetInt("REWARDED_DAY_PREFIX"));
+            Assert.False(controller.RewardAvailable);
+        }
+
+        [Fact]
+        public void DayCardsViewHearsClaimsOnlyWhileShown()
+        {
+            Start(DayCards(2, 1, 2));
+            var view = GameObject.Find("Canvas").transform.Find("DailyLogin").GetComponent<DailyRewardUI>();
+            Func<int> handlers = () => DailyRewardModel.OnRewardClaimed.GetInvocationList().Count(d => d.Target == (object)view);
+            Assert.Equal(0, handlers());
+
+            MenuManager.Instance.OpenMenu("DailyLogin");
+            Assert.Equal(1, handlers());
+            MenuManager.Instance.CloseMenu("DailyLogin");
+            Assert.Equal(0, handlers());
         }
 
         [Theory]

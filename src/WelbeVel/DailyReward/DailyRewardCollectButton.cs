@@ -175,7 +175,7 @@ namespace WelbeVel.DailyReward
                     Animator.Play("LockedButtonAnim", -1, 0);
                     // The unlock animation is delayed by UnlockDelay and runs on unscaled time, so
                     // it also plays while the game is paused.
-                    DOVirtual.DelayedCall(UnlockDelay, () => { Animator.Play("Unlock", -1, 0); }).SetUpdate(true);
+                    _animTween = DOVirtual.DelayedCall(UnlockDelay, () => { Animator.Play("Unlock", -1, 0); }).SetUpdate(true);
                     break;
                 case RewardState.Collected:
                     Animator.Play("CollectedButtonAnim", -1, 0);

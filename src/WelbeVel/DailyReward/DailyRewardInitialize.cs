@@ -6,8 +6,8 @@ using WelbeVel.UI;
 namespace WelbeVel.DailyReward
 {
     /// <summary>
-    /// Opens the daily reward menu once per app session, one second after load, when a reward is
-    /// waiting to be claimed.
+    /// Opens the daily reward menu once per app session, DelayTime seconds after load, when a
+    /// reward is waiting to be claimed.
     /// </summary>
     public class DailyRewardInitialize : MonoBehaviour
     {
@@ -30,7 +30,10 @@ namespace WelbeVel.DailyReward
             }
 
             _showOnlyOnes = false;
-            MenuManager.Instance.CloseMenu(DailyRewardsUI.DailyRewardMenuName);
+            if (MenuManager.Instance != null && DailyRewardsUI != null)
+            {
+                MenuManager.Instance.CloseMenu(DailyRewardsUI.DailyRewardMenuName);
+            }
         }
 
         protected virtual void Awake()
@@ -50,7 +53,7 @@ namespace WelbeVel.DailyReward
                 _showOnlyOnes = true;
 
                 // Uses unscaled time so the delay still runs when timeScale is zero.
-                _openMenuDelay = DOVirtual.DelayedCall(1, () =>
+                _openMenuDelay = DOVirtual.DelayedCall(DelayTime, () =>
                 {
                     if (MenuManager.Instance != null)
                     {

@@ -21,7 +21,7 @@ namespace WelbeVel.DailyReward
             List<GeneratedRewardSaveData> datas = new List<GeneratedRewardSaveData>();
             // Days that refuse to generate are skipped, so the list can end up shorter and more
             // random rewards are added.
-            for (int i = day;i< Mathf.Min(total, Days.Count);i++)
+            for (int i = day;i< Mathf.Min(day + total, Days.Count);i++)
             {
                 if (Days[i].CanGenerateRewards())
                 {

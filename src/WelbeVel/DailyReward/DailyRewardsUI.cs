@@ -327,9 +327,7 @@ namespace WelbeVel.DailyReward
             }
 
             bool allRewardsCollected = true;
-            // Loops over RandomRewards.Count, so that count must not exceed the number of
-            // generated rewards.
-            for (int i = 0; i < DailyRewardsData.RandomRewards.Count; i++)
+            for (int i = 0; i < _saveData.GenerateRewards.Length; i++)
             {
                 if (_saveData.GenerateRewards[i].State == RewardState.UnLocked)
                 {

@@ -57,9 +57,8 @@ namespace WelbeVel.DailyReward
 
         public override void ClaimReward(GeneratedRewardSaveData data, Vector3 UIWorldPos, Action callBack)
         {
-            // Default stats are rebuilt and saved with Unlocked set, so any saved upgrades for
-            // this ship are replaced by the defaults.
-            ShipStats shipdata = CharacterShip.CreateDefaultShipsStats(true);
+            // The saved stats keep their upgrades; default stats are used only when none are saved.
+            ShipStats shipdata = SecurePlayerPrefs.GetString("USSGato_Stats", string.Empty).XmlDeserializeFromString<ShipStats>() ?? CharacterShip.CreateDefaultShipsStats(true);
             shipdata.Unlocked = true;
 
             // The key must match the one the ship stats are loaded from, or the unlock is lost on

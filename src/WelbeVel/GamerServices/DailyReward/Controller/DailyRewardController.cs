@@ -61,7 +61,8 @@ namespace WelbeVel.GamerServices.DailyReward.Controller {
             // advancing CurrentDay.
             view.ClaimReward += new Action<int>(model.ClaimReward);
             // Every time check repeats the view refresh; ShowAvailable uses the rewardAvailable
-            // value from Init, which is not recomputed here.
+            // value from Init, which is not recomputed here and is cleared once the reward is
+            // granted.
             TimeEvents.OnCheckResult += OnTimeCheck;
         }
 
@@ -136,6 +137,7 @@ namespace WelbeVel.GamerServices.DailyReward.Controller {
             onRewarded(model.CurrentDay);
 
             Save();
+            rewardAvailable = false;
         }
 
 

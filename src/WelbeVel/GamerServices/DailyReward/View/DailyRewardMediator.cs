@@ -39,10 +39,6 @@ namespace WelbeVel.GamerServices.DailyReward.View
 			view.Model = model;
 			view.SetRewards(Rewards);
 			service.LoadSave = new PlayerPrefsLoadSave();
-			// This subscription is added again in OnEnable, which Unity runs right after Awake on
-			// an active object, so UpdateView can be attached twice while OnDisable removes only
-			// one.
-			DailyRewardModel.OnRewardClaimed += view.UpdateView;
 			// Start logic
 			model.Init();
 			// The model must be initialised before the controller starts, since the controller

@@ -65,12 +65,12 @@ namespace WelbeVel.GamerServices.DailyReward.View
         }
 
         /// <summary>
-        /// Unlocks the named ship by storing default stats with Unlocked set, then updates the shop
-        /// list if it exists.
+        /// Unlocks the named ship by storing its saved stats (default stats when none are saved)
+        /// with Unlocked set, then updates the shop list if it exists.
         /// </summary>
         public void FreeShip1(string ShipName)
         {
-			ShipStats stats2 = CharacterShip.CreateDefaultShipsStats(true);
+			ShipStats stats2 = WelbeVel.Serialize.SerializeToString.XmlDeserializeFromString<ShipStats>(SecurePlayerPrefs.GetString(ShipName + "_Stats", string.Empty)) ?? CharacterShip.CreateDefaultShipsStats(true);
 			stats2.Unlocked = true;
 			string text2 = WelbeVel.Serialize.SerializeToString.XmlSerializeToString(stats2);
 			// The stats are saved under the ship name followed by "_Stats".
