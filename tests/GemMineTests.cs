@@ -71,6 +71,20 @@ namespace Tests
         }
 
         [Fact]
+        public void MineOpenWhenItsPurchaseCompletesShowsCollectAndStarts()
+        {
+            Start();
+            Open(Example.GemMine.MenuName);
+            Store.ApproveNextPurchase();
+            IAPManager.Instance.BuyProduct("GemMine");
+            string screen = GameRun.Type("screen");
+
+            Assert.Contains("Mine/Collect: [Button]", screen);
+            Assert.DoesNotContain("Mine/Buy", screen);
+            Assert.True(GemMineSaveData.Load().Active);
+        }
+
+        [Fact]
         public void BoughtMineFillsOverItsCycleAndCollectingPaysAndStartsANewCycle()
         {
             GemMineUI mine = BoughtMine();
@@ -134,6 +148,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TappingASlotTwiceCountsOneReward()
+        {
+            Start();
+            GemMineCollectedGems.AddCollectedGem(80);
+            Open(Example.GemMine.MenuName, "click Canvas/GemMine/RewardTab");
+            GameRun.Type("click Canvas/GemMine/Rewards/Slots/RewardSlot(Clone)/Button", "click Canvas/GemMine/Rewards/Slots/RewardSlot(Clone)/Button", "wait 8");
+
+            Assert.Equal(1, GemMineCollectedGems.CollectedRewards);
+        }
+
+        [Fact]
         public void WhenAllSlotsAreCollectedANewLockedSetIsMadeAndTheirGemsAreSpent()
         {
             Start();
@@ -186,6 +211,19 @@ namespace Tests
             treasury.GetNewRandom(true, true);
             Assert.True(treasury.SlotsFull());
             Assert.Equal(5, treasury.Load().Count);
+        }
+
+        [Fact]
+        public void PlayTimeAddsUpOverRuns()
+        {
+            string prefs = GameRun.NewPrefsPath();
+            Start(prefs);
+            Engine.Wait(5);
+            long first = (long)Time.time;
+            GameRun.Quit();
+            Start(prefs);
+
+            Assert.Equal(first + (long)Time.time, ProtectedTime.GetPlayTime());
         }
 
         [Fact]

@@ -160,6 +160,47 @@ namespace Tests
             Assert.Equal(new[] { "Cash25000", "none", "Gold100" }, offers);
         }
 
+        static DailyOffer Offer(params DailyOfferInfo[] offers)
+        {
+            var offer = ScriptableObject.CreateInstance<DailyOffer>();
+            offer.ID = "Later";
+            offer.IAPInfo = IAPInfo.LoadIAPInfo();
+            offer.Offers.AddRange(offers);
+            offer.Initialize();
+            return offer;
+        }
+
+        static DailyOfferInfo OfferOn(DateTime day, int startDay = -1, int endDay = -1)
+        {
+            return new DailyOfferInfo { Week = day.DayOfWeek, StartDay = startDay, EndDay = endDay, ProductIds = new List<string> { "Gold100" } };
+        }
+
+        [Fact]
+        public void OfferIsShownBeforeItsEndDay()
+        {
+            Start();
+            Assert.True(Offer(OfferOn(DateTime.Now, endDay: 2)).IsSpecialOffer);
+        }
+
+        [Fact]
+        public void OfferWithALaterStartDayKeepsItOverRuns()
+        {
+            Start();
+            Offer(OfferOn(DateTime.Now, startDay: 1));
+
+            var saved = SecurePlayerPrefs.GetString("DailyOffer_OffersDataList_Later").XmlDeserializeFromString<List<DailyOfferData>>();
+            Assert.InRange(new DateTime(Assert.Single(saved).StartDay) - DateTime.Now, TimeSpan.FromHours(23.9), TimeSpan.FromDays(1));
+        }
+
+        [Fact]
+        public void OfferAddedAfterDataWasSavedIsShown()
+        {
+            Start();
+            SecurePlayerPrefs.SetString("DailyOffer_OffersDataList_Later", new List<DailyOfferData> { new DailyOfferData() }.XmlSerializeToString());
+
+            Assert.True(Offer(OfferOn(DateTime.Now.AddDays(1)), OfferOn(DateTime.Now)).IsSpecialOffer);
+        }
+
         [Fact]
         public void FreeMoneyButtonPlaysAVideoAndAddsItsAmount()
         {

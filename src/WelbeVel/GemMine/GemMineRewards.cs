@@ -145,8 +145,8 @@ namespace WelbeVel.GemMine
                 _showNewRewardsFx = true;
 
                 // Once every slot is claimed, the set is replaced and the gem total is reduced by
-                // the requirement of slot 3.
-                GemMineCollectedGems.SubtractCollectedGem(GemMineCollectedGems.GetRequiredGems(3));
+                // the requirement of the last slot.
+                GemMineCollectedGems.SubtractCollectedGem(GemMineCollectedGems.GetRequiredGems(MaxSpawn - 1));
             }
 
             // Saved on every update, so state changes made here are written out even when nothing
@@ -176,7 +176,7 @@ namespace WelbeVel.GemMine
 
                 collectButton.SetGoldAmount(generatedRewardSaveData.GoldAmount);
 
-                collectButton.SetIcon(reward.Icon);
+                collectButton.SetIcon(reward.GetIcon(generatedRewardSaveData));
 
                 collectButton.SetItemAmountText(reward.GetItemAmount(generatedRewardSaveData));
 
@@ -223,8 +223,9 @@ namespace WelbeVel.GemMine
             GemMineCollectButton collectButton = _collectButtons[index];
 
             // The claim waits 0.6s on unscaled time so the button glow can show first. The
-            // collected-reward count goes up immediately.
-            if (rewardSaveData.State == RewardState.UnLocked)
+            // collected-reward count goes up immediately; a second tap while the claim is
+            // pending is ignored.
+            if (rewardSaveData.State == RewardState.UnLocked && _effectWaitButton != index)
             {
                 DOVirtual.DelayedCall(0.6f, () =>
                 {

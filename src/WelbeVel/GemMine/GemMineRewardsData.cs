@@ -78,8 +78,9 @@ namespace WelbeVel.GemMine
                     reward.ClaimReward(data, UIWorldPos, () => callBack());
                 }
                 // Marked Collected immediately, even when no reward matches the id. In that case
-                // the callback never runs.
+                // the callback runs at once.
                 data.State = RewardState.Collected;
+                if (reward == null) callBack();
             }
         }
     }

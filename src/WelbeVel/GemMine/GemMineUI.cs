@@ -134,7 +134,10 @@ namespace WelbeVel.GemMine
 			if (product == null || _product == null) return;
 
 			if (_product == product)
+			{
 				AnalyticsManager.CreateEvent("GemMine", "Purchased");
+				MenuUpdate();
+			}
 		}
 
 		/// <summary>

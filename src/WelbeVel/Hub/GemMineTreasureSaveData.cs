@@ -58,7 +58,7 @@ namespace WelbeVel.Hub
 
 			// Time left until the next treasure, measured from the advanced Time.
 			RemainingTime = new TimeSpan(Time + System.TimeSpan.FromDays(maxDays).Ticks - currentTicks);
-			NormalizedTime = (float)calcTime.Ticks / (float)System.TimeSpan.FromDays(maxDays).Ticks;
+			NormalizedTime = (float)(currentTicks - Time) / (float)System.TimeSpan.FromDays(maxDays).Ticks;
 		}
 
 		public static GemMineTreasureSaveData Load()

@@ -67,6 +67,7 @@ namespace WelbeVel.TimeTools
 				}
 
 				_currentTime = new DateTime(_timeProtectorData.Time);
+				_totalPlayTime = _timeProtectorData.TotalPlayTime;
 
 				// Forces a server check on first load.
 				LoadServerTime(true);
@@ -78,6 +79,7 @@ namespace WelbeVel.TimeTools
 			if(_timeProtectorData != null)
 			{
 				_timeProtectorData.Time = _currentTime.Ticks;
+				_timeProtectorData.TotalPlayTime = _totalPlayTime + (long) Time.time;
 			}
 
 			SecurePlayerPrefs.SetString("ProtectorTimeData", SerializeToString.XmlSerializeToString(_timeProtectorData));

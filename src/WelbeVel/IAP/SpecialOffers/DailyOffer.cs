@@ -180,9 +180,9 @@ namespace WelbeVel.IAP.SpecialOffers
 			// A configured EndDay below zero means the offer has no end limit.
 			if(Offers[index].EndDay < 0)
 				return true;
-			// Returns true only once the stored end has passed. Stored EndDay is 0 until
-			// SetDayCount sets it, which also counts as passed.
-			return offersData[index].EndDay <= DateTime.Now.Ticks;
+			// Returns true while the stored end is still ahead. Stored EndDay is 0 until
+			// SetDayCount sets it on activation, which also counts as ahead.
+			return offersData[index].EndDay == 0 || offersData[index].EndDay > DateTime.Now.Ticks;
 		}
 
 		protected virtual void Begin_FindNextSuitableDaily()
@@ -356,9 +356,9 @@ namespace WelbeVel.IAP.SpecialOffers
 			string typeName = GetType().Name;
 			currentProductIndex = SecurePlayerPrefs.GetInt(typeName + "_Index_" + id, -1);
 			// Missing or unreadable saved data yields null, which rebuilds the defaults from
-			// Offers.
+			// Offers, as does saved data with fewer entries than Offers.
 			offersData = SecurePlayerPrefs.GetString(typeName + "_OffersDataList_" + id, String.Empty).XmlDeserializeFromString<List<DailyOfferData>>();
-			if(offersData == null)
+			if(offersData == null || offersData.Count < Offers.Count)
 				offersData = CreateDailyOffersData();
 			dataLoaded = true;
 			InitializeSpecialOffer();
@@ -377,8 +377,8 @@ namespace WelbeVel.IAP.SpecialOffers
 				data.StartDay = DateTime.Now.AddDays(info.StartDay).Ticks;
 				offerDataList.Add(data);
 			}
-			// Save runs while the field offersData is still the null from the load. Load assigns
-			// the returned list only afterwards.
+			// The new list is assigned before Save, so it is what gets persisted.
+			offersData = offerDataList;
 			Save();
 			return offerDataList;
 		}
