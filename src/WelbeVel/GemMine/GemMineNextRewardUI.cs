@@ -24,11 +24,11 @@ namespace WelbeVel.GemMine
             {
                 // The copy is parented to Icon, so its scale and position are reset to show it
                 // exactly over the original.
-                GameObject objText = Instantiate(Icon.gameObject, Icon.transform);
-                _icon = objText.GetComponent<Image>();
-                objText.SetActive(false);
-                objText.transform.localScale = Vector3.one;
-                objText.transform.localPosition = Vector3.zero;
+                GameObject iconCopy = Instantiate(Icon.gameObject, Icon.transform);
+                _icon = iconCopy.GetComponent<Image>();
+                iconCopy.SetActive(false);
+                iconCopy.transform.localScale = Vector3.one;
+                iconCopy.transform.localPosition = Vector3.zero;
             }
         }
 

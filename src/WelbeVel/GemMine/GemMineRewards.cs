@@ -51,16 +51,15 @@ namespace WelbeVel.GemMine
             int collectButtonIndex = 0;
             for (int i = 0; i < (MaxSpawn * 2) - 1; i++)
             {
-                int r = i % 2;
-                if (r == 0)
+                if (i % 2 == 0)
                 {
                     _collectButtons[collectButtonIndex] = Instantiate(CollectButtonPrefab, SpawnParent);
                     _collectButtons[collectButtonIndex].ButtonIndex = collectButtonIndex;
 
                     // The index is copied into a new local for each button so each lambda captures
                     // its own value.
-                    int tempInt = collectButtonIndex;
-                    _collectButtons[collectButtonIndex].OnClick += () => OnCollectButtonClick(tempInt);
+                    int buttonIndex = collectButtonIndex;
+                    _collectButtons[collectButtonIndex].OnClick += () => OnCollectButtonClick(buttonIndex);
                     collectButtonIndex++;
                 }
                 else

@@ -30,20 +30,20 @@ namespace WelbeVel.GemMine
                 }
             }
 
-            List<GeneratedRewardSaveData> ahh = new List<GeneratedRewardSaveData>();
+            List<GeneratedRewardSaveData> randomFill = new List<GeneratedRewardSaveData>();
             for (int i = generatedRewards.Count; i < total; i++)
             {
                 // Random.Range with int arguments excludes the upper bound, and the Min clamp also
                 // keeps the index in range.
                 int randomIndex = Mathf.Min(UnityEngine.Random.Range(0, RandomRewards.Count), RandomRewards.Count - 1);
-                ahh.Add(RandomRewards[randomIndex].GenerateRewards());
+                randomFill.Add(RandomRewards[randomIndex].GenerateRewards());
             }
 
             // Only the random fill is ordered by priority. The Days entries keep their list order
             // at the front.
-            ahh = ahh.OrderBy(x => x.RewardPriority).ToList();
+            randomFill = randomFill.OrderBy(x => x.RewardPriority).ToList();
 
-            generatedRewards.AddRange(ahh);
+            generatedRewards.AddRange(randomFill);
 
             return generatedRewards.ToArray();
         }
