@@ -44,9 +44,9 @@ namespace WelbeVel.GemMine
 
 		public override void ClaimReward( GeneratedRewardSaveData data , Vector3 UIWorldPos , Action callBack )
 		{
-			Singleton<Account>.Instance.SpecialPowerAmounts[SpecialType] += data.ItemAmount;
-			Singleton<Account>.Instance.AccountChanged( );
-			Singleton<Account>.Instance.Save( );
+			Account.Instance.SpecialPowerAmounts[SpecialType] += data.ItemAmount;
+			Account.Instance.AccountChanged( );
+			Account.Instance.Save( );
 			
 			// The item amount is saved at once. Gold follows after 0.2s and the callback 2.5s
 			// later, both ignoring time scale.
@@ -62,7 +62,7 @@ namespace WelbeVel.GemMine
 		public override GeneratedRewardSaveData GenerateRewards( )
 		{
 			GeneratedRewardSaveData generatedRewardData = new GeneratedRewardSaveData();
-			generatedRewardData.id = this.id;
+			generatedRewardData.id = id;
 			// Random.Range with ints excludes Max, so amounts run from Min to Max-1 unless both
 			// are equal.
 			generatedRewardData.ItemAmount = UnityEngine.Random.Range(AmountMinMax.Min , AmountMinMax.Max);

@@ -180,7 +180,7 @@ namespace WelbeVel.Pool.Impl
         {
             // The prefab's GameObject is cloned and its IPoolableItem is looked up on the clone;
             // this requires that the prefab root carries such a component.
-            var returnItem = _prefab == null ? HandleNullPrefab() : (GameObject.Instantiate(_prefab.GameObject)).GetComponent<IPoolableItem>();
+            var returnItem = _prefab == null ? HandleNullPrefab() : GameObject.Instantiate(_prefab.GameObject).GetComponent<IPoolableItem>();
           
             if (_usePoolAsParent)
             {
