@@ -197,7 +197,7 @@ namespace WelbeVel.Audio {
             if (audioSettings.Count == 0) { return; }
             // The int overload of Random.Range excludes its maximum, so the index stays within
             // 0..Count-1.
-            int index = Mathf.RoundToInt(UnityEngine.Random.Range(0, audioSettings.Count));
+            int index = UnityEngine.Random.Range(0, audioSettings.Count);
             PlayMusic(audioSettings[index].AudioClip, volume);
         }
 
@@ -209,7 +209,7 @@ namespace WelbeVel.Audio {
             List<SoundIdSettings> audioSettings = GetAudioSettings(id, SoundType.Music);
             if (audioSettings.Count == 0) { return; }
 
-            int index = Mathf.RoundToInt(UnityEngine.Random.Range(0, audioSettings.Count));
+            int index = UnityEngine.Random.Range(0, audioSettings.Count);
             PlayMusic(audioSettings[index]);
         }
 
@@ -262,7 +262,7 @@ namespace WelbeVel.Audio {
         /// </summary>
         public void PlayRandomOneShot(AudioClip[] audioClip, float volume = 1, SoundType soundType = SoundType.FX) {
             // Throws on an empty array; the index is within range otherwise.
-            int index = Mathf.RoundToInt(UnityEngine.Random.Range(0, audioClip.Length));
+            int index = UnityEngine.Random.Range(0, audioClip.Length);
             PlayOneShot(audioClip[index], volume, soundType);
         }
 
@@ -273,7 +273,7 @@ namespace WelbeVel.Audio {
         public void PlayOneShot(string id, SoundType soundType = SoundType.FX) {
             List<SoundIdSettings> audioSettings = GetAudioSettings(id, soundType);
             if (audioSettings.Count == 0) { return; }
-            int index = Mathf.RoundToInt(UnityEngine.Random.Range(0, audioSettings.Count));
+            int index = UnityEngine.Random.Range(0, audioSettings.Count);
             PlayOneShot(audioSettings[index], soundType);
         }
 
