@@ -172,7 +172,6 @@ namespace WelbeVel.Garage
         /// </summary>
         protected override List<GaragePlayer> SpawnShopItems()
         {
-            List<GaragePlayer> temp = new List<GaragePlayer>();
             foreach (Database.Ship ship in Database.Instance.Ships)
             {
                 if (!ship.ShopItem)
@@ -281,9 +280,9 @@ namespace WelbeVel.Garage
             }
         }
 
-        public void ItemPurchased(int value)
+        public void ItemPurchased(int index)
         {
-            GaragePlayer item = Items[value];
+            GaragePlayer item = Items[index];
 
 
             // Load comes before the unlock flag is set, so fields saved elsewhere are not
@@ -293,7 +292,7 @@ namespace WelbeVel.Garage
             item.Save();
             item.ResetAllMaterials();
             // UI events and buttons are refreshed only when the bought ship is the one on screen.
-            if (value == _currentItemIndex)
+            if (index == _currentItemIndex)
             {
 
                 LockedEvent(false, false, false);
@@ -327,7 +326,7 @@ namespace WelbeVel.Garage
                 Debug.LogError("Cannot find purchased ship!");
         }
 
-        protected void LockedEvent(bool value, bool shopOnly,bool dailyRewards)
+        protected void LockedEvent(bool locked, bool shopOnly,bool dailyRewards)
         {
             // Daily-reward ships never show as shop-only; IAPOnlyInvert then follows the unlock
             // state instead of the shop-only flag.
@@ -335,24 +334,24 @@ namespace WelbeVel.Garage
             {
                 if (ItemUnlocked != null)
                 {
-                    ItemUnlocked.Invoke(!value);
+                    ItemUnlocked.Invoke(!locked);
                 }
                 if (Itemlocked != null)
-                    Itemlocked.Invoke(value);
+                    Itemlocked.Invoke(locked);
                 if (IAPOnly != null)
                     IAPOnly.Invoke(false);
                 if (IAPOnlyInvert != null)
-                    IAPOnlyInvert.Invoke(!value);
+                    IAPOnlyInvert.Invoke(!locked);
 
             }
             else
             {
                 if (ItemUnlocked != null)
                 {
-                    ItemUnlocked.Invoke(!value);
+                    ItemUnlocked.Invoke(!locked);
                 }
                 if (Itemlocked != null)
-                    Itemlocked.Invoke(value);
+                    Itemlocked.Invoke(locked);
                 if (IAPOnly != null)
                     IAPOnly.Invoke(shopOnly);
                 if (IAPOnlyInvert != null)
