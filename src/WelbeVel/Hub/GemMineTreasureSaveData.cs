@@ -31,7 +31,7 @@ namespace WelbeVel.Hub
 		/// </summary>
 		public void UpdateTime(int maxDays, int MaxTreasures)
 		{
-			var tempAmount = Amount;
+			var previousAmount = Amount;
 			// CheatTime shifts the current time by minutes, so the same clock is used for both
 			// detection and accrual.
 			var currentTicks = ProtectedTime.GetUTCTime().AddMinutes(CheatTime).Ticks;
@@ -46,14 +46,14 @@ namespace WelbeVel.Hub
 			}
 
 			TimeSpan calcTime = new TimeSpan(currentTicks - Time);
-			var gemCount = Mathf.Max((int)Math.Floor(calcTime.TotalDays / maxDays), 0);
-			Time += System.TimeSpan.FromDays(gemCount * maxDays).Ticks;
-			Amount += gemCount;
+			var treasureCount = Mathf.Max((int)Math.Floor(calcTime.TotalDays / maxDays), 0);
+			Time += System.TimeSpan.FromDays(treasureCount * maxDays).Ticks;
+			Amount += treasureCount;
 			// Amount is capped at MaxTreasures, and whole periods past the cap are still consumed
 			// from Time.
 			Amount = Mathf.Clamp(Amount, 0, MaxTreasures);
 
-			if (tempAmount != Amount)
+			if (previousAmount != Amount)
 				Save(this);
 
 			// Time left until the next treasure, measured from the advanced Time.

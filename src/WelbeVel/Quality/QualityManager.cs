@@ -32,8 +32,7 @@ namespace WelbeVel.Quality
                 Instance.qualityData.AntiAliasing = value;
                 // The stored level is mapped to MSAA samples: 1 gives 2, 2 gives 4, 3 gives 8, and
                 // 0 keeps it off. Load uses the same mapping.
-                var x = value == 0 ? 0 : 1 << value;
-                QualitySettings.antiAliasing = x;
+                QualitySettings.antiAliasing = value == 0 ? 0 : 1 << value;
             }
         }
 
