@@ -22,14 +22,14 @@ namespace WelbeVel
 
         private bool isInitialized;
 
-        public StateMachine(object className)
+        public StateMachine(object owner)
         {
             if (!typeof(T).IsEnum)
             {
                 throw new ArgumentException("T must be an enumerated type");
             }
 
-            this.stateClass = className;
+            this.stateClass = owner;
             this.CreateDelegate();
         }
 
@@ -103,9 +103,9 @@ namespace WelbeVel
 
         private Action ConfigureDelegate(string functionName)
         {
-            var begin = this.stateClass.GetType().GetMethod(functionName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod);
+            var method = this.stateClass.GetType().GetMethod(functionName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod);
 
-            if (begin != null)
+            if (method != null)
             {
                 return (Action)Delegate.CreateDelegate(typeof(Action), this.stateClass, functionName);
             }
