@@ -161,13 +161,13 @@ public class ChangeSpinType : MonoBehaviour
 
 		if (CurrentMode == WheelMode.Free)
 		{
-			frontWheel = FreeWheel.gameObject;
-			backWheel = IAPWheel.gameObject;
+			frontWheel = FreeWheel;
+			backWheel = IAPWheel;
 		}
 		else if (CurrentMode == WheelMode.IAP)
 		{
-			frontWheel = IAPWheel.gameObject;
-			backWheel = FreeWheel.gameObject;
+			frontWheel = IAPWheel;
+			backWheel = FreeWheel;
 		}
 
 

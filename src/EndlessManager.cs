@@ -293,7 +293,7 @@ public class EndlessManager : MonoBehaviour
 				}
 			}
 
-			GameObject go = Instantiate (EnemyPrefab, spawnPoint.position, spawnPoint.rotation) as GameObject;
+			GameObject go = Instantiate (EnemyPrefab, spawnPoint.position, spawnPoint.rotation);
 			EndlessAI enemy = go.GetComponent<EndlessAI> ();
 			// The flag is true once the wave is at least 5 past the enemy's StartLevel.
 			enemy.SetEnemy (timeline [0].Type, statsModifier, timeline [0].StartLevel + 5 <= wave);

@@ -17,10 +17,10 @@ public class EnemyHealth : Health
     {
         base.Death();
         
-        EventManager.EnemyKilled(this.transform);
+        EventManager.EnemyKilled(transform);
 
 		if (DropPickup) {
-			EventManager.DropPickup (this.transform.position);
+			EventManager.DropPickup (transform.position);
 		}
 
         SinkShip();

@@ -22,7 +22,7 @@ namespace BattleShip.IAP
         {
             Account.Instance.HardCurrency += Amount;
 
-            SecurePlayerPrefs.SetInt("PurchasedIAPCurrency", SecurePlayerPrefs.GetInt("PurchasedIAPCurrency", 0) + this.Amount);
+            SecurePlayerPrefs.SetInt("PurchasedIAPCurrency", SecurePlayerPrefs.GetInt("PurchasedIAPCurrency", 0) + Amount);
         }
     }
 }
