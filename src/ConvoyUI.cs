@@ -11,13 +11,13 @@ public class ConvoyUI : MonoBehaviour
     public GameObject ConvoySliderObj;
     public Image ConvoySlider;
 
-    protected List<Health> _enemysHealth = new List<Health>();
+    protected List<Health> _alliesHealth = new List<Health>();
 
     #region Unity Functions
 
     protected void OnEnable()
     {
-        EventManager.OnRegisterAlly += RegisterEnemy;
+        EventManager.OnRegisterAlly += RegisterAlly;
         if(ConvoySliderObj != null)
         {
             ConvoySliderObj.SetActive(false);
@@ -26,16 +26,16 @@ public class ConvoyUI : MonoBehaviour
 
     protected void OnDisable()
     {
-        EventManager.OnRegisterAlly -= RegisterEnemy;
+        EventManager.OnRegisterAlly -= RegisterAlly;
     }
 
     protected void OnDestroy()
     {
-        for (int i = 0; i < _enemysHealth.Count; i++)
+        for (int i = 0; i < _alliesHealth.Count; i++)
         {
-            if (_enemysHealth[i] != null)
+            if (_alliesHealth[i] != null)
             {
-                _enemysHealth[i].OnHit -= OnEnemyHit;
+                _alliesHealth[i].OnHit -= OnAllyHit;
             }
         }
     }
@@ -47,13 +47,13 @@ public class ConvoyUI : MonoBehaviour
     /// <summary>
     /// Registered objects without a Health component are ignored and do not show the bar.
     /// </summary>
-    protected void RegisterEnemy(Transform trans)
+    protected void RegisterAlly(Transform trans)
     {
         Health health = trans.GetComponent<Health>();
         if (health != null)
         {
-            _enemysHealth.Add(health);
-            health.OnHit += OnEnemyHit;
+            _alliesHealth.Add(health);
+            health.OnHit += OnAllyHit;
             if(ConvoySliderObj != null)
             {
                 ConvoySliderObj.SetActive(true);
@@ -65,19 +65,19 @@ public class ConvoyUI : MonoBehaviour
     /// Averages health per unit, e.g. units at 1.0 and 0.5 give a fill of 0.75. Destroyed units
     /// drop out of both the sum and the count.
     /// </summary>
-    protected void OnEnemyHit()
+    protected void OnAllyHit()
     {
         float healthFraction = 0.0f;
         int aliveConvoy = 0;
 
         // Calculate the total helath of the Convoy based on alive units
-        for(int i = 0; i < _enemysHealth.Count;i++)
+        for(int i = 0; i < _alliesHealth.Count;i++)
         {
-            Health enemyHealth = _enemysHealth[i];
-            if (enemyHealth != null)
+            Health allyHealth = _alliesHealth[i];
+            if (allyHealth != null)
             {
                 aliveConvoy++;
-                healthFraction += enemyHealth.CurrentHealth / enemyHealth.StartHealth;
+                healthFraction += allyHealth.CurrentHealth / allyHealth.StartHealth;
             }
         }
 
