@@ -72,11 +72,11 @@ public class FeedBackObject : PoolableItem
     /// Must be called after addCallbacks and after the icon has been placed, because the curve
     /// point is taken from the current position.
     /// </summary>
-    public void init(Vector3 posToMoveTo, FeedBackInfo.FeedBackType currencyData, int speed, UInt64 amount, int curveOffsetX, int curveOffsetY)
+    public void init(Vector3 posToMoveTo, FeedBackInfo.FeedBackType currencyType, int speed, UInt64 amount, int curveOffsetX, int curveOffsetY)
     {
         _move = true;
         _endPosition = posToMoveTo;
-        _currencyType = currencyData;
+        _currencyType = currencyType;
         _speed = speed;
         _amount = amount;
         _tempStartPosition = transform.position;

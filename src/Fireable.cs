@@ -15,7 +15,7 @@ public class Fireable : MonoBehaviour
     public bool Controllable;
     public bool UpsideDown;
 
-    protected Database.Projectile gun;
+    protected Database.Projectile projectile;
     protected GameObject shell;
     protected float fireRate;
     protected float damage;
@@ -48,14 +48,14 @@ public class Fireable : MonoBehaviour
             return;
         }
 
-        gun = Singleton<Database>.Instance.GetProjectile(ProjectileType);
+        projectile = Singleton<Database>.Instance.GetProjectile(ProjectileType);
 
-        if (gun == null)
+        if (projectile == null)
         {
             return;
         }
         
-        shell = gun.Shell;
+        shell = projectile.Shell;
 
         barrelAmount = 0;
 
@@ -68,11 +68,11 @@ public class Fireable : MonoBehaviour
         }
     }
 
-    public void SetGunValues(float d, float f, float r)
+    public void SetGunValues(float damage, float fireRate, float range)
     {
-        damage = d;
-        fireRate = f;
-        range = r;
+        this.damage = damage;
+        this.fireRate = fireRate;
+        this.range = range;
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ public class Fireable : MonoBehaviour
                 continue;
             }
 
-			if (gun.Shell != null)
+			if (projectile.Shell != null)
             {
                 for (int j = 0; j < Guns[i].FirePositions.Length; j++)
                 {

@@ -29,15 +29,15 @@ public class Flag : MonoBehaviour
         }
 
         // "Default" is the fallback when no flag was saved.
-        string tag = ZPlayerPrefs.GetString("CurrentFlag", "Default");
+        string flagID = ZPlayerPrefs.GetString("CurrentFlag", "Default");
 
-        if (tag == "Default")
+        if (flagID == "Default")
         {
             mat.mainTexture = Default;
         }
         else
         {    
-            mat.mainTexture = Singleton<Database>.Instance.GetFlag(tag).Texture;
+            mat.mainTexture = Singleton<Database>.Instance.GetFlag(flagID).Texture;
         }
 
         // The shared material asset is changed, so every renderer using mat shows the same flag.
