@@ -287,12 +287,12 @@ public class Account : WelbeVel.Singleton<Account>
 		}
 	}
 
-	void EventManager_OnRequestSpecialAmount (Action<SpecialType, int> item)
+	void EventManager_OnRequestSpecialAmount (Action<SpecialType, int> callback)
 	{
 		// Casting 0..Count-1 to SpecialType assumes the enum values run from 0 with no gaps. Every
 		// value needs a key in SpecialPowerAmounts, which Load fills.
 		for (int i = 0; i < Enum.GetValues(typeof(SpecialType)).Length; i++) {
-			item((SpecialType)i, SpecialPowerAmounts [(SpecialType)i]);
+			callback((SpecialType)i, SpecialPowerAmounts [(SpecialType)i]);
 		}
 	}
 

@@ -29,7 +29,7 @@ public class DLCMission : Mission
         PlayerShipData playerShipData = Singleton<Database>.Instance.GetShipData(Singleton<Account>.Instance.CurrentShipIndex);
 
         int upgradeSlotIterations = System.Enum.GetNames(typeof(UpgradeSlotType)).Length;
-        float f = 0;
+        float total = 0;
         for (int k = 0; k < upgradeSlotIterations; k++)
         {
             UpgradeSlotType upgradeType = (UpgradeSlotType)k;
@@ -37,16 +37,16 @@ public class DLCMission : Mission
             float upgradeMax = playerShipData.GetUpgradeLevel(upgradeType, true);
             float upgrade01 = shipStats.GetUpgrade01(upgradeType);
 
-            f += Mathf.Lerp(upgradeLevel, upgradeMax, upgrade01);
+            total += Mathf.Lerp(upgradeLevel, upgradeMax, upgrade01);
         }
         // A zero total becomes 0.1, so difficulty is never multiplied by zero: with 4 slots the
         // multiplier is 0.025.
-        if (f == 0)
+        if (total == 0)
         {
-            f = 0.1f;
+            total = 0.1f;
         }
 
-        return f / upgradeSlotIterations;
+        return total / upgradeSlotIterations;
     }
 
     protected override float EventManager_OnRequestDifficulty()

@@ -279,17 +279,17 @@ public class EndlessManager : MonoBehaviour
 
 			Transform spawnPoint = null;
 
-			int i = 0;
+			int tries = 0;
 			while (spawnPoint == null) {
 				int index = Random.Range (0, Spawns.Count);
 
 				float sqrdist = (Spawns [index].position - player.transform.position).sqrMagnitude;
 				// A spawn point is accepted between 1000 and about 2236 units from the player.
 				// After 5 rejected tries any point is taken.
-				if (i > 4 || (sqrdist > 1000 * 1000 && sqrdist < 5000000)) {
+				if (tries > 4 || (sqrdist > 1000 * 1000 && sqrdist < 5000000)) {
 					spawnPoint = Spawns [index];
 				} else {
-					i++;
+					tries++;
 				}
 			}
 
