@@ -158,14 +158,14 @@ public class Mission : MonoBehaviour
         {
             MissionDataObject.Difficulty data = Data.DifficultyModifiers[selectedDifficultyIndex];
             difficulty += data.BaseDifficultyModifier;
-            int playerSIpDifference = Account.Instance.CurrentShipIndex - data.TargetShip;
-            if (playerSIpDifference < 0)
+            int playerShipDifference = Account.Instance.CurrentShipIndex - data.TargetShip;
+            if (playerShipDifference < 0)
             {
-                difficulty += data.IncreasePerLowerShip * Mathf.Abs(playerSIpDifference);
+                difficulty += data.IncreasePerLowerShip * Mathf.Abs(playerShipDifference);
             }
             else
             {
-                difficulty += data.IncreasePerHigherShip * playerSIpDifference;
+                difficulty += data.IncreasePerHigherShip * playerShipDifference;
             }
             difficulty = Mathf.Max(difficulty, 0.5f);
         }

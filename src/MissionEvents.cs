@@ -18,7 +18,7 @@ public class MissionEvents
     public static event Event OnSkipMission;
     public static event GenericDelegate<Mission.MissionData> OnRegisterMissionData;
     public static event Event OnAbort;
-    public static bool Sskipped = false;
+    public static bool Skipped = false;
     public static event Event OnClearEnableGameObjectsCondition;
 
     public static void AbortMission()
@@ -87,14 +87,14 @@ public class MissionEvents
 
     /// <summary>
     /// Raises mission complete straight away instead of going through the objectives, and sets
-    /// Sskipped only when something is listening; Sskipped is never reset here.
+    /// Skipped only when something is listening; Skipped is never reset here.
     /// </summary>
     public static void SkipMission()
     {
         if (OnMissionComplete != null)
         {
             UnityEngine.Debug.Log("Skipping mission");
-            Sskipped = true;
+            Skipped = true;
             OnMissionComplete();
         }
     }

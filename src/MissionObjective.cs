@@ -44,7 +44,7 @@ public class MissionObjective
         {
             // A global condition that is already complete makes this objective succeed as soon as
             // it begins.
-            bool alreadyCompete = false;
+            bool alreadyComplete = false;
             switch (ObjectiveConditionData[index].ConditionType)
             {
                 case ConditionType.DestroyTargets:
@@ -72,7 +72,7 @@ public class MissionObjective
                         // A negative index means no global condition was chosen in the data.
                         if (globalIndex >= 0)
                         {
-                            alreadyCompete = globalObjective.objectiveConditions[globalIndex].Complete;
+                            alreadyComplete = globalObjective.objectiveConditions[globalIndex].Complete;
                             // A shared global condition is begun only once, even when several
                             // objectives subscribe to it.
                             if (!globalObjective.objectiveConditions[globalIndex].Active)
@@ -96,7 +96,7 @@ public class MissionObjective
                 objectiveConditions[index].ConditionFail += OnConditionFail;
                 objectiveConditions[index].Begin();
                 active = true;
-                if (alreadyCompete)
+                if (alreadyComplete)
                 {
                     // Invoked only after Begin and the subscriptions, so the objective's success
                     // handler runs and the objective completes.

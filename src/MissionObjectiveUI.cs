@@ -35,7 +35,7 @@ public class MissionObjectiveUI : MonoBehaviour
     protected virtual void Awake()
     {
         // Listen to Events
-        MissionEvents.OnNewObjectiveBegin += MissionEvents_OnObjectiveComplete;
+        MissionEvents.OnNewObjectiveBegin += MissionEvents_OnNewObjectiveBegin;
         EventManager.OnRegisterPlayer += OnRegisterPlayer;
         EventManager.OnWaveStart += EventManager_OnWaveStart;
     }
@@ -43,7 +43,7 @@ public class MissionObjectiveUI : MonoBehaviour
     protected void OnDestroy()
     {
         // Remove events
-        MissionEvents.OnNewObjectiveBegin -= MissionEvents_OnObjectiveComplete;
+        MissionEvents.OnNewObjectiveBegin -= MissionEvents_OnNewObjectiveBegin;
         EventManager.OnRegisterPlayer -= OnRegisterPlayer;
         EventManager.OnWaveStart -= EventManager_OnWaveStart;
     }
@@ -112,7 +112,7 @@ public class MissionObjectiveUI : MonoBehaviour
         _textIndex = 0;
     }
 
-    private void MissionEvents_OnObjectiveComplete()
+    private void MissionEvents_OnNewObjectiveBegin()
     {
         OnObjectiveBegin();
     }
@@ -308,8 +308,8 @@ public class MissionObjectiveUI : MonoBehaviour
 
         // Remaining seconds are added to DateTime's minimum value so Minute and Second can be
         // formatted; at 3600 seconds or more the hour is dropped.
-        DateTime _TimeLimitDuration = new DateTime();
-        _TimeLimitDuration = _TimeLimitDuration.AddSeconds((long)timeLimitCondition.RemainingTime);
+        DateTime timeLimitDuration = new DateTime();
+        timeLimitDuration = timeLimitDuration.AddSeconds((long)timeLimitCondition.RemainingTime);
         
         // get condition
         // write to UI
@@ -321,23 +321,23 @@ public class MissionObjectiveUI : MonoBehaviour
         // Below 15 seconds left, the time is shown in red instead of orange.
         if (timeLimitCondition.RemainingTime < 15)
         {
-            text.text = desc + " <color=red>" + string.Format("{0:D2}:{1:D2}", _TimeLimitDuration.Minute, _TimeLimitDuration.Second) +"</color>";
+            text.text = desc + " <color=red>" + string.Format("{0:D2}:{1:D2}", timeLimitDuration.Minute, timeLimitDuration.Second) +"</color>";
         }
         else
         {
-            text.text = desc + " <color=orange>" + string.Format("{0:D2}:{1:D2}", _TimeLimitDuration.Minute, _TimeLimitDuration.Second) +"</color>";
+            text.text = desc + " <color=orange>" + string.Format("{0:D2}:{1:D2}", timeLimitDuration.Minute, timeLimitDuration.Second) +"</color>";
         }
     }
 
     private void EnableGameObjects(int index)
     {
         var condition = _mission.CurrentMissionObjective.objectiveConditions[index];
-        var enablegameobjectsdCondition = (EnableGameObjectsCondition)condition;
+        var enableGameObjectsCondition = (EnableGameObjectsCondition)condition;
 
         // This path does not call TurnOffAllTextField, so its row is added after any rows already
         // showing.
         Text text = GetTextField();
-        text.text = enablegameobjectsdCondition.ObjectiveDescriptionKey;
+        text.text = enableGameObjectsCondition.ObjectiveDescriptionKey;
     }
 
     private void ReachDestination(int index)
