@@ -79,7 +79,7 @@ public class Health : MonoBehaviour, IDamageable
 		}
 
 		//player and ally shouldn't be able to hit their own HUD
-		if (this.tag != "Player" && this.tag != "Ally") 
+		if (tag != "Player" && tag != "Ally") 
 		{
 			if (HitMarkerSound != null)
 				HitMarkerSound.Play ();

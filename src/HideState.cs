@@ -14,7 +14,7 @@ public class HideState : StateBase
 	}
 
 	public void SetScreen(IScreen screen) {
-		this._screen = screen;
+		_screen = screen;
 	}
 
 	public override void Enter() {

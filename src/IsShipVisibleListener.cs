@@ -80,20 +80,20 @@ public class IsShipVisibleListener : MonoBehaviour {
 			newShip.transform.localPosition = Vector3.zero;
 			newShip.transform.localEulerAngles = Vector3.zero;
 			Currentship = newShip.transform;
-			this.curShip = newShip.GetComponentInChildren<IsShipVisible>();
+			curShip = newShip.GetComponentInChildren<IsShipVisible>();
 
 		    // A spawned object without IsShipVisible gets no handler, so it never swaps again.
-		    if (this.curShip == null)
+		    if (curShip == null)
 		        return;
 
 		    if (setLayer != null) {
-				setLayer(this.gameObject);
+				setLayer(gameObject);
 			}
 
 			if (VisibilityState)
-				this.curShip.BecameInVisible += IsInvisible;
+				curShip.BecameInVisible += IsInvisible;
 			else
-				this.curShip.BecameVisible += IsVisible;
+				curShip.BecameVisible += IsVisible;
 		}
 	}
 
@@ -107,8 +107,8 @@ public class IsShipVisibleListener : MonoBehaviour {
 
 	public void SetVisibility(bool state) {
 		// Repeated reports of the same state are ignored, so no needless respawn.
-		if(isAlive && this.VisibilityState != state){
-			this.VisibilityState = state;
+		if(isAlive && VisibilityState != state){
+			VisibilityState = state;
 			ToggleVisibility();
 		}
 	}

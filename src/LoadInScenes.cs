@@ -73,7 +73,7 @@ public class LoadInScenes : WelbeVel.Singleton<LoadInScenes>
     void EventManager_SetDifficulty(BehaviorDesigner.Runtime.SharedInt item)
     {
         BehaviorDesigner.Runtime.GlobalVariables.Instance.SetVariable("DifficultyLevel", item);
-        this.Difficulty = item.Value;
+        Difficulty = item.Value;
     }
 
     // Use this for initialization
@@ -285,7 +285,7 @@ public class LoadInScenes : WelbeVel.Singleton<LoadInScenes>
         {
             WelbeVel.Singleton<LoadingScreen>.Instance.HideLoadingScreen();
             // Turning off the ad only lasts for one load.
-            this.ShowAdvertisement = true; //Reset
+            ShowAdvertisement = true; //Reset
         }
 
         if (OnDoneHandler != null)

@@ -68,7 +68,7 @@ public class MachineGunBullet : Projectile
     {
         // Instead of despawning itself, the bullet tells its MachineGunFire owner, which despawns
         // once the whole burst has reported.
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         if(OnDestroy != null)
             OnDestroy();
     }

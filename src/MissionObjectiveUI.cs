@@ -89,7 +89,7 @@ public class MissionObjectiveUI : MonoBehaviour
         else
         {
             // Created under this transform so the new row sits in the same layout as the others.
-            GameObject obj = (GameObject)Instantiate(ObjectiveTextPrefab, transform);
+            GameObject obj = Instantiate(ObjectiveTextPrefab, transform);
             obj.transform.position = Vector3.zero;
             obj.transform.localScale = Vector3.one;
             text = obj.GetComponent<Text>();
