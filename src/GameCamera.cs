@@ -106,46 +106,46 @@ public class GameCamera : RCCCamera
 
         // The curve is evaluated on the magnitude and the sign is reapplied, so the response is
         // symmetric. Mathf.Sign treats 0 as positive.
-        float absX = curX;
-        float signX = Mathf.Sign(absX);
-        float val = YawCurve.Evaluate(absX * signX);
+        float inputX = curX;
+        float signX = Mathf.Sign(inputX);
+        float curvedX = YawCurve.Evaluate(inputX * signX);
 
         float sensitivity = HorizontalSpeed * CameraSensitivityModifier;
-        float changeYaw = val * signX * sensitivity;
+        float changeYaw = curvedX * signX * sensitivity;
 
         yaw += changeYaw;
 
         EventManager.CameraYawChanged(transform.eulerAngles.y);
 
-        float absY = 0;
-        float d = 0;
-        float k = 0;
+        float inputY = 0;
+        float tiltScale = 0;
+        float maxTilt = 0;
         float clampedY = 0;
         float signY = 0;
-        float val2 = 0;
+        float curvedY = 0;
 
         switch (rotateControlInput)
         {
             // curY is shifted and scaled, then clamped to ±0.4. A curY of -0.6 gives 0, and -0.44
             // or above gives the maximum of 0.4.
             case ControlType.Tilt:
-                absY = curY + 1;
-                d = 0.4f;
-                k = 0.4f;
-                clampedY = Mathf.Clamp((absY / d) - 1, -k, k);
+                inputY = curY + 1;
+                tiltScale = 0.4f;
+                maxTilt = 0.4f;
+                clampedY = Mathf.Clamp((inputY / tiltScale) - 1, -maxTilt, maxTilt);
                 signY = Mathf.Sign(clampedY);
-                val2 = YawCurve.Evaluate(clampedY * signY);
+                curvedY = YawCurve.Evaluate(clampedY * signY);
                 break;
             case ControlType.Touch:
-                absY = curY;
-                signY = Mathf.Sign(absY);
+                inputY = curY;
+                signY = Mathf.Sign(inputY);
                 // This value is negated, so touch pitches the opposite way from tilt for the same
                 // sign of input.
-                val2 = -YawCurve.Evaluate(absY * signY);
+                curvedY = -YawCurve.Evaluate(inputY * signY);
                 break;
         }
 
-        CurrentMovementRotation.x += val2 * signY * VerticalSpeed * CameraSensitivityModifier;
+        CurrentMovementRotation.x += curvedY * signY * VerticalSpeed * CameraSensitivityModifier;
         // Pitch stays between MinYawAngle and MaxYawAngle, which default to ±20.
         CurrentMovementRotation.x = Mathf.Clamp(CurrentMovementRotation.x, MinYawAngle, MaxYawAngle);
 
