@@ -41,10 +41,10 @@ public class GameRadar : Radar {
 	/// same transform.
 	/// </summary>
 	private void EventManager_OnRegisterTargetEnemy(Transform item) {
-		var b = Blips.Find(x => x.target == item);
-		if (b != null) {
-			b.image.sprite = TargetSprite.sprite;
-			b.image.GetComponent<RectTransform>().sizeDelta = target.sizeDelta;
+		var blip = Blips.Find(x => x.target == item);
+		if (blip != null) {
+			blip.image.sprite = TargetSprite.sprite;
+			blip.image.GetComponent<RectTransform>().sizeDelta = target.sizeDelta;
 		} else {
 			SetEntitiy(item, TargetSprite);
 		}

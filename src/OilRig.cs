@@ -11,13 +11,13 @@ public class OilRig : MonoBehaviour {
 	/// Returns the pillars' current health summed, not damage taken.
 	/// </summary>
 	public float TookDamage(){
-		float d = 0;
+		float health = 0;
 
 		for(int i=0;i<oilRigPillar.Length;i++){
-			d += oilRigPillar[i].CurrentHealth;
+			health += oilRigPillar[i].CurrentHealth;
 		}
 
-		return d;
+		return health;
 	}
 
 	/// <summary>
