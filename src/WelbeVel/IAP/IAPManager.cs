@@ -60,7 +60,7 @@ namespace WelbeVel.IAP
 
         public T GetProduct<T>(string id) where T : IAPProduct
         {
-            return (T)(object)GetProduct(id);
+            return (T)GetProduct(id);
         }
 
         public T[] GetIAPProducts<T>() where T : IAPProduct
@@ -86,7 +86,7 @@ namespace WelbeVel.IAP
 
         public T GetSpecialOffer<T>(string id) where T : SpecialOfferBase
         {
-            return (T)(object)GetSpecialOffer(id);
+            return (T)GetSpecialOffer(id);
         }
 
         public T[] GetSpecialOffers<T>() where T : SpecialOfferBase
@@ -109,13 +109,13 @@ namespace WelbeVel.IAP
         {
             if (IAPProductsData.IAPProducts == null) return;
 
-            var num = Array.FindIndex(IAPProductsData.IAPProducts, p => p.ID == productId);
-            if (num < 0)
+            var index = Array.FindIndex(IAPProductsData.IAPProducts, p => p.ID == productId);
+            if (index < 0)
             {
-                FailPurchaseProduct("ProcessPurchase: FAIL. Unrecognized product name: " + num);
+                FailPurchaseProduct("ProcessPurchase: FAIL. Unrecognized product name: " + index);
                 return;
             }
-            BuyProduct(num);
+            BuyProduct(index);
         }
 
         public void BuyProduct(int index)
@@ -258,11 +258,11 @@ namespace WelbeVel.IAP
             UnityPurchasing.Initialize(this, builder);
         }
 
-        protected IDs GetIDs(PlatformId[] IAPIds)
+        protected IDs GetIDs(PlatformId[] platformIds)
         {
             var ids = new IDs();
 
-            foreach (var pId in IAPIds)
+            foreach (var pId in platformIds)
             {
                 switch (pId.Platform)
                 {

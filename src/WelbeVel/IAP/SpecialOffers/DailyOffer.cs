@@ -152,17 +152,17 @@ namespace WelbeVel.IAP.SpecialOffers
 				// CurrentIndex becomes 0 and the product becomes -1, so GetProduct returns
 				// DefaultProduct.
 				dailyOfferData.CurrentIndex = productList.Count == 0 ? 0 : (dailyOfferData.CurrentIndex + 1) % productList.Count; //Get next index
-				int ID = productList.Count == 0 ? -1 : productList[dailyOfferData.CurrentIndex].Index;					//Get the real position within the list
+				int productIndex = productList.Count == 0 ? -1 : productList[dailyOfferData.CurrentIndex].Index;					//Get the real position within the list
 				// If the next pick is the product just shown, it steps two places instead. With a
 				// single candidate, (i+1)%1 is 0, so the same product is picked again.
-				if(dailyOfferData.CurrentProduct == ID)
+				if(dailyOfferData.CurrentProduct == productIndex)
 				{
 					//Check to see if we have the same IAPProduct, if so, skip it
 					dailyOfferData.CurrentIndex = productList.Count == 0 ? 0 : (dailyOfferData.CurrentIndex + 1) % productList.Count;
 					dailyOfferData.CurrentProduct = productList.Count == 0 ? -1 : productList[dailyOfferData.CurrentIndex].Index;
 				}
 				else
-					dailyOfferData.CurrentProduct = ID;
+					dailyOfferData.CurrentProduct = productIndex;
 				break;
 				case ProductOrder.Random:
 				// Range(int,int) excludes the upper bound, so the index stays within productList.
