@@ -59,7 +59,7 @@ namespace WelbeVel.GamerServices.DailyReward.Controller {
 
             // A claim from the view marks that reward index in the model; this is separate from
             // advancing CurrentDay.
-            view.ClaimReward += new Action<int>(model.ClaimReward);
+            view.ClaimReward += model.ClaimReward;
             // Every time check repeats the view refresh; ShowAvailable uses the rewardAvailable
             // value from Init, which is not recomputed here and is cleared once the reward is
             // granted.

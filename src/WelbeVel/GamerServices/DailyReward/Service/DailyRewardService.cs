@@ -40,8 +40,7 @@ namespace WelbeVel.GamerServices.DailyReward.Service {
         }
 
         public DateTime GetSecureTime() {
-            DateTime now_locTime = DateTime.Now;
-            return now_locTime;
+            return DateTime.Now;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace WelbeVel.GamerServices.DailyReward.View
 			// MVC+S
 			controller = new DailyRewardController();
 			model = new DailyRewardModel();
-			view = this.GetComponent<IDailyRewardView>();
+			view = GetComponent<IDailyRewardView>();
 			service = new DailyRewardService();
 			// Settings
 			model.MaxDays = Rewards.Length;
@@ -66,12 +66,12 @@ namespace WelbeVel.GamerServices.DailyReward.View
 				DailyRewardModel.OnRewardClaimed -= view.UpdateView;
 			}
 
-			int i = 0;
+			int unclaimedDays = 0;
 			// Counts days before the current day whose reward was not claimed.
-			for (int i2 = 0; i2 < model.CurrentDay; i2++)
+			for (int day = 0; day < model.CurrentDay; day++)
 			{
-				if (!model.RewardClaimed(i2))
-					i++;
+				if (!model.RewardClaimed(day))
+					unclaimedDays++;
 			}
 
         }

@@ -70,23 +70,23 @@ namespace WelbeVel.GamerServices.DailyReward.View
         /// </summary>
         public void FreeShip1(string ShipName)
         {
-			ShipStats stats2 = WelbeVel.Serialize.SerializeToString.XmlDeserializeFromString<ShipStats>(SecurePlayerPrefs.GetString(ShipName + "_Stats", string.Empty)) ?? CharacterShip.CreateDefaultShipsStats(true);
-			stats2.Unlocked = true;
-			string text2 = WelbeVel.Serialize.SerializeToString.XmlSerializeToString(stats2);
+			ShipStats stats = WelbeVel.Serialize.SerializeToString.XmlDeserializeFromString<ShipStats>(SecurePlayerPrefs.GetString(ShipName + "_Stats", string.Empty)) ?? CharacterShip.CreateDefaultShipsStats(true);
+			stats.Unlocked = true;
+			string statsXml = WelbeVel.Serialize.SerializeToString.XmlSerializeToString(stats);
 			// The stats are saved under the ship name followed by "_Stats".
-			SecurePlayerPrefs.SetString(ShipName + "_Stats", text2);
+			SecurePlayerPrefs.SetString(ShipName + "_Stats", statsXml);
 			ZPlayerPrefs.Save();
 
 			GarageMenu itemSelect = (GarageMenu)ItemSelect<GaragePlayer>.GetInstance("Shop");
             if (itemSelect != null)
 			{
-				int num2 = itemSelect.Items.FindIndex((GaragePlayer x) => x.ShipID == ShipName);
+				int shipIndex = itemSelect.Items.FindIndex((GaragePlayer x) => x.ShipID == ShipName);
 				// A ship not listed in the shop is still unlocked in storage but shows no
 				// purchase.
-				if (num2 != -1)
+				if (shipIndex != -1)
 				{
-					itemSelect.ItemPurchased(num2);
-					itemSelect.Items[num2].ShipStatsChanged();
+					itemSelect.ItemPurchased(shipIndex);
+					itemSelect.Items[shipIndex].ShipStatsChanged();
 				}
 			}
 
@@ -106,9 +106,9 @@ namespace WelbeVel.GamerServices.DailyReward.View
 
                 if (dailyCards != null && dailyCards[i] != null)
                 {
-                    this.dailyCards[i].Model = this.Model;
+                    dailyCards[i].Model = Model;
 
-                    if (this.model.RewardClaimed(i))
+                    if (model.RewardClaimed(i))
                     {
                         dailyCards[i].SetButtonState(RewardState.Unlocked);
                     }else if(currentday >= i)
