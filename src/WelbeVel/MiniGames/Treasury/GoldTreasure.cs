@@ -71,7 +71,7 @@ namespace WelbeVel.MiniGames.Treasury
 		/// </summary>
 		public override void GetTreasury()
 		{
-            Singleton<Account>.Instance.HardCurrency += this.Amount;
+            Singleton<Account>.Instance.HardCurrency += Amount;
         }
 
 		/// <summary>

@@ -140,7 +140,7 @@ namespace WelbeVel.MiniGames.Treasury
 		/// </summary>
 		public object Clone()
 		{
-			return base.MemberwiseClone() as object;
+			return MemberwiseClone();
 		}
 
 		/// <summary>

@@ -34,12 +34,12 @@ namespace WelbeVel.MiniGames.Treasury
 			// Random.Range with int bounds excludes the upper bound, so every chest index can be
 			// picked. An empty TreasureChest list throws here.
 			int chestIndex = (int)Mathf.Floor(UnityEngine.Random.Range(0, TreasureChest.Count));
-			TreasureInfoSaveData treasureInfoSaveData = this.GetNewFixed(TreasureChest[chestIndex].Id, slotOnly);
+			TreasureInfoSaveData treasureInfoSaveData = GetNewFixed(TreasureChest[chestIndex].Id, slotOnly);
 			// Loads lazily so the Add below has a list to append to.
-			if(this.TreasureSaveData == null) Load();
+			if(TreasureSaveData == null) Load();
 			if (save)
 			{
-				this.TreasureSaveData.Add(treasureInfoSaveData);
+				TreasureSaveData.Add(treasureInfoSaveData);
 				if (save) Save();
 			}
 			return treasureInfoSaveData;
@@ -129,13 +129,13 @@ namespace WelbeVel.MiniGames.Treasury
 			// so the next element is not skipped.
 			for (int i = 0; i < count; i++)
 			{
-				TreasureItem item1 = acceptedRewards[i];
+				TreasureItem reward = acceptedRewards[i];
 				for (int j = i + 1; j < count; j++)
 				{
-					TreasureItem t2 = acceptedRewards[j];
-					if (item1.GetType() == t2.GetType())
+					TreasureItem other = acceptedRewards[j];
+					if (reward.GetType() == other.GetType())
 					{
-						if (item1.Duplicate(t2))
+						if (reward.Duplicate(other))
 						{
 							acceptedRewards.RemoveAt(j);
 							count = acceptedRewards.Count;
@@ -183,7 +183,7 @@ namespace WelbeVel.MiniGames.Treasury
 		public virtual List<TreasureInfoSaveData> GetSavedSlotOnlyTreasureSlots()
 		{
 			if (TreasureSaveData == null) Load();
-			return this.TreasureSaveData.FindAll((a) => { return a.SlotOnly; });
+			return TreasureSaveData.FindAll((a) => { return a.SlotOnly; });
 		}
 
 		/// <summary>
@@ -213,7 +213,7 @@ namespace WelbeVel.MiniGames.Treasury
 			treasureInfo.Unlocking = true;
 			if (!disableTimeLimit)
 			{
-				TreasureChest chest = this.GetTreasureChest(treasureInfo.TreasureChestId);
+				TreasureChest chest = GetTreasureChest(treasureInfo.TreasureChestId);
 				treasureInfo.RemainingTime = ProtectedTime.GetUTCTime().AddSeconds(chest.WaitTime).Ticks;
 			}
 			Save();
@@ -225,11 +225,11 @@ namespace WelbeVel.MiniGames.Treasury
 		/// </summary>
 		public virtual List<TreasureItem> OpenTreasure(string id)
 		{
-			int index = this.TreasureSaveData.FindIndex((a) => { return a.TreasureChestId == id; });
+			int index = TreasureSaveData.FindIndex((a) => { return a.TreasureChestId == id; });
 			if (index != -1)
 			{
-				TreasureInfoSaveData info = this.TreasureSaveData[index];
-				this.TreasureSaveData.RemoveAt(index);
+				TreasureInfoSaveData info = TreasureSaveData[index];
+				TreasureSaveData.RemoveAt(index);
 				return OpenTreasure(info);
 			}
 			return null;
@@ -290,7 +290,7 @@ namespace WelbeVel.MiniGames.Treasury
 
 		protected virtual void OnEnable()
 		{
-			this.Load();
+			Load();
 		}
 
 		#region READ&WRITE
