@@ -127,19 +127,19 @@ namespace WelbeVel.TimeTools
 				{
 					if(succeed)
 					{
-						var firstTime = _timeProtectorData.HasServerTime;
+						var hadServerTime = _timeProtectorData.HasServerTime;
 						_timeProtectorData.HasServerTime = true;
 						_timeProtectorData.Time = result.Ticks;
 						DateTime defaultServerTime = new DateTime(result.Ticks); // DefaultServerTime
 
-						if(!firstTime)
+						if(!hadServerTime)
 						{
 							// Only the time of day is compared, so the offset stays between -24
 							// and +24 hours.
-							TimeSpan defualtSeverTimespan = new TimeSpan(defaultServerTime.Hour, defaultServerTime.Minute, defaultServerTime.Second);
+							TimeSpan defaultServerTimespan = new TimeSpan(defaultServerTime.Hour, defaultServerTime.Minute, defaultServerTime.Second);
 							TimeSpan utcNowTimespan = new TimeSpan(DateTime.UtcNow.Hour, DateTime.UtcNow.Minute, DateTime.UtcNow.Second);
 
-							_timeProtectorData.TimeOffset = (utcNowTimespan - defualtSeverTimespan).Ticks;
+							_timeProtectorData.TimeOffset = (utcNowTimespan - defaultServerTimespan).Ticks;
 						}
 
 						// The offset is measured once, on the first server success, and reused
