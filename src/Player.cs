@@ -132,7 +132,7 @@ public class Player : PlayerShip
     /// </summary>
     protected float GetCalcUpgrade(UpgradeSlotType slotType)
     {
-        float upgradePct = ShipStats.GetUpgrade(slotType).Level / 5f;
+        float upgradePct = ShipStats.GetUpgrade(slotType).Level / (float)Account.MaxUpgradeLevel;
 
         return upgradePct;
     }
@@ -213,7 +213,7 @@ public class Player : PlayerShip
         UpgradeSlotInfo upInfo = ShipStats.Upgrades.Find(x => x.SlotType == slotType);
         // Example: level 5 with 3 names gives round(3 - 1) = 2, the last gun. Level 0 gives -1,
         // which the clamp turns into 0.
-        int index = Mathf.RoundToInt(upInfo.Level / 5f * gunSlot.UpgradeGunNames.Length - 1);
+        int index = Mathf.RoundToInt(upInfo.Level / (float)Account.MaxUpgradeLevel * gunSlot.UpgradeGunNames.Length - 1);
         index = Mathf.Clamp(index, 0, gunSlot.UpgradeGunNames.Length - 1);
 
         gun = Singleton<Database>.Instance.GetGun(gunSlot.UpgradeGunNames[index]).Prefab;

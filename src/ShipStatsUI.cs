@@ -173,7 +173,7 @@ public class ShipStatsUI : MonoBehaviour
   /// </summary>
   protected float GetUpgradeLevel(float max, float min, float upgradeLevel)
   {
-    return Mathf.Lerp(min, max, upgradeLevel / 5f);
+    return Mathf.Lerp(min, max, upgradeLevel / Account.MaxUpgradeLevel);
   }
 
   protected void SetCaptainSlider()

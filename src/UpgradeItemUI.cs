@@ -146,7 +146,7 @@ public class UpgradeItemUI : MonoBehaviour
       // The bar preview is capped at level 5.
       ShipStatsUI.SetUpgradeLevel(playerShipData.GetUpgradeLevel(SlotType, true)
         , playerShipData.GetUpgradeLevel(SlotType, false)
-        , Mathf.Clamp(_currentSlotInfo.Level + 1, 0, 5));
+        , Mathf.Clamp(_currentSlotInfo.Level + 1, 0, Account.MaxUpgradeLevel));
       GarageMenu.CurrentItem.CreateNewSet(SlotType, _currentSlotInfo.Level + 1, true);
       _wasSelected = true;
     }
@@ -198,7 +198,7 @@ public class UpgradeItemUI : MonoBehaviour
   protected void SetButtonInfomation(PlayerShipData.UpgradeInfo upgradeInfo, int level)
   {
     // Level 5 is the maximum: the button shows the Full label and both currency icons are hidden.
-    if (level == 5)
+    if (level == Account.MaxUpgradeLevel)
     {
       if (UpradeButton != null)
       {
