@@ -26,7 +26,7 @@ public class ShootingTutorial : UIPageSequence
     private int pickupAir;
 
     private int TargetCount;
-    private Health h;
+    private Health health;
     private Transform target;
     private bool IsMovingScreen;
     private float ScreenTimer;
@@ -39,7 +39,7 @@ public class ShootingTutorial : UIPageSequence
             GameObject.FindGameObjectWithTag("GameCamera").GetComponent<GameCamera>().yaw = 160; // Set the correct starting angle
         });
         player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
-        h = player.GetComponent<Health>();
+        health = player.GetComponent<Health>();
         GUIInputController.Instance.TurnOffByName("MissionObjectives");
         GUIInputController.Instance.TurnOffByName("Status");
         GUIInputController.Instance.TurnOffByName("NewControls/Power-Ups");
@@ -86,15 +86,15 @@ public class ShootingTutorial : UIPageSequence
         Account.Instance.IgnoreSave = true;
     }
 
-    private void OnPickUp(PickupType item1, float item2)
+    private void OnPickUp(PickupType type, float value)
     {
-        switch (item1)
+        switch (type)
         {
             case PickupType.Airstrike: pickupAir++; break;
             case PickupType.Repair: pickupRepair++; break;
             case PickupType.Torpedo: pickupTorpedo++; break;
         }
-        Debug.Log(item1);
+        Debug.Log(type);
     }
 
     private void OnFired()
@@ -147,9 +147,9 @@ public class ShootingTutorial : UIPageSequence
     /// <summary>
     /// Refills the stock after each use so the tutorial never runs out of a special.
     /// </summary>
-    private void ResetCount(SpecialType item1, int item2)
+    private void ResetCount(SpecialType type, int amount)
     {
-        switch (item1)
+        switch (type)
         {
             case SpecialType.Torpedo: Account.Instance.SpecialPowerAmounts[SpecialType.Torpedo] = torpedoCount + pickupTorpedo; break;
             case SpecialType.Repair: Account.Instance.SpecialPowerAmounts[SpecialType.Repair] = repairCount + pickupRepair; break;
@@ -157,7 +157,7 @@ public class ShootingTutorial : UIPageSequence
         }
     }
 
-    private void OnSpecial(SpecialType item1, int item2)
+    private void OnSpecial(SpecialType type, int amount)
     {
         TargetCount++;
         // Any three special uses, of any type, complete this step.
@@ -176,13 +176,13 @@ public class ShootingTutorial : UIPageSequence
         GUIInputController.Instance.TurnOnByName("Status");
         GUIInputController.Instance.TurnOnByName("NewControls/Power-Ups/Repair");
         // Halves health so the repair step has damage to fix.
-        h.SetHealth(h.StartHealth * 0.5f);
+        health.SetHealth(health.StartHealth * 0.5f);
         EventManager.OnSpecialUsed += OnRepair;
     }
 
-    private void OnRepair(SpecialType item1, int item2)
+    private void OnRepair(SpecialType type, int amount)
     {
-        if (item1 == SpecialType.Repair)
+        if (type == SpecialType.Repair)
         {
             EventManager.OnSpecialUsed -= OnRepair;
             Next();
@@ -201,9 +201,9 @@ public class ShootingTutorial : UIPageSequence
     private void Update()
     {
         // Keeps health at half or above, so the player cannot die in the tutorial.
-        if (h != null && h.CurrentHealth < h.StartHealth * 0.5f)
+        if (health != null && health.CurrentHealth < health.StartHealth * 0.5f)
         {
-            h.RecoverHealth(h.StartHealth * 0.5f);
+            health.RecoverHealth(health.StartHealth * 0.5f);
         }
     }
 

@@ -56,13 +56,13 @@ public class SpecialFireable : Fireable
         {
             case SpecialType.Torpedo:
             {
-                    Transform myTransform = Camera.main.transform;
+                    Transform cameraTransform = Camera.main.transform;
                     Vector3 forw = Camera.main.transform.forward;
                     // Three torpedoes 750 units ahead along the flattened camera direction, 50
                     // units apart sideways, each with no spread.
-                    OnFireCommand(transform.position + new Vector3(forw.x, 0, forw.z) * 750 + myTransform.right * 50, null, true);
+                    OnFireCommand(transform.position + new Vector3(forw.x, 0, forw.z) * 750 + cameraTransform.right * 50, null, true);
                     OnFireCommand(transform.position + new Vector3(forw.x, 0, forw.z) * 750, null, true);
-                    OnFireCommand(transform.position + new Vector3(forw.x, 0, forw.z) * 750 - myTransform.right * 50, null, true);
+                    OnFireCommand(transform.position + new Vector3(forw.x, 0, forw.z) * 750 - cameraTransform.right * 50, null, true);
                     break;
             }
             case SpecialType.Missile:
@@ -86,23 +86,23 @@ public class SpecialFireable : Fireable
 
     protected override void SetLayer(GameObject go)
     {
-        string l = "SpecialPower";
+        string layerName = "SpecialPower";
 
         switch (SpecialPowerType)
         {
             case SpecialType.Torpedo:
-            l = "SpecialPower";
+            layerName = "SpecialPower";
             break;
             case SpecialType.Airstrike:
-            l = "SpecialPower";
+            layerName = "SpecialPower";
             break;
             case SpecialType.Missile:
             // Missiles go on EnemyDetection, while all other specials use SpecialPower.
-            l = "EnemyDetection";
+            layerName = "EnemyDetection";
             break;
         }
 
-		go.SetLayerRecursively (LayerMask.NameToLayer(l));
+		go.SetLayerRecursively (LayerMask.NameToLayer(layerName));
     }
 
     

@@ -9,7 +9,7 @@ using DG.Tweening;
 public class SteeringTutorial : UIPageSequence
 {
     private Player player;
-    private TouchPanel tp;
+    private TouchPanel touchPanel;
     private float DistanceChecker;
     public GameObject Target;
     private bool IsMovingScreen;
@@ -30,7 +30,7 @@ public class SteeringTutorial : UIPageSequence
             var touchScreen = GUIInputController.Instance.transform.Find("NewControls/TouchScreen");
             if(touchScreen != null)
             {
-                tp = touchScreen.GetComponent< TouchPanel>();
+                touchPanel = touchScreen.GetComponent< TouchPanel>();
             }
         }
         Target.SetActive(false);
