@@ -85,7 +85,7 @@ public class Projectile : MonoBehaviour
     protected virtual void SelfDestruct()
     {
         CancelInvoke("SelfDestruct");
-        EventManager.DespawnProjectile(transform.gameObject);
+        EventManager.DespawnProjectile(gameObject);
     }
 
     public void DoSelfDestruct()

@@ -14,11 +14,11 @@ public class ShipSinkEffect : MonoBehaviour
 
     void OnDestroy()
     {
-        Health Health = transform.root.GetComponent<Health>();
-        if (Health != null)
+        Health health = transform.root.GetComponent<Health>();
+        if (health != null)
         {
             // Unsubscribes so the Health event does not keep calling into a destroyed component.
-            Health.OnDeath -= PlayDeathFX_onDeath;
+            health.OnDeath -= Health_OnDeath;
         }
     }
 
@@ -41,7 +41,7 @@ public class ShipSinkEffect : MonoBehaviour
         }
     }
 
-    void PlayDeathFX_onDeath()
+    void Health_OnDeath()
     {
         sinkEffectTransform.gameObject.SetActive(true);
 
@@ -50,9 +50,9 @@ public class ShipSinkEffect : MonoBehaviour
 
     void Start()
     {
-        Health Health = transform.root.GetComponent<Health>();
+        Health health = transform.root.GetComponent<Health>();
 
-        if (Health == null)
+        if (health == null)
         {
             // Without Health there is no death event to play the effect, so the effect object
             // stays hidden.
@@ -60,7 +60,7 @@ public class ShipSinkEffect : MonoBehaviour
             return;
         }
 
-        Health.OnDeath += PlayDeathFX_onDeath;
+        health.OnDeath += Health_OnDeath;
 
         sinkEffect = sinkEffectTransform.GetComponentsInChildren<ParticleSystem>();
 

@@ -18,7 +18,7 @@ public class SpawnManager : MonoBehaviour {
         EventManager.OnDespawnProjectile += EventManager_OnDespawnProjectile;
 
         EventManager.OnRequestEnemy += EventManager_OnRequestEnemy;
-        EventManager.OnShipRecycle += EventManager_OnEnemyRecycle;
+        EventManager.OnShipRecycle += EventManager_OnShipRecycle;
     }
 
     void OnDisable() {
@@ -26,7 +26,7 @@ public class SpawnManager : MonoBehaviour {
         EventManager.OnDespawnProjectile -= EventManager_OnDespawnProjectile;
 
         EventManager.OnRequestEnemy -= EventManager_OnRequestEnemy;
-        EventManager.OnShipRecycle -= EventManager_OnEnemyRecycle;
+        EventManager.OnShipRecycle -= EventManager_OnShipRecycle;
     }
 
     void Start() {
@@ -41,7 +41,7 @@ public class SpawnManager : MonoBehaviour {
         return ShipsPool.Spawn(item).gameObject;
     }
 
-    void EventManager_OnEnemyRecycle(Transform item) {
+    void EventManager_OnShipRecycle(Transform item) {
         if (item == null)
             return;
         
@@ -51,8 +51,8 @@ public class SpawnManager : MonoBehaviour {
         if (ShipsPool != null) {
             // Reparent under this manager before despawning so the recycled ship leaves its
             // current hierarchy.
-            item.SetParent(this.transform);
-            ShipsPool.Despawn(item.transform);
+            item.SetParent(transform);
+            ShipsPool.Despawn(item);
         }
     }
 
