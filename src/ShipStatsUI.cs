@@ -223,8 +223,7 @@ public class ShipStatsUI : MonoBehaviour
       {
         // The commander value is scaled by 5 to points, so a value of 2 adds 10 on the 0..100 text
         // scale.
-        float CommanderSlotLevel = commanderData.GetCommanderValue(SlotType) * 5.0f;
-        return CommanderSlotLevel;
+        return commanderData.GetCommanderValue(SlotType) * 5.0f;
       }
     }
     return 0;

@@ -14,7 +14,7 @@ public class ShowState : StateBase
 	}
 
 	public void SetScreen(IScreen screen) {
-		this._screen = screen;
+		_screen = screen;
 	}
 	
 	public override void Enter() {

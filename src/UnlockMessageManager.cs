@@ -105,7 +105,7 @@ public class UnlockMessageManager : MonoBehaviour
 
             // A temporary garage item is spawned only to read the ship data and stats, then
             // destroyed.
-            var obj = Instantiate(shopItem, transform) as GameObject;
+            var obj = Instantiate(shopItem, transform);
             obj.name = ship.ID;
             var player = obj.GetComponent<GaragePlayer>();
             player.SpawnShip(ship.ID);
@@ -216,7 +216,7 @@ public class UnlockMessageManager : MonoBehaviour
             var data = garageIndexList[i];
             if(data == search)
             {
-                this.currentIndex = i;
+                currentIndex = i;
                 return; // setted the index
             }
         }
