@@ -71,9 +71,9 @@ public class AudioSequencePlayer : MonoBehaviour {
 	}
 
 
-	IEnumerator CheckTime(float l) {
+	IEnumerator CheckTime(float seconds) {
 		source.loop = false;
-		yield return new WaitForSeconds(l);
+		yield return new WaitForSeconds(seconds);
 		Next();
 	}
 

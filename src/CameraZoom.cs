@@ -118,13 +118,13 @@ public class CameraZoom : MonoBehaviour
 			
 			// The pivot is looked up only while ZoomPivot is null. It replaces the level-1 values
 			// with the CrowsNest values.
-			CrowsNest temp = gameCamera.playerCar.GetComponentInChildren<CrowsNest>();
-			ZoomPivot = temp.transform;
-			CameraZoomSensitivity = temp.CameraZoomSensitivity;
-			FOVValue[1] = temp.FOV;
-			YawValue[1] = temp.YawValue;
-			HeightValue[1] = temp.HeightValue;
-			ZoomValue[1] = temp.ZoomValue + gameCamera.distance;
+			CrowsNest crowsNest = gameCamera.playerCar.GetComponentInChildren<CrowsNest>();
+			ZoomPivot = crowsNest.transform;
+			CameraZoomSensitivity = crowsNest.CameraZoomSensitivity;
+			FOVValue[1] = crowsNest.FOV;
+			YawValue[1] = crowsNest.YawValue;
+			HeightValue[1] = crowsNest.HeightValue;
+			ZoomValue[1] = crowsNest.ZoomValue + gameCamera.distance;
 		}
 
 		// Hybrid reads every list at the same level as FOVValue, so all four lists need as many

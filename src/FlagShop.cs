@@ -210,15 +210,15 @@ public class FlagShop : MonoBehaviour
     /// <summary>
     /// Clamps to the range 0 to MaxPages - 1.
     /// </summary>
-    int ValidatePageIndex(int num)
+    int ValidatePageIndex(int pageIndex)
     {
-        if (num < 0)
+        if (pageIndex < 0)
             return 0;
 
-        if (num > MaxPages - 1)
+        if (pageIndex > MaxPages - 1)
             return MaxPages - 1;
 
-        return num;
+        return pageIndex;
     }
 
     void SetUIText()
@@ -252,10 +252,10 @@ public class FlagShop : MonoBehaviour
         TurnPage(0);
     }
 
-    void HandleButtons(int num)
+    void HandleButtons(int pageIndex)
     {
-        NextButton.Interactable = MaxPages > 1 && num < MaxPages - 1;
-        PreviousButton.Interactable = MaxPages > 1 && num > 0;
+        NextButton.Interactable = MaxPages > 1 && pageIndex < MaxPages - 1;
+        PreviousButton.Interactable = MaxPages > 1 && pageIndex > 0;
     }
 
     #endregion

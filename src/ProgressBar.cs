@@ -7,22 +7,22 @@ public class ProgressBar : MonoBehaviour
 	public Image Bar;
 	public Text Text;
 	
-	LoadingScreen ls;
+	LoadingScreen loadingScreen;
 	
 	// Use this for initialization
 	void Start () {
 		// Requires a LoadingScreen on the same GameObject, otherwise Update throws.
-		ls = GetComponent<WelbeVel.LoadingScreen.LoadingScreen>();
+		loadingScreen = GetComponent<LoadingScreen>();
 	}
 	
 	// Update is called once per frame
 	void Update () {
 		if (Bar != null) {
-			Bar.fillAmount = ls.Progress;
+			Bar.fillAmount = loadingScreen.Progress;
 		}
 		if (Text != null) {
 			// Progress is taken as 0..1 and truncated; for example 0.456 shows 45%.
-			Text.text = (int)(ls.Progress * 100) + "%";
+			Text.text = (int)(loadingScreen.Progress * 100) + "%";
 		}
 	}
 }

@@ -19,7 +19,7 @@ public class ShipDeath : Death
 
     float desiredSideBank = -170;
 
-    Transform Ship;
+    Transform shipTransform;
     bool startSink = false,
        rotate = true;
     float sinkWhenReachedRotation;
@@ -71,7 +71,7 @@ public class ShipDeath : Death
         // direction.
         if (!startSink)
         {
-            Ship = transform;
+            shipTransform = transform;
             SinkShip();
         }
     }
@@ -134,18 +134,18 @@ public class ShipDeath : Death
                 break;
         }
         // The submerged check in CheckShipDepth is measured from this height.
-        startY = Ship.position.y;
+        startY = shipTransform.position.y;
     }
 
     void SinkSides()
     {
-        if (Ship == null || shipRoot == null)
+        if (shipTransform == null || shipRoot == null)
         {
             return;
         }
 
         float sideRotation = 0;
-        float shipZ = Ship.localEulerAngles.z;
+        float shipZ = shipTransform.localEulerAngles.z;
         // Maps the 0-360 euler angle to -180..180 so the left bank reads as negative, e.g. 280
         // becomes -80.
         shipZ = shipZ > 180 ? shipZ - 360 : shipZ;
@@ -199,15 +199,15 @@ public class ShipDeath : Death
         {
             shipYside = Time.deltaTime * SinkSpeed / 20;
         }
-        Ship.position = new Vector3(Ship.position.x, Ship.position.y - shipYside - shipYfrontandBack, Ship.position.z);
+        shipTransform.position = new Vector3(shipTransform.position.x, shipTransform.position.y - shipYside - shipYfrontandBack, shipTransform.position.z);
         // Pitch accumulates from the current x angle each frame, while roll is set absolutely from
         // currentSideBank.
-        Ship.localEulerAngles = new Vector3(transform.localEulerAngles.x - sideRotation * currentForwardBank, transform.localEulerAngles.y, currentSideBank);
+        shipTransform.localEulerAngles = new Vector3(transform.localEulerAngles.x - sideRotation * currentForwardBank, transform.localEulerAngles.y, currentSideBank);
     }
 
     void CheckShipDepth()
     {
-        if (Ship == null || shipRoot == null)
+        if (shipTransform == null || shipRoot == null)
         {
             return;
         }
@@ -224,7 +224,7 @@ public class ShipDeath : Death
         {
             // Counts as submerged once the ship is 1.2 ship sizes below where it started, e.g. 120
             // units for a size of 100.
-            if (Ship.position.y < startY + (-shipSize + -shipSize / 5))
+            if (shipTransform.position.y < startY + (-shipSize + -shipSize / 5))
             {
                 isSubmerged = true;
                 Complete();

@@ -226,22 +226,22 @@ public class UpgradeItemUI : MonoBehaviour
 
       if (upgradeInfo.UpgradeCurrencys.Length != 0)
       {
-        var upgradeCurrencys = upgradeInfo.UpgradeCurrencys[chosenLevel];
+        var upgradeCurrency = upgradeInfo.UpgradeCurrencys[chosenLevel];
 
         if (UpradeButton != null)
         {
-          UpradeButton.Text.text = upgradeCurrencys.Currency.ToString();
+          UpradeButton.Text.text = upgradeCurrency.Currency.ToString();
         }
 
         if (GoldIcon != null)
         {
           // Hard currency shows the gold icon and soft currency the money icon.
-          GoldIcon.SetActive(upgradeCurrencys.CurrencyType == CurrencyType.HardCurrency);
+          GoldIcon.SetActive(upgradeCurrency.CurrencyType == CurrencyType.HardCurrency);
         }
 
         if (MoneyIcon != null)
         {
-          MoneyIcon.SetActive(upgradeCurrencys.CurrencyType == CurrencyType.SoftCurrency);
+          MoneyIcon.SetActive(upgradeCurrency.CurrencyType == CurrencyType.SoftCurrency);
         }
       }
     }
